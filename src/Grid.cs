@@ -1845,7 +1845,7 @@ namespace Ralvelia
         public void MaybeAddExtraBlock()
         {
             // force block adders
-            if (game.tutorial_state < TutorialState.COMPLETE)
+            if (game.tutorial_state < TutorialState.DONE)
             {
                 return;
             }

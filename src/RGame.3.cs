@@ -30,7 +30,7 @@ namespace Ralvelia
           }
           break;
         case 1:
-          if (InputPressComplete(UIElement.MENU_SELECTED))
+          if (InputPressComplete(BACK_INDEX))
 		  {
 			switch (menu_selection)
 			{
@@ -127,7 +127,7 @@ namespace Ralvelia
 		                        {
 		                            UnlockSpeedMode();
 		                        }
-								achievements.AchieveMax(AchievementType.RANK,1);
+								achievements.AchieveMax((int)AchieveType.RANK_UP,1);
 								audio.PlayCue(AudioHandler.MENU_SELECT2, 0.7f, -0.25f);
 								audio.PlayCue(AudioHandler.MENU_SELECT2, 0.3f, 0.5f);
 								AudioPlaySelect();
@@ -159,7 +159,7 @@ namespace Ralvelia
 								PlayGameplayMusicTrack();
 							}
 
-							achievements.AchieveMax(AchievementType.MUSIC, 1);
+							achievements.AchieveMax((int)AchieveType.TRACK_UP, 1);
 							AudioPlayCycle();
 						}
 						else 
@@ -175,7 +175,7 @@ namespace Ralvelia
 								mt_unlocked[track] = true;
 		                        UseGems(mt_cost[track]);
 		                        CreatePopup(GetTrackName(track) + " ACTIVATED!", "NEW MUSIC TRACK", 4f, POPUP_OFFSET, true);
-								achievements.AchieveMax(AchievementType.MUSIC, 1);
+								achievements.AchieveMax((int)AchieveType.TRACK_UP, 1);
 		                		AudioPlaySelect();
 							}
 							else 
@@ -196,7 +196,7 @@ namespace Ralvelia
 							AddBGFlash(0.8f);
             				cp_active = color;
             				UpdateColors();
-							achievements.AchieveMax(AchievementType.COLOR, 1);
+							achievements.AchieveMax((int)AchieveType.COLOR_UP, 1);
 							AudioPlayCycle();
 						}
 						else 
@@ -209,7 +209,7 @@ namespace Ralvelia
 			                    AddBGFlash(0.8f);
 			                    CreatePopup(GetColorName(color) + " ACTIVATED!", "NEW COLOR SCHEME", 4f, POPUP_OFFSET, true);
 			                    UpdateColors();
-			            		achievements.AchieveMax(AchievementType.COLOR, 1);
+			            		achievements.AchieveMax((int)AchieveType.COLOR_UP, 1);
 			                	AudioPlaySelect();
 							}
 							else 
@@ -297,7 +297,7 @@ namespace Ralvelia
           }
           break;
         case 1:
-          if (InputPressComplete(UIElement.MENU_SELECTED))
+          if (InputPressComplete(BACK_INDEX))
 		  {
 			switch (menu_selection)
 			{
@@ -506,7 +506,7 @@ namespace Ralvelia
 			}
 			break;
 		case 1:
-			if (InputPressComplete(UIElement.MENU_SELECTED))
+			if (InputPressComplete(BACK_INDEX))
 			{
 				// The caption is generated on every confirmed press, including Back, though only
 				// the two share options use it.
@@ -583,7 +583,7 @@ namespace Ralvelia
           }
           break;
         case 1:
-          if (InputPressComplete(UIElement.MENU_SELECTED))
+          if (InputPressComplete(BACK_INDEX))
 		  {
 			switch (menu_selection)
 			{
@@ -640,7 +640,7 @@ namespace Ralvelia
           }
           break;
         case 1:
-          if (InputPressComplete(UIElement.MENU_SELECTED))
+          if (InputPressComplete(BACK_INDEX))
 		  {
 			switch (menu_selection)
 			{
@@ -743,7 +743,7 @@ namespace Ralvelia
           }
           break;
         case 1:
-          if (InputPressComplete(UIElement.MENU_SELECTED)  && menu_selection > -1)
+          if (InputPressComplete(BACK_INDEX)  && menu_selection > -1)
 		  {
 			switch (menu_selection)
 			{

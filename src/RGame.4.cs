@@ -187,9 +187,9 @@ namespace Ralvelia {
                         grid.UpdateGrid();
                     }
                     
-                    // Ad timers only run once the tutorial is past DELAY, so the tutorial itself
+                    // Ad timers only run once the tutorial is past COLOR_LINE, so the tutorial itself
                     // never triggers ads.
-                    if (tutorial_state > TutorialState.DELAY) {
+                    if (tutorial_state > TutorialState.COLOR_LINE) {
                         ad_timer += FRAMETIME_ACTUAL;
                         ad_after_timer -= FRAMETIME_ACTUAL;
                     }
@@ -339,7 +339,7 @@ namespace Ralvelia {
             // edge.
             if (grid_mousex > -1 && grid_mousey > -1 && grid_mousex < 8 && grid_mousey < ROWS) {
                 
-                if (grid.cells[grid_mousex, grid_mousey] == BlockType.EMPTY) {
+                if (grid.cells[grid_mousex, grid_mousey] == CellState.EMPTY) {
                     grid.HighlightBlockAtCell(grid_mousex, grid_mousey);
                 }
                 else {
@@ -425,7 +425,7 @@ namespace Ralvelia {
                     case 2: //PLAY AGAIN
                         // Higher ranks go through the score advance screen. Lower ranks restart
                         // directly with all carry-over values zeroed.
-                        if ( (game_rank >= GameRank.RANK_PRO && !speed_mode) || game_rank >= GameRank.RANK_SPEED ) {
+                        if ( (game_rank >= GameRank.PRO && !speed_mode) || game_rank >= GameRank.EXPERT ) {
                             next_game_state = GameState.GS_SCORE_ADVANCE;
                             menu_state = 0;
                             menu_timer = -0.5f; //slow transition
@@ -894,8 +894,8 @@ namespace Ralvelia {
                 low_power_mode = LocalGetBool("LOWPM", low_power_mode);
                 
                 tutorial_state = (TutorialState)LocalGetInt("TUT", (int)tutorial_state);
-				// Any stored state at or below DELAY restarts the tutorial from START.
-				if (tutorial_state <= TutorialState.DELAY) tutorial_state = TutorialState.START; //turn on tutorial mode...
+				// Any stored state at or below COLOR_LINE restarts the tutorial from START.
+				if (tutorial_state <= TutorialState.COLOR_LINE) tutorial_state = TutorialState.START; //turn on tutorial mode...
                 game_over_rate_count = LocalGetInt("GORC", game_over_rate_count);
                 game_over_rate_used = LocalGetBool("GORU", game_over_rate_used);
                                 

@@ -683,15 +683,6 @@ namespace Ralvelia
 			"ACHIEVEMENT_ID_PLACEHOLDER_8",  // first 280K score
 		};
 
-		public enum GamePlatform
-		{
-			None,
-			iOS,
-			Android,
-			Mac,
-			Amazon,
-		}
-
 		public GamePlatform platform;
 		public bool game_services_active;
 

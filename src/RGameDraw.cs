@@ -28,7 +28,7 @@ public void DrawGrid(float fade) {
 
 
 
-	if (speed_mode && gameplay_state < GameplayState.LOSE && game_state == GameState.GS_GAMEPLAY) {
+	if (speed_mode && gameplay_state < GameplayState.GAMEOVER_INIT && game_state == GameState.GS_GAMEPLAY) {
 		
 		spd_fade = spd_fade*0.9f + 0.1f;
 
@@ -945,20 +945,32 @@ public void DrawBlockOutlineCustom(Vector2 offset, float scl1, float scl2, Shape
 
 
 public void DrawParticlesBack() {
+	DrawParticles(pm_back);
+}
 
-	for (int i=0; i<pm_back.MAX_PARTICLES; i++) {
-		if (pm_back.particle[i].alive) {
-			if (pm_back.particle[i].resize) {
+public void DrawParticlesFront() {
+	DrawParticles(pm_front);
+}
+
+public void DrawParticlesAdd() {
+	DrawParticles(pm_add);
+}
+
+public void DrawParticles(ParticleManager pm) {
+
+	for (int i=0; i<pm.MAX_PARTICLES; i++) {
+		if (pm.particle[i].alive) {
+			if (pm.particle[i].resize) {
 				// Particles that resize grow with alpha (scale times alpha*1.2) and are drawn
 				// fully opaque, so fading shrinks them instead of making them transparent.
-				float cm = pm_back.particle[i].color.a*1.2f;
-				Color clm = pm_back.particle[i].color;
+				float cm = pm.particle[i].color.a*1.2f;
+				Color clm = pm.particle[i].color;
 				clm.a = 1f;
-				DrawQuadRotated(pm_back.particle[i].position, pm_back.particle[i].scale*cm, pm_back.particle[i].rotation, 
-					clm, pm_back.particle[i].tex_index, false);
+				DrawQuadRotated(pm.particle[i].position, pm.particle[i].scale*cm, pm.particle[i].rotation, 
+					clm, pm.particle[i].tex_index, false);
 			} else {
-				DrawQuadRotated(pm_back.particle[i].position, pm_back.particle[i].scale, pm_back.particle[i].rotation, 
-					pm_back.particle[i].color, pm_back.particle[i].tex_index, false);
+				DrawQuadRotated(pm.particle[i].position, pm.particle[i].scale, pm.particle[i].rotation, 
+					pm.particle[i].color, pm.particle[i].tex_index, false);
 			}
 		}
 	}

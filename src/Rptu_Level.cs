@@ -589,16 +589,16 @@ public class Block {
   public void PlayCreateEffect () {
     switch (type) {
     case BlockType.BREAKER :
-      grid.game.audio.PlayCue(SoundEffect.breaker_spawn, .9f);
+      grid.game.audio.PlayCue((int)SoundEffect.breaker_appear2, .9f);
       break;
     case BlockType.GRAY:
-      grid.game.audio.PlayCue(SoundEffect.gray_spawn);
+      grid.game.audio.PlayCue((int)SoundEffect.gray_appear1);
       break;
     case BlockType.BUSTER:
-      grid.game.audio.PlayCue(SoundEffect.triple_spawn);
+      grid.game.audio.PlayCue((int)SoundEffect.triple_appear1);
       break;
     case BlockType.LOCKED:
-      grid.game.audio.PlayCue(SoundEffect.locked_spawn, .8f);
+      grid.game.audio.PlayCue((int)SoundEffect.lock_appear1, .8f);
       break;
     }
     for (int c = 0 ; c < 3 ; ++c) {
@@ -651,7 +651,7 @@ public class Block {
   public void ChangeToBuster () {
     // this should only be called on 1x2 blocks
     if (shape_type == ShapeType._1x2) {
-      grid.game.audio.PlayCue(SoundEffect.triple_spawn);
+      grid.game.audio.PlayCue((int)SoundEffect.triple_appear1);
       // Cells are cleared while the old 1x2 shape is still set. The new 1x3 adds the cell above
       // (row-1) before being written back, so grid occupancy always matches the shape.
       RemoveShapeFromGrid();
@@ -723,7 +723,7 @@ public class RCamera {
       type_frame_count[i] = 0;
     }
   }
-  public void PlayShake (CameraShakeType cst, float s, bool limit3) {
+  public void PlayShake (CameraShakeType cst, float s, bool limit3 = false) {
     // limit3 means only allow 3 shakes of each type per frame
     if (limit3) {
       // Only limited calls are counted. The counts are cleared in UpdateCamera after every frame,

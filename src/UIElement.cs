@@ -448,9 +448,9 @@ namespace Ralvelia
 			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_ui1, this.alpha * 0.7f, 87 );
 			vector.y = RGame.UI_BOTTOM - 30f;
 			vector.x = this.AppearRev() * 500f;
-			// Before the tutorial passes C_SLIDE, the title and "HOW TO PLAY" show in place of the
+			// Before the tutorial passes COLOR_LINE, the title and "HOW TO PLAY" show in place of the
 			// score and rank.
-			if ( this.game.tutorial_state <= TutorialState.C_SLIDE )
+			if ( this.game.tutorial_state <= TutorialState.COLOR_LINE )
 			{
 				this.DrawTitleMedium( vector, "SLYDRIS 2", string.Empty, 0.8f );
 				vector.y -= 32f;
@@ -490,7 +490,7 @@ namespace Ralvelia
 			// early tutorial.
 			vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 			vector.x = RGame.UI_LEFT + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) - this.AppearRev() * 200f;
-			this.SelectAndDrawIconItem( vector, 0, this.game.tutorial_state <= TutorialState.C_SLIDE, 108, false );
+			this.SelectAndDrawIconItem( vector, 0, this.game.tutorial_state <= TutorialState.COLOR_LINE, 108, false );
 			// Drop button slides in from the left: at drop_button_fade 0 it sits 150 units further
 			// out.
 			if ( this.game.drop_button_fade > 0f )
@@ -515,7 +515,7 @@ namespace Ralvelia
 			{
 				vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 				vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-				bool flag = this.game.tutorial_state > TutorialState.C_SLIDE && this.game.game_manager.CanShareGIF();
+				bool flag = this.game.tutorial_state > TutorialState.COLOR_LINE && this.game.game_manager.CanShareGIF();
 				this.SelectAndDrawIconItem( vector, 1, !flag, 111, true );
 				if ( flag && ( this.game.share_flash > 0f || this.game.share_flashing ) )
 				{

@@ -4,7 +4,7 @@ using UnityEngine.Audio;
 using Ralvelia;
 
 /// <summary>
-/// Pool of MAX_SOURCES reusable AudioSources. Effect tables are indexed by SoundEffect, with _NULL
+/// Pool of MAX_SOURCES reusable AudioSources. Effect tables are indexed by SoundEffect, with num
 /// as the count.
 /// </summary>
 public class UnityAudioLayer : MonoBehaviour
@@ -39,12 +39,12 @@ public class UnityAudioLayer : MonoBehaviour
     // Sound FX
 
 
-    private AudioClip[] sound_effects = new AudioClip[(int)SoundEffect._NULL];
-    private string[] sound_effect_names = new string[(int)SoundEffect._NULL];
-    private float[] sound_effects_volume = new float[(int)SoundEffect._NULL];
-    private float[] sound_effects_pitch_amt = new float[(int)SoundEffect._NULL];
-    private float[] sound_effects_cooldown = new float[(int)SoundEffect._NULL];
-    private int[] sound_effects_variants = new int[(int)SoundEffect._NULL];
+    private AudioClip[] sound_effects = new AudioClip[(int)SoundEffect.num];
+    private string[] sound_effect_names = new string[(int)SoundEffect.num];
+    private float[] sound_effects_volume = new float[(int)SoundEffect.num];
+    private float[] sound_effects_pitch_amt = new float[(int)SoundEffect.num];
+    private float[] sound_effects_cooldown = new float[(int)SoundEffect.num];
+    private int[] sound_effects_variants = new int[(int)SoundEffect.num];
 
     AudioSource[] a_source = new AudioSource[MAX_SOURCES];
     GameObject[] a_object = new GameObject[MAX_SOURCES];
@@ -54,7 +54,6 @@ public class UnityAudioLayer : MonoBehaviour
     {
 
         // INIT Effect values here. This is called after default is set
-        sound_effects_volume[(int)SoundEffect.puck_hit_home] = 0.9f;
     }
 
     public AudioClip GetClip(int idx)
@@ -89,7 +88,7 @@ public class UnityAudioLayer : MonoBehaviour
 
     public void InitVolumeLevels()
     {
-        for (int i = 0; i < (int)SoundEffect._NULL; i++)
+        for (int i = 0; i < (int)SoundEffect.num; i++)
         {
             sound_effect_names[(int)i] = ((SoundEffect)i).ToString().ToLower();
             // Clip path is the lower-cased enum name under Resources/SoundFX.
@@ -99,10 +98,10 @@ public class UnityAudioLayer : MonoBehaviour
             sound_effects_cooldown[(int)i] = 0f;
             sound_effects_variants[(int)i] = 0;
         }
-        // Overrides come after the defaults and before the modifier, so puck_hit_home ends at 0.9
-        // * 0.8 = 0.72.
+        // Overrides come after the defaults and before the modifier, so an override of 0.9 ends at
+        // 0.9 * 0.8 = 0.72.
         InitSoundFX();
-        for (int j = 0; j < (int)SoundEffect._NULL; j++)
+        for (int j = 0; j < (int)SoundEffect.num; j++)
         {
             sound_effects_volume[(int)j] *= SOUND_VOLUME_MODIFIER;
         }
@@ -121,7 +120,7 @@ public class UnityAudioLayer : MonoBehaviour
     /// </summary>
     public void UpdateAudio()
     {
-        for (int j = 0; j < (int)SoundEffect._NULL; j++)
+        for (int j = 0; j < (int)SoundEffect.num; j++)
         {
             if (sound_effects_cooldown[j] > 0)
             {

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine's Input: touches, mouse and keys, set by the host each frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum KeyCode { Return = 13, Escape = 27, Space = 32, RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308 }
+
+	public struct Touch
+	{
+		public Vector2 position { get; set; }
+	}
+
+	public static class Input
+	{
+		static Touch[] touches = new Touch[0];
+		static readonly HashSet<int> buttons = new HashSet<int>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+
+		public static int touchCount => touches.Length;
+		public static Touch GetTouch(int index) => touches[index];
+
+		public static Vector3 mousePosition { get; set; }
+		public static bool GetMouseButton(int button) => buttons.Contains(button);
+
+		public static bool GetKey(KeyCode key) => keys.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
+
+		// Host-facing: the fingers now down (none = no finger).
+		public static void SetTouches(params Vector2[] positions)
+		{
+			touches = new Touch[positions.Length];
+			for (int i = 0; i < positions.Length; i++) touches[i].position = positions[i];
+		}
+
+		// Host-facing: hold or release a mouse button.
+		public static void SetMouseButton(int button, bool down)
+		{
+			if (down) buttons.Add(button); else buttons.Remove(button);
+		}
+
+		// Host-facing: these keys are held and pressed this frame; call with none to clear.
+		public static void SetKeysDown(params KeyCode[] pressed)
+		{
+			keys.Clear();
+			keys.UnionWith(pressed);
+		}
+	}
+}

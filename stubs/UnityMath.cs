@@ -77,7 +77,10 @@ namespace UnityEngine
 	// One generator for the whole program, as Unity has.
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		// Restarts the sequence from a seed, so a run can be repeated.
+		public static void InitState(int seed) => rng = new System.Random(seed);
 
 		// In [0, 1], both ends included.
 		public static float value => rng.Next(0, (1 << 24) + 1) / (float)(1 << 24);

@@ -26,13 +26,13 @@ namespace UnityEngine
 
 		public static ILocalUser localUser { get; } = new LocalUser();
 
-		// Host/test-facing: the best score reported per board, and the last progress reported per id.
+		// Host/test-facing: the last score reported per board, and the last progress reported per id.
 		public static IReadOnlyDictionary<string, long> ReportedScores => scores;
 		public static IReadOnlyDictionary<string, double> ReportedProgress => progress;
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
-			if (!scores.TryGetValue(board, out long best) || score > best) scores[board] = score;
+			scores[board] = score;
 			callback?.Invoke(true);
 		}
 

@@ -376,14 +376,17 @@ namespace Ralvelia
 		}
 
 		/// <summary>
-		/// A random unlocked index other than the two picked before it, when there is one.
+		/// A random unlocked index other than the two picked before it; with too few unlocked,
+		/// other than the last one; with one unlocked, that one.
 		/// </summary>
 		int PickUnlocked(bool[] unlocked, ref int prev1, ref int prev2)
 		{
 			int[] pool = new int[unlocked.Length];
 			int count = 0;
-			for (int i = 0; i < unlocked.Length; i++) {
-				if ((unlocked[i] || ultimate_mode) && i != prev1 && i != prev2) pool[count++] = i;
+			for (int pass = 0; pass < 2 && count == 0; pass++) {
+				for (int i = 0; i < unlocked.Length; i++) {
+					if ((unlocked[i] || ultimate_mode) && i != prev1 && (pass > 0 || i != prev2)) pool[count++] = i;
+				}
 			}
 			int pick = (count > 0) ? pool[UnityEngine.Random.Range(0, count)] : Mathf.Max(0, prev1);
 			prev2 = prev1;

@@ -24,12 +24,6 @@ namespace EasyMobile
 
 		public static event Action<IAPProduct> PurchaseCompleted;
 		public static event Action<IAPProduct, string> PurchaseFailed;
-		public static event Action RestoreCompleted;
-#pragma warning disable CS0067 // this store never fails a restore, but the event is part of the API the game subscribes to
-		public static event Action RestoreFailed;
-#pragma warning restore CS0067
-
-		public static bool IsInitialized() => true;
 
 		public static IAPProduct GetIAPProductByName(string productName) => Array.Find(catalogue, p => p.Name == productName);
 
@@ -51,7 +45,6 @@ namespace EasyMobile
 		public static void RestorePurchases()
 		{
 			Console.WriteLine("Restore completed: nothing to restore");
-			RestoreCompleted?.Invoke();
 		}
 
 		// Test-only: the next purchase of a known product is paid. Nothing else turns this on.

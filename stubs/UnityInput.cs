@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: touches, mouse and keys, set by the host each frame.
+// Stand-in for UnityEngine's Input: touches and keys, set by the host each frame (a phone has no mouse).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,14 +13,13 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Touch[] touches = new Touch[0];
-		static readonly HashSet<int> buttons = new HashSet<int>();
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
 		public static int touchCount => touches.Length;
 		public static Touch GetTouch(int index) => touches[index];
 
-		public static Vector3 mousePosition { get; set; }
-		public static bool GetMouseButton(int button) => buttons.Contains(button);
+		public static Vector3 mousePosition => Vector3.zero;
+		public static bool GetMouseButton(int button) => false;
 
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
@@ -30,12 +29,6 @@ namespace UnityEngine
 		{
 			touches = new Touch[positions.Length];
 			for (int i = 0; i < positions.Length; i++) touches[i].position = positions[i];
-		}
-
-		// Host-facing: hold or release a mouse button.
-		public static void SetMouseButton(int button, bool down)
-		{
-			if (down) buttons.Add(button); else buttons.Remove(button);
 		}
 
 		// Host-facing: these keys are held and pressed this frame; call with none to clear.

@@ -51,15 +51,9 @@ namespace UnityEngine
 		// After Play, true until the clip's length has passed in game time (forever when looping).
 		public bool isPlaying => playing && clip != null && (loop || Position < clip.length);
 
+		// Moves the play position to that sample.
 		public int timeSamples
 		{
-			get
-			{
-				if (clip == null) return 0;
-				float p = Position;
-				if (loop && clip.length > 0f) p %= clip.length;
-				return Math.Min((int)(p * clip.frequency), clip.samples);
-			}
 			set
 			{
 				float p = clip != null ? (float)value / clip.frequency : 0f;

@@ -112,6 +112,7 @@ public class MenuTests
             Assert.True(p.game.cp_unlocked[1]);
             Assert.Equal(250, p.game.game_gems);
             Assert.True(p.game.achievements.achieve_complete[(int)AchieveType.COLOR_UP]);
+            Assert.True(p.HasPopup("NEW COLOR SCHEME"));
             Assert.Equal(HSBColor.ConvertToColor(p.game.color_scheme_hues[1, 0], 0.95f, 0.2f), p.game.C_ui0);
 
             p.Tap(0f, 170f, 5);
@@ -119,6 +120,7 @@ public class MenuTests
             Assert.True(p.game.mt_unlocked[2]);
             Assert.Equal(50, p.game.game_gems);
             Assert.True(p.game.achievements.achieve_complete[(int)AchieveType.TRACK_UP]);
+            Assert.True(p.HasPopup("NEW MUSIC TRACK"));
 
             p.Tap(110f, 50f, 5);
             Assert.Equal(1, p.game.cp_active);

@@ -150,6 +150,15 @@ public class ServiceTests
             p.Tap(0f, 520f, 60);
             Assert.Equal(GameState.GS_GAMEPLAY, p.game.game_state);
             Assert.False(p.game.paused);
+
+            // From the game-over menu, BACK leads back to it.
+            p.EndGame(300);
+            p.Frames(120);
+            p.Tap(0f, 200f, 60);
+            Assert.True(p.HasUI(UIElementType.SHARE_MENU));
+            p.Tap(0f, 520f, 90);
+            Assert.Equal(GameplayState.GAMEOVER, p.game.gameplay_state);
+            Assert.True(p.HasUI(UIElementType.GAME_OVER_MENU));
         }
     }
 

@@ -58,7 +58,7 @@ public class GameplayTests
             Assert.True(p.HasPopup("COLOR MATCH"));
             p.Slide(1, 15, -1, 200);
             Assert.Equal(TutorialState.FIRST_AD, p.game.tutorial_state);
-            Assert.True(p.HasPopup("LET'S PLAY SLYDRIS 2!"));
+            Assert.True(p.HasPopup("GAME ON"));
             Assert.Equal(0, p.game.game_score);
 
             // The first ad comes once AD_TIMER of play and the move grace have passed.

@@ -92,7 +92,7 @@ public class MenuTests
             Assert.Equal(GameRank.PRO, p.game.game_rank);
             Assert.Equal(100, p.game.game_gems);
             Assert.True(p.game.achievements.achieve_complete[(int)AchieveType.RANK_UP]);
-            Assert.Contains(p.game.ui_front.ui_element, e => e.alive && e.display_string == "YOU HAVE BECOME A SLYDRIS PRO!");
+            Assert.True(p.HasPopup("EXPERIENCE UPGRADE"));
 
             p.Tap(-110f, 270f, 5);
             Assert.Equal(GameRank.PRO, p.game.game_rank);

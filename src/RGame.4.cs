@@ -319,7 +319,7 @@ namespace Ralvelia {
             else {
                 // -1 marks "no cell". UpdateGridHighlight rejects negative cells, so a press
                 // outside the grid highlights nothing.
-                mouse_gx = mouse_gy = -1;
+                mouse_gx = mouse_gy = grid_mousex = grid_mousey = -1;
                 return;
             }
 
@@ -328,7 +328,7 @@ namespace Ralvelia {
                 grid_mousey = (int)mouse_gy;
             }
             else {
-                mouse_gx = mouse_gy = -1;
+                mouse_gx = mouse_gy = grid_mousex = grid_mousey = -1;
                 return;
             }
         }

@@ -89,7 +89,7 @@ namespace Ralvelia
 			gs.buster_countdown = grid.buster_countdown;
 			gs.locked_row_countdown = grid.locked_row_countdown;
 			gs.total_blocks_destroyed = grid.total_blocks_destroyed;
-			gs.drop_destroy_streak = grid.drop_destroy_blocks;
+			gs.drop_destroy_streak = grid.drop_destroy_streak;
 			gs.game_score = game_score;
 			gs.difficulty = difficulty;
 		}

@@ -813,11 +813,12 @@ namespace Ralvelia
             x -= w;
             y -= h;
 
-            // Each value is clamped to the screen on its own. A rectangle that starts inside the
-            // screen but is wide enough to run past the right or top edge keeps its full width
-            // here.
-            ss_tex = EasyMobile.Sharing.CaptureScreenshot(Mathf.Clamp(x * sw, 0.0f, sw), Mathf.Clamp(y * sh, 0.0f, sh),
-                                                            Mathf.Clamp(w * 2.0f * sw, 0.0f, sw), Mathf.Clamp(h * 2.0f * sh, 0.0f, sh));
+            // Both corners are clamped to the screen, so the size covers only the part of the
+            // rectangle that is on screen.
+            float x0 = Mathf.Clamp(x * sw, 0.0f, sw);
+            float y0 = Mathf.Clamp(y * sh, 0.0f, sh);
+            ss_tex = EasyMobile.Sharing.CaptureScreenshot(x0, y0,
+                                                            Mathf.Clamp((x + w * 2.0f) * sw, 0.0f, sw) - x0, Mathf.Clamp((y + h * 2.0f) * sh, 0.0f, sh) - y0);
         }
 
         public void ShareScreenshotAndMessage(string default_msg = "", string default_subject = "")

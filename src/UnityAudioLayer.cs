@@ -342,7 +342,7 @@ public class UnityAudioLayer : MonoBehaviour
 
             for (int j = 0; j < count; j++)
             {
-                vol_bands[i] = spect_samples[idx] * mult;
+                vol_bands[i] += spect_samples[idx] * mult;
                 idx++;
             }
             vol_bands[i] *= band_multiplier[i];

@@ -268,6 +268,7 @@ public class UnityManager : MonoBehaviour
 		gif_clip = Gif.StopRecording (gif_recorder);
 		gif_export_complete = false;
 		gif_upload_complete = false;
+		gif_upload_error = false;
 		game.gif_export_started = false;
 	}
 
@@ -285,7 +286,7 @@ public class UnityManager : MonoBehaviour
 		if(gif_clip!=null)
         {
             DateTime now = DateTime.Now;
-            string fname = "slydris2_" + now.Month + "_" + now.Day + "_" + now.Hour + "_" + now.Second;
+            string fname = "slydris2_" + now.Month + "_" + now.Day + "_" + now.Hour + "_" + now.Minute + "_" + now.Second;
             int startFrame = 0;
 			int gifQuality = 85;
 			// Optionally specify which thread we want the encoding procedure to be executed.

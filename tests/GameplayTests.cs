@@ -18,6 +18,16 @@ public class GameplayTests
             Assert.Contains(p.game.grid.blocks.Cast<Block>(), b => b.alive);
             Assert.True(p.game.show_drop_button);
 
+            // A press beside the grid takes hold of nothing, and a drag from there moves nothing.
+            p.SetGrid((0, 0, ShapeType._2x1, BlockColor.BLUE, BlockType.NORMAL));
+            p.host.Touch(-265f, Play.CellY(0));
+            p.Frames(3);
+            p.host.Move(-135f, Play.CellY(0));
+            p.Frames(10);
+            p.host.Release();
+            p.Frames(60);
+            Assert.Equal("bb......", p.Row(0));
+
             p.SetGrid((1, 0, ShapeType._3x1, BlockColor.BLUE, BlockType.NORMAL), (4, 0, ShapeType._3x1, BlockColor.RED, BlockType.NORMAL),
                 (0, 1, ShapeType._2x1, BlockColor.BLUE, BlockType.NORMAL));
             p.Slide(0, 1, 6);

@@ -160,6 +160,7 @@ public class GridRulesTests
             g.buster_countdown = 1;
             g.gray_count = 7;
             g.total_blocks_destroyed = 650;
+            g.drop_destroy_streak = 3;
             p.game.game_score = 777;
             p.game.difficulty = 1;
             p.game.SaveGridSaveData(p.game.grid_save_main);
@@ -169,7 +170,7 @@ public class GridRulesTests
             p.StartClassic();
             g = p.game.grid;
             Assert.Equal(blocks, g.blocks.Cast<Block>().Where(b => b.alive).Select(b => (b.col, b.row, b.shape_type, b.color, b.type)).ToArray());
-            Assert.Equal((1, R, 2, 1, 7, 650), (g.breaker_count, g.breaker_colors[0], g.locked_count, g.buster_countdown, g.gray_count, g.total_blocks_destroyed));
+            Assert.Equal((1, R, 2, 1, 7, 650, 3), (g.breaker_count, g.breaker_colors[0], g.locked_count, g.buster_countdown, g.gray_count, g.total_blocks_destroyed, g.drop_destroy_streak));
             Assert.Equal(777, p.game.game_score);
             Assert.Equal(1, p.game.difficulty);
         }

@@ -151,6 +151,23 @@ public class ServiceTests
             Assert.Equal(GameState.GS_GAMEPLAY, p.game.game_state);
             Assert.False(p.game.paused);
 
+            // An upload that fails says so, and the next clip's upload does not.
+            p.SlideAny();
+            p.Frames(120);
+            p.Tap(RGame.UI_RIGHT - 40f, RGame.UI_TOP + 40f, 60);
+            p.Tap(0f, 150f, 0);
+            foreach (string gif in Directory.GetFiles(p.save_dir, "*.gif")) File.Delete(gif);
+            p.Frames(30);
+            Assert.True(p.game.game_manager.gif_upload_error);
+            p.Tap(0f, 520f, 60);
+            p.SlideAny();
+            p.Frames(120);
+            p.Tap(RGame.UI_RIGHT - 40f, RGame.UI_TOP + 40f, 60);
+            p.Tap(0f, 150f, 30);
+            Assert.True(p.game.game_manager.gif_upload_complete);
+            Assert.False(p.game.game_manager.gif_upload_error);
+            p.Tap(0f, 520f, 60);
+
             // From the game-over menu, BACK leads back to it.
             p.EndGame(300);
             p.Frames(120);

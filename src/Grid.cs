@@ -1103,7 +1103,7 @@ namespace Ralvelia
         public void HighlightCloseBlockAtCell(int col, int row) {
             // 71.5 is 1.1 times the 65-unit cell spacing, so only targets about one cell away from
             // the pointer can be picked.
-            float closest_pos = 71.5f;
+            float closest_dist = 71.5f;
             int closest_pos_col = -1;
             int closest_pos_row = -1;
 
@@ -1116,8 +1116,8 @@ namespace Ralvelia
                         Vector2 cell_pos = GetPosFromCell(cc, rr);
 
                         float d = (mouse_pos - cell_pos).magnitude;
-                        if(d < closest_pos) {
-                            closest_pos = d;
+                        if(d < closest_dist) {
+                            closest_dist = d;
                             closest_pos_col = cc;
                             closest_pos_row = rr;
                         }

@@ -719,7 +719,7 @@ namespace Ralvelia
                     blocks[col, row].outline_boost *= 0.95f;
 
                     if(blocks[col, row].create_fade > 0f) {
-                        blocks[col, row].create_fade = Mathf.Max(0f, blocks[col, row].create_fade - RGame.FRAMETIME_ACTUAL*((float)(row+10)/15f));
+                        blocks[col, row].create_fade = Mathf.Max(0f, blocks[col, row].create_fade - RGame.FRAMETIME_ACTUAL*((row+10)/15f));
                     }
                 }
             }
@@ -972,8 +972,7 @@ namespace Ralvelia
                 }
 
                 if(block_in_row) {
-                    float yy = (ROWS/2-0.5f-row)*65;
-                    Vector2 pos = new Vector2(0, yy);
+                    Vector2 pos = new Vector2(0, (ROWS/2-0.5f-row)*65);
 
                     game.CreateMSP(MSPType.DELAYED_LOAD, pos, game.C_ui1, game.C_ui3, 10 + row*3);
                 }
@@ -1096,7 +1095,7 @@ namespace Ralvelia
         public Vector2 GetPosFromCell(int col, int row) {
             // Cells are 65 units apart and centred on the origin: column 0 sits at x = -227.5 and
             // row 0 at y = 487.5.
-            return new Vector2((col-0.5f*((float)COLS-1f))*65, (ROWS/2f-0.5f-row)*65);
+            return new Vector2((col-0.5f*(COLS-1f))*65, (ROWS/2f-0.5f-row)*65);
         }
 
         // finger action
@@ -1907,10 +1906,7 @@ namespace Ralvelia
 
             if(count > 0) {
                 int pick = UnityEngine.Random.Range(0, count);
-                int c = col_drop[pick];
-                int r = row_drop[pick];
-
-                AddNewBlock(c, r, st, bc, bt, true);
+                AddNewBlock(col_drop[pick], row_drop[pick], st, bc, bt, true);
 
                 return;
             }

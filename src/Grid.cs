@@ -164,7 +164,7 @@ namespace Ralvelia
 
 						// show animation
 						if(row_destroy_count > 0) {
-                            game.achievements.AchieveAddValue(0, row_destroy_count);
+                            game.achievements.AchieveAddValue((int)AchieveType.ROWS_DESTROYED, row_destroy_count);
 
 							drop_destroy_rows += row_destroy_count;
 
@@ -292,14 +292,14 @@ namespace Ralvelia
                             game.easy_mode = false; // force no easy mode
                             game.sub_difficulty = 0;
                             game.CreatePopup("MEDIUM DIFFICULTY!", "", 3f, -300f, true);
-                            game.audio.PlayCue(15, 0.8f, 0.1f);
+                            game.audio.PlayCue((int)SoundEffect.difficulty_up1, 0.8f, 0.1f);
                         }
                         else if (game.difficulty == 1 && total_blocks_destroyed >= 1200)
                         {
                             game.difficulty = 2;
                             game.sub_difficulty = 0;
                             game.CreatePopup("HIGH DIFFICULTY!!", "", 3f, -300f, true);
-                            game.audio.PlayCue(15, 1f, 0);
+                            game.audio.PlayCue((int)SoundEffect.difficulty_up1, 1f, 0);
                         }
                         else 
                         {
@@ -322,7 +322,7 @@ namespace Ralvelia
                             total_blocks_destroyed = 0;
                             DestroyAllBlocks();
 
-                            int uie = game.ui_front.CreateUIElement(Vector2.up*100, 8000, UIElementType.AWESOME_POPUP, "GOOD JOB!", "", 2);
+                            int uie = game.ui_front.CreateUIElement(Vector2.up*100, UIManager.SORT_HIGH3, UIElementType.AWESOME_POPUP, "GOOD JOB!", "", 2);
                             if(uie > -1) {
                                 game.ui_front.ui_element[uie].rotation = 1f;
                             }
@@ -336,7 +336,7 @@ namespace Ralvelia
                                 state = GridState.TUTORIAL_SWITCH;
 
                                 if(total_blocks_destroyed > 0) {
-                                    int uie = game.ui_front.CreateUIElement(Vector2.up*100, 8000, UIElementType.AWESOME_POPUP, "GOOD JOB!", "", 2);
+                                    int uie = game.ui_front.CreateUIElement(Vector2.up*100, UIManager.SORT_HIGH3, UIElementType.AWESOME_POPUP, "GOOD JOB!", "", 2);
                                     if(uie > -1) {
                                         game.ui_front.ui_element[uie].rotation = 1f;
                                     }
@@ -358,7 +358,7 @@ namespace Ralvelia
                             // give new blocks
                             CreateNewBlocks(game.difficulty);
 
-                            game.audio.PlayCue(3, 0.6f, -0.2f);
+                            game.audio.PlayCue((int)SoundEffect.block_appear2, 0.6f, -0.2f);
                         }
 
                         // save game grid
@@ -459,7 +459,7 @@ namespace Ralvelia
                     if (can_show_popup && game.sub_difficulty >= 10)
                     {
                         game.CreatePopup("MAX DIFFICULTY!!!", "", 3f, -300f, true);
-                        game.audio.PlayCue(15, 1.1f, -0.1f);
+                        game.audio.PlayCue((int)SoundEffect.difficulty_up1, 1.1f, -0.1f);
                     }
 
                     Debug.Log("Sub difficulty up: " + game.sub_difficulty);
@@ -872,7 +872,7 @@ namespace Ralvelia
 						// never read outside the 3x3 shape.
 						if((col == 0 && dir < 0) || (col == 2 && dir > 0) || b.shape[col+dir, row] == false) { // side blocks
 
-							if(b.col + col-1 + dir < 0 || b.col + col-1 + dir >= 8){
+							if(b.col + col-1 + dir < 0 || b.col + col-1 + dir >= COLS){
 								return false;
 							}
 
@@ -972,7 +972,7 @@ namespace Ralvelia
                 }
 
                 if(block_in_row) {
-                    Vector2 pos = new Vector2(0, (ROWS/2-0.5f-row)*65);
+                    Vector2 pos = new Vector2(0, (ROWS/2-0.5f-row)*RGame.GRID_SZ);
 
                     game.CreateMSP(MSPType.DELAYED_LOAD, pos, game.C_ui1, game.C_ui3, 10 + row*3);
                 }
@@ -1014,9 +1014,9 @@ namespace Ralvelia
         }
 
         public void DropAll() {
-            // 16 passes are enough for a block to fall the whole height. The loop stops early once
+            // ROWS passes are enough for a block to fall the whole height. The loop stops early once
             // a pass moves nothing.
-            for(int i=0; i < 16; i++) {
+            for(int i=0; i < ROWS; i++) {
                 UpdatePrevCells();
                 drop_count = 0;
                 for(int col=0; col < COLS; col++) {
@@ -1095,7 +1095,7 @@ namespace Ralvelia
         public Vector2 GetPosFromCell(int col, int row) {
             // Cells are 65 units apart and centred on the origin: column 0 sits at x = -227.5 and
             // row 0 at y = 487.5.
-            return new Vector2((col-0.5f*(COLS-1f))*65, (ROWS/2f-0.5f-row)*65);
+            return new Vector2((col-0.5f*(COLS-1f))*RGame.GRID_SZ, (ROWS/2f-0.5f-row)*RGame.GRID_SZ);
         }
 
         // finger action
@@ -1245,9 +1245,9 @@ namespace Ralvelia
                     if(row_destroy_count + drop_destroy_rows > 1) {
                         int total_combo = row_destroy_count + drop_destroy_rows;
 
-                        game.achievements.AchieveMax(5, total_combo);
+                        game.achievements.AchieveMax((int)AchieveType.BIG_COMBO, total_combo);
 
-                        game.CreateComboPopup(total_combo, (ROWS/2-0.5f-i)*65);
+                        game.CreateComboPopup(total_combo, (ROWS/2-0.5f-i)*RGame.GRID_SZ);
                     }
 						
 					// These counters start at zero for each row. NegateShapeInCell is expected to
@@ -1281,7 +1281,7 @@ namespace Ralvelia
 
 						PlayRowDestroyEffect(i, BlockColor.BLUE);
 
-                        game.achievements.AchieveAdd(1);
+                        game.achievements.AchieveAdd((int)AchieveType.COLOR_ROWS);
                         game.AddRowFlash(i, 0.5f); // blinking row
 					}
 					else if(row_red_count == COLS) {
@@ -1295,7 +1295,7 @@ namespace Ralvelia
 
 						PlayRowDestroyEffect(i, BlockColor.RED);
 
-                        game.achievements.AchieveAdd(1);
+                        game.achievements.AchieveAdd((int)AchieveType.COLOR_ROWS);
                         game.AddRowFlash(i, 0.5f); // blinking row
 					}
 					else {
@@ -1315,15 +1315,15 @@ namespace Ralvelia
             // row_destroy_sound
             if(row_destroy_count >= 1) {
                 if(game.PlaySoundCooldown(SoundEffect.row_destroy2, 1f, drop_destroy_rows*0.03f, 0.05f)) {
-                    game.audio.PlayCue(28, 0.2f + drop_destroy_rows*0.05f, -0.5f + drop_destroy_rows*0.015f);
+                    game.audio.PlayCue((int)SoundEffect.row_destroy2, 0.2f + drop_destroy_rows*0.05f, -0.5f + drop_destroy_rows*0.015f);
                 }
-                game.audio.PlayCue(25, 0.1f + drop_destroy_rows*0.1f, drop_destroy_rows*0.1f);
+                game.audio.PlayCue((int)SoundEffect.rank_unlocked1, 0.1f + drop_destroy_rows*0.1f, drop_destroy_rows*0.1f);
 
                 game.AddComboFlash(row_destroy_count*2 + drop_destroy_rows);
             }
 
             // shatter columns
-            for(int col=0; col < 8; col++)
+            for(int col=0; col < COLS; col++)
             {
                 if (shatter_cols[col])
                 {
@@ -1396,7 +1396,7 @@ namespace Ralvelia
 			// play multiple effect types
 
             Vector2 pos = Vector2.zero;
-            pos.y = (ROWS/2-0.5f-r)*65;
+            pos.y = (ROWS/2-0.5f-r)*RGame.GRID_SZ;
 
             Vector2 size;
             size.x = 300;
@@ -1521,8 +1521,7 @@ namespace Ralvelia
 
 							busted_rows[rr] = true;
 
-							// 15 is ROWS-1.
-							if(rr < 15) {
+							if(rr < ROWS-1) {
 								busted_rows[rr+1] = true;
 							}
 						}

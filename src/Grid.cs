@@ -521,8 +521,8 @@ namespace Ralvelia
                 case 0:
                     return UnityEngine.Random.Range(15, 20);
                 case 1:
-                    // Range's upper bound is exclusive, so this gives 12 to ROWS-1.
-                    return UnityEngine.Random.Range(12, ROWS);
+                    // Range's upper bound is exclusive, so this gives 12 to 15.
+                    return UnityEngine.Random.Range(12, 16);
                 case 2:
                     if (game.sub_difficulty < 10)
                         return UnityEngine.Random.Range(9, 12);
@@ -1880,10 +1880,9 @@ namespace Ralvelia
 
             // cols we can drop into
             int count = 0;
-            // Holds one entry per (col,row) candidate. There are at most COLS*2 = 16 of them,
-            // which equals ROWS.
-            int[] col_drop = new int[ROWS];
-            int[] row_drop = new int[ROWS];
+            // Holds one entry per (col,row) candidate. There are at most COLS*2 = 16 of them.
+            int[] col_drop = new int[COLS*2];
+            int[] row_drop = new int[COLS*2];
 
             for(int col=0; col < COLS; col++) {
                 // Only the top two rows are tried as spawn positions.

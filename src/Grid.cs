@@ -48,7 +48,7 @@ namespace Ralvelia
         public bool[] full_rows = new bool[ROWS];
         public bool shatter_red = false;
         public bool shatter_blue = false;
-        // tutorial shatter targets
+        // shatter targets
         public bool[] shatter_rows = new bool[ROWS];
         public bool[] shatter_cols = new bool[COLS];
 
@@ -185,7 +185,7 @@ namespace Ralvelia
 						state = GridState.DESTROY_ANIM;
 
                         // Gives exactly one DA_SPD slot per occupied row, so UpdateDestroyAnim
-                        // reaches row 0 as the timer runs out.
+                        // reaches highest_row as the timer runs out.
                         state_timer = row_destroy_count > 0 ? DA_SPD * (highest_row + 1) : 0f;
 
 					}
@@ -557,9 +557,9 @@ namespace Ralvelia
         public void UpdateDestroyAnim() {
 
             for(int row = next_destroy_anim_row; row < ROWS; row++) {
-                // Rows animate from the top down. Row r starts once state_timer falls below
-                // (highest_row+1-r)*DA_SPD; for example, with highest_row 5 the top row starts at
-                // once and row 0 starts after 6 ticks.
+                // Rows animate from the bottom up. Row r starts once state_timer falls below
+                // (highest_row+1-r)*DA_SPD; for example, with highest_row 5 row 0 starts at once
+                // and row 5 starts 5 DA_SPD later.
                 if(state_timer < (highest_row+1 - row)*DA_SPD) {
 
                     for(int col = 0; col < COLS; col++) {
@@ -1250,8 +1250,8 @@ namespace Ralvelia
                         game.CreateComboPopup(total_combo, (ROWS/2-0.5f-i)*RGame.GRID_SZ);
                     }
 						
-					// These counters start at zero for each row. NegateShapeInCell is expected to
-					// add to them for the colours it clears, and only a count equal to COLS earns
+					// These counters start at zero for each row. NegateCellShapes adds to them for
+					// the colours it clears, and only a count equal to COLS earns
 					// a breaker.
 					row_blue_count = 0;
 					row_red_count = 0;
@@ -1275,8 +1275,8 @@ namespace Ralvelia
                             breaker_count++;
                         }
 							
-						// One-colour rows add COLS bonus blocks on top of the blocks counted when
-						// the negated pieces are shattered.
+						// One-colour rows add COLS bonus blocks on top of the blocks counted as
+						// the row's cells are negated.
 						drop_destroy_blocks += COLS;
 
 						PlayRowDestroyEffect(i, BlockColor.BLUE);
@@ -1338,7 +1338,7 @@ namespace Ralvelia
                 }
             }
 
-            // shatter rows (only used in tutorial so far)
+            // shatter rows (never set so far)
             for (int row = 0; row < ROWS; row++)
             {
                 if (shatter_rows[row])
@@ -1866,7 +1866,7 @@ namespace Ralvelia
                     if (highest_row < 3 + game.sub_difficulty/2 || (highest_row < 5 + (game.sub_difficulty+1)/2 && UnityEngine.Random.value > 0.2f + highest_row*0.1f - game.sub_difficulty*0.05f))
                     {
                         // Chance of an extra 3x1 increases with sub_difficulty and falls as the
-                        // stack grows, at a quarter row per point.
+                        // stack grows, by one point per four rows of stack height.
                         three_count_max = UnityEngine.Random.Range(0, 15) - highest_row/4 < game.sub_difficulty ? 1 : 0;
 
                         AddRandomBlockStraight(false);

@@ -26,15 +26,15 @@ namespace Ralvelia
 			// glyph with zero advance instead of keeping values left over from another font.
 			// char_infos must hold at least 256 elements, or this loop throws
 			// IndexOutOfRangeException.
-			for (int frame = 0; frame < 256; frame++)
+			for (int i = 0; i < 256; i++)
 			{
-				font_info.char_infos[frame].x = 0;
-				font_info.char_infos[frame].y = 0;
-				font_info.char_infos[frame].width = 0;
-				font_info.char_infos[frame].height = 0;
-				font_info.char_infos[frame].xoffset = 0;
-				font_info.char_infos[frame].yoffset = 0;
-				font_info.char_infos[frame].xadvance = 0;
+				font_info.char_infos[i].x = 0;
+				font_info.char_infos[i].y = 0;
+				font_info.char_infos[i].width = 0;
+				font_info.char_infos[i].height = 0;
+				font_info.char_infos[i].xoffset = 0;
+				font_info.char_infos[i].yoffset = 0;
+				font_info.char_infos[i].xadvance = 0;
 			}
            
 			// This entry has no zero size, unlike the cleared entries. It takes a 5 by 3 region of

@@ -477,16 +477,16 @@ namespace Ralvelia
 
 		public void DropOutlineStep(MSParticle mp) 
 		{
-			// sc shrinks from 0 at frame 15 to -0.42 at frame 1. fill_x goes from 0.65 to -0.33
+			// sc shrinks from 0 at frame 15 to -0.42 at frame 1. inner_scl goes from 0.65 to -0.33
 			// over the same span, and alpha falls with frame/15.
 			float sc = -(15 - mp.frame) * 0.03f;
-			float fill_x;
+			float inner_scl;
 			Color clr = Color.Lerp(mp.c1, mp.c2, UnityEngine.Random.value);
 			clr.a = (mp.frame / 15f);
 			DrawBlockOutlineCustom(mp.pos, 0.1f, 0.6f, (ShapeType)mp.special, clr, 18);
 			clr.a = UnityEngine.Random.Range(0.8f, 1f);
-			fill_x = sc + 0.05f + mp.frame * 0.04f;
-			DrawBlockOutlineCustom(mp.pos, sc, fill_x, (ShapeType)mp.special, clr, 7);
+			inner_scl = sc + 0.05f + mp.frame * 0.04f;
+			DrawBlockOutlineCustom(mp.pos, sc, inner_scl, (ShapeType)mp.special, clr, 7);
 		}
 
 		public void LockOutlineStep(MSParticle mp)
@@ -494,13 +494,13 @@ namespace Ralvelia
 			// Same as DropOutlineStep, timed over 12 frames. sc runs from 0 at frame 12 to -0.33
 			// at frame 1.
 			float sc = -(12 - mp.frame) * 0.03f;
-			float fill_x;
+			float inner_scl;
 			Color clr = Color.Lerp(mp.c1, mp.c2, UnityEngine.Random.value);
 			clr.a = (mp.frame / 12f);
 			DrawBlockOutlineCustom(mp.pos, 0.1f, 0.6f, (ShapeType)mp.special, clr, 18);
 			clr.a = UnityEngine.Random.Range(0.8f, 1f);
-			fill_x = sc + 0.05f + mp.frame * 0.04f;
-			DrawBlockOutlineCustom(mp.pos, sc, fill_x, (ShapeType)mp.special, clr, 7);
+			inner_scl = sc + 0.05f + mp.frame * 0.04f;
+			DrawBlockOutlineCustom(mp.pos, sc, inner_scl, (ShapeType)mp.special, clr, 7);
 		}
 
 		public void ColorLineStep(MSParticle mp)

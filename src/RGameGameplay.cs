@@ -303,7 +303,7 @@ namespace Ralvelia {
         public void UpdateGridMousePos(bool first_press) { //true = first_press, i.e. starting a drag action
             // Maps screen x to grid columns: x = -260 is column 0, and each GRID_SZ units is one
             // column. For y, 520 is row 0 and rows count upward as y falls by 65 units per row.
-            mouse_gx = (mouse_position.x + 260.0f) / (float)GRID_SZ;
+            mouse_gx = (mouse_position.x + 260.0f) / GRID_SZ;
             mouse_gy = (mouse_position.y - 520.0f) / -65.0f;
             
             // Bounds only apply on the first press. During a drag, positions outside the grid are

@@ -204,8 +204,7 @@ namespace Ralvelia
 		/// mouse_position ends up in board coordinates with y negated.
 		/// </summary>
 		public void UpdateInput() {
-			bool e = Application.isEditor;
-			if (e) {
+			if (Application.isEditor) {
 				// mouse_up is true for exactly one frame, the frame right after the button is
 				// released.
 				mouse_up = false;
@@ -225,7 +224,7 @@ namespace Ralvelia
 
 				// The raycast against the board collider runs every frame in the editor, so hover
 				// tracking works without holding a button.
-				if (((Collider)game_manager.box).Raycast(game_manager.camera_script.the_camera.ScreenPointToRay(Input.mousePosition), out raycast_hit, float.PositiveInfinity)) {
+				if (game_manager.box.Raycast(game_manager.camera_script.the_camera.ScreenPointToRay(Input.mousePosition), out raycast_hit, float.PositiveInfinity)) {
 					mouse_position.x = raycast_hit.point.x;
 					mouse_position.y = -raycast_hit.point.y;
                 }
@@ -254,7 +253,7 @@ namespace Ralvelia
 				}
 
 				// On touch devices the position is only updated while a finger is down.
-				if (touch_frames > 0 && ((Collider)game_manager.box).Raycast(game_manager.camera_script.the_camera.ScreenPointToRay(raw_touch_pos), out raycast_hit,
+				if (touch_frames > 0 && game_manager.box.Raycast(game_manager.camera_script.the_camera.ScreenPointToRay(raw_touch_pos), out raycast_hit,
 					float.PositiveInfinity))
 				{
 					mouse_position.x = raycast_hit.point.x;
@@ -551,8 +550,8 @@ namespace Ralvelia
 			{
 				// The integer Random.Range excludes its upper bound, so the offsets lie in
 				// -ROWS..ROWS-1, shifted by half a step.
-				pos.x = GRID_SZ / (float)4 * (UnityEngine.Random.Range(-ROWS, ROWS) + 0.5f);
-				pos.y = mp.pos.y + GRID_SZ / (float)4 * (UnityEngine.Random.Range(-2, 2) + 0.5f);
+				pos.x = GRID_SZ / 4.0f * (UnityEngine.Random.Range(-ROWS, ROWS) + 0.5f);
+				pos.y = mp.pos.y + GRID_SZ / 4.0f * (UnityEngine.Random.Range(-2, 2) + 0.5f);
 				
 				
 				grid.game.pm_add.Single(6, 
@@ -624,7 +623,7 @@ namespace Ralvelia
 			{
 				// The fade factor (25 - frame) / 25 rises as frame falls, from 0.4 at frame 15 to
 				// 0.96 at frame 1.
-				fade = UnityEngine.Random.Range(0.4f, 0.6f) * ((float)(25 - mp.frame) / 25.0f);
+				fade = UnityEngine.Random.Range(0.4f, 0.6f) * ((25 - mp.frame) / 25.0f);
 				// The rows above the spawn shrink as the effect ends. up lies in 0..frame.
 				up = UnityEngine.Random.Range(0, mp.frame + 1);
 				pos.y = mp.pos.y + up * GRID_SZ;
@@ -647,7 +646,7 @@ namespace Ralvelia
 			{
 				// Divided by 35, so fade stays lower than in LockedCreateStep, for example 0.43
 				// times the random value at frame 10.
-				fade = UnityEngine.Random.Range(0.4f, 0.5f) * ((float)(25 - mp.frame) / 35.0f);
+				fade = UnityEngine.Random.Range(0.4f, 0.5f) * ((25 - mp.frame) / 35.0f);
 				// The extra 1..5 rows keep some scatter above the block on the last frames.
 				up = UnityEngine.Random.Range(0, mp.frame + UnityEngine.Random.Range(1,6));
 				pos.y = mp.pos.y + up * GRID_SZ;
@@ -671,7 +670,7 @@ namespace Ralvelia
 			float fade;
 			for (i = 0; i < 4; i++)
 			{
-				fade = UnityEngine.Random.Range(0.5f, 0.7f) * ((float)(25 - mp.frame) / 35.0f);
+				fade = UnityEngine.Random.Range(0.5f, 0.7f) * ((25 - mp.frame) / 35.0f);
 				up = UnityEngine.Random.Range(0, mp.frame + UnityEngine.Random.Range(1, 6));
 				pos.y = mp.pos.y + up * GRID_SZ;
 				if (pos.y < 520.0f)

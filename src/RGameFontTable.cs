@@ -26,7 +26,7 @@ namespace Ralvelia
 			// glyph with zero advance instead of keeping values left over from another font.
 			// char_infos must hold at least 256 elements, or this loop throws
 			// IndexOutOfRangeException.
-			for (int i = 0; i < 256; i++)
+			for (int i = 0; i < FontInfo.NUM_TEXT_CHARS; i++)
 			{
 				font_info.char_infos[i].x = 0;
 				font_info.char_infos[i].y = 0;

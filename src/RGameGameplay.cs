@@ -28,8 +28,8 @@ namespace Ralvelia {
                         if (grid_save_speed.is_valid) {
                             start_new_session = false;
                             grid.state = GridState.READY;
-                            audio.PlayCue(17, 0.3f, 0.2f); //resume version of game start cue
-                            audio.PlayCue(24, 0.3f, 0.0f); //basic click
+                            audio.PlayCue((int)SoundEffect.game_start1, 0.3f, 0.2f); //resume version of game start cue
+                            audio.PlayCue((int)SoundEffect.old_hit_general, 0.3f, 0.0f); //basic click
 							// A resumed speed game gets half a second of grace, but only while the
 							// clock is under 5 seconds, so it can never exceed 5.5 from this step.
 							if (move_timer < 5.0f) move_timer += 0.5f;
@@ -41,8 +41,8 @@ namespace Ralvelia {
                         if (grid_save_main.is_valid) {
                             start_new_session = false;
                             grid.state = GridState.READY; 
-                            audio.PlayCue(17, 0.3f, 0.2f); //resume version of game start cue
-                            audio.PlayCue(24, 0.3f, 0.0f); //basic click
+                            audio.PlayCue((int)SoundEffect.game_start1, 0.3f, 0.2f); //resume version of game start cue
+                            audio.PlayCue((int)SoundEffect.old_hit_general, 0.3f, 0.0f); //basic click
                             Debug.Log ("Loaded gridsavedata");
                         }               
                     }
@@ -69,18 +69,18 @@ namespace Ralvelia {
                             // A negative ad timer during the tutorial delays the first ad by an
                             // extra 90 seconds of play.
                             ad_timer = -90.0f;
-                            audio.PlayCue(17, 0.15f, -0.2f);
+                            audio.PlayCue((int)SoundEffect.game_start1, 0.15f, -0.2f);
                         } else {
                             // Otherwise, the carried-over ad timer is capped, so a new session
                             // never starts more than 135 seconds into the countdown.
                             ad_timer = Mathf.Min(ad_timer, 135.0f);
-                            audio.PlayCue(24, 0.25f, -0.2f);
-                            audio.PlayCue(17, 0.4f, 0.0f);
+                            audio.PlayCue((int)SoundEffect.old_hit_general, 0.25f, -0.2f);
+                            audio.PlayCue((int)SoundEffect.game_start1, 0.4f, 0.0f);
                         }
                         // Max keeps any larger move count already pending, but guarantees at least
                         // 5 moves before an ad.
                         ad_timer_moves = Mathf.Max(ad_timer_moves, 5); //5 moves from first ad
-                        ad_countdown_moves = 5;
+                        ad_countdown_moves = AD_MOVE_COUNT;
                         move_timer = 5.0f + 2.5f; //7.5 seconds
                     }
 
@@ -108,7 +108,7 @@ namespace Ralvelia {
                     // The HUD is created only if absent, so entering INIT from a state that
                     // already built it does not duplicate it.
                     if (ui_front.TypeExists(UIElementType.HUD)==false) //create score display for HUD (in case we debug and start from another state)
-                        ui_front.CreateUIElement(Vector2.zero, 4000, UIElementType.HUD);
+                        ui_front.CreateUIElement(Vector2.zero, UIManager.SORT_MEDIUM1, UIElementType.HUD);
                     
                     music_track_playing = mt_active;
                     PlayGameplayMusicTrack();
@@ -140,7 +140,7 @@ namespace Ralvelia {
                                 mouse_first_posx--;
                                 if ( grid.MoveHighlighted(-1) ) {
                                     total_movex--;
-                                    audio.PlayCue(21, Random.Range (0.6f, 0.7f), -0.1f+Mathf.Abs(total_movex)*0.01f);
+                                    audio.PlayCue((int)SoundEffect.hit1, Random.Range (0.6f, 0.7f), -0.1f+Mathf.Abs(total_movex)*0.01f);
                                 }
                             }
                             else if ( mouse_diff_posx >= +1 ) { //if we move the block and highlight mode constantly!
@@ -148,7 +148,7 @@ namespace Ralvelia {
                                 mouse_first_posx++;
                                 if ( grid.MoveHighlighted(+1) ) {
                                     total_movex++;
-                                    audio.PlayCue(21, Random.Range (0.6f, 0.7f), -0.1f+Mathf.Abs(total_movex)*0.01f);
+                                    audio.PlayCue((int)SoundEffect.hit1, Random.Range (0.6f, 0.7f), -0.1f+Mathf.Abs(total_movex)*0.01f);
                                 }
                             }
                         }
@@ -170,12 +170,12 @@ namespace Ralvelia {
                         if ((int)move_timer < move_timer_warning) {
                             move_timer_warning = (int)move_timer;
                             if (move_timer_warning < 6)
-                                audio.PlayCue(31, 0.8f-move_timer_warning*0.15f, 0.1f-move_timer_warning*0.02f );
+                                audio.PlayCue((int)SoundEffect.speed_warning1, 0.8f-move_timer_warning*0.15f, 0.1f-move_timer_warning*0.02f );
                         }
                         // When the clock runs out, the highlighted move is forced through
                         // DropBlocks. That also resets move_timer, so this fires once per timeout.
                         if (move_timer < 0.0f) {
-                            audio.PlayCue(29, 1.0f, 0.0f );
+                            audio.PlayCue((int)SoundEffect.speed_drop1, 1.0f, 0.0f );
                             DropBlocks();
                             AddBGFlash(1.0f);
                             camera.PlayShake(CameraShakeType.STANDARD_DROP, 1.5f);
@@ -234,7 +234,7 @@ namespace Ralvelia {
 				game_over_filter_on = true;
                 AddBGFlash(1.5f);
 				ui_front.DestroyAll();
-                ui_front.CreateUIElement(Vector2.up*(-200), 8000, UIElementType.GAME_OVER_POPUP, "", "", -1.0f);
+                ui_front.CreateUIElement(Vector2.up*(-200), UIManager.SORT_HIGH3, UIElementType.GAME_OVER_POPUP, "", "", -1.0f);
                 gameplay_state = GameplayState.GAMEOVER_ANIM;    
                 gameplay_timer = 0.0f;
 				// The game-over animation starts from row ROWS, one past the last row index.
@@ -252,16 +252,16 @@ namespace Ralvelia {
                     best_score_normal = (new_best_score) ? game_score : best_score_normal;
                 }
                 if (game_score >= 5000) UnlockSpeedMode();
-				achievements.AchieveAddValue(2, game_score); //total score
-				achievements.AchieveMax(3, game_score); //best regular score
-				achievements.AchieveAdd(4); //games played
+				achievements.AchieveAddValue((int)AchieveType.TOTAL_SCORE, game_score); //total score
+				achievements.AchieveMax((int)AchieveType.BIG_SCORE, game_score); //best regular score
+				achievements.AchieveAdd((int)AchieveType.GAMES_PLAYED); //games played
                 SendGSLeaderboards();
                 AddNewScore(game_score, speed_mode);
                 // Clearing the save for the mode just played means the next INIT cannot resume a
                 // finished game and starts fresh.
                 if (speed_mode) grid_save_speed.is_valid = false; //can never resume a speed game (only 1 play :) )
                 else grid_save_main.is_valid = false;
-                audio.PlayCue(17, 1.0f, 0.0f); //gameover anim sound cue (drop like a hammer)
+                audio.PlayCue((int)SoundEffect.game_start1, 1.0f, 0.0f); //the game start cue, played as the gameover anim begins (drop like a hammer)
                 break;
             
             case GameplayState.GAMEOVER_ANIM: //gameover a few seconds pass here
@@ -304,11 +304,11 @@ namespace Ralvelia {
             // Maps screen x to grid columns: x = -260 is column 0, and each GRID_SZ units is one
             // column. For y, 520 is row 0 and rows count upward as y falls by 65 units per row.
             mouse_gx = (mouse_position.x + 260.0f) / GRID_SZ;
-            mouse_gy = (mouse_position.y - 520.0f) / -65.0f;
+            mouse_gy = (mouse_position.y - 520.0f) / -GRID_SZ;
             
             // Bounds only apply on the first press. During a drag, positions outside the grid are
             // still accepted so the block can keep following the finger.
-            if ((mouse_gx > 0 && mouse_gx < 8) || !first_press) {
+            if ((mouse_gx > 0 && mouse_gx < COLS) || !first_press) {
                 grid_mousex = (int)mouse_gx;
                 if (first_press) {
                     mouse_first_posx = mouse_gx; //comparison float
@@ -324,7 +324,7 @@ namespace Ralvelia {
             }
 
             
-            if ((mouse_gy > 0 && mouse_gy < 16) || !first_press) {
+            if ((mouse_gy > 0 && mouse_gy < ROWS) || !first_press) {
                 grid_mousey = (int)mouse_gy;
             }
             else {
@@ -337,7 +337,7 @@ namespace Ralvelia {
             mouse_highlighting = false;
             // Guards the cells array against the -1 "no cell" marker and positions past the grid
             // edge.
-            if (grid_mousex > -1 && grid_mousey > -1 && grid_mousex < 8 && grid_mousey < ROWS) {
+            if (grid_mousex > -1 && grid_mousey > -1 && grid_mousex < COLS && grid_mousey < ROWS) {
                 
                 if (grid.cells[grid_mousex, grid_mousey] == CellState.EMPTY) {
                     grid.HighlightBlockAtCell(grid_mousex, grid_mousey);
@@ -352,9 +352,9 @@ namespace Ralvelia {
                     grid.HighlightCloseBlockAtCell(grid_mousex, grid_mousey); //highlight the closest block to this area!
                 }
                 
-                if (mouse_highlighting) audio.PlayCue(9, 0.5f, 0.0f); //std go cue
+                if (mouse_highlighting) audio.PlayCue((int)SoundEffect.block_touch, 0.5f, 0.0f); //std go cue
                 else {
-                    if (grid.BlockAtCellIsLocked(grid_mousex, grid_mousey)) audio.PlayCue(35, 0.25f, -0.25f); //locked block cue
+                    if (grid.BlockAtCellIsLocked(grid_mousex, grid_mousey)) audio.PlayCue((int)SoundEffect.ui_hit2, 0.25f, -0.25f); //locked block cue
                 }
             }
         }
@@ -381,8 +381,8 @@ namespace Ralvelia {
                     game_manager.StopRecording(0.75f);
                     
                     if (!ui_front.TypeExists(UIElementType.GAME_OVER_POPUP))
-                        ui_front.CreateUIElement(Vector2.up*(-200), 8000, UIElementType.GAME_OVER_POPUP, "", "", -1.0f);
-                    ui_front.CreateUIElement(Vector2.zero, 4000, UIElementType.GAME_OVER_MENU);
+                        ui_front.CreateUIElement(Vector2.up*(-200), UIManager.SORT_HIGH3, UIElementType.GAME_OVER_POPUP, "", "", -1.0f);
+                    ui_front.CreateUIElement(Vector2.zero, UIManager.SORT_MEDIUM1, UIElementType.GAME_OVER_MENU);
                     menu_state = 1;
                     menu_timer = 0.0f;
                     show_game_over_rate = false;
@@ -405,7 +405,7 @@ namespace Ralvelia {
                 }    
                 break;
             case 1:
-                if (InputPressComplete(9)) {
+                if (InputPressComplete(BACK_INDEX)) {
                     switch (menu_selection) {
                     case 0: //WATCH AD TO DOUBLE GEMS
                         // State 3 waits half a second, then moves to state 2 to watch the ad
@@ -523,8 +523,8 @@ namespace Ralvelia {
             danger_of_dying = false;
             MakeMove();
             wfx_cycle = 0.0f;
-            audio.PlayCue(4, 0.5f, 0.0f);
-            audio.PlayCue(38, 0.5f, 0.0f); //wave fx will be slowdown usually
+            audio.PlayCue((int)SoundEffect.block_drop1, 0.5f, 0.0f);
+            audio.PlayCue((int)SoundEffect.ui_touch2, 0.5f, 0.0f); //wave fx will be slowdown usually
             if (speed_mode) {
                 // Warnings restart from 10 so the whole-second check below fires again for each
                 // second of the new countdown.
@@ -540,8 +540,8 @@ namespace Ralvelia {
         public void UnlockSpeedMode() {
             // Unlocking only happens once. Repeat calls play no sound and show no popup.
             if (!speed_unlocked) {
-                audio.PlayCue(30, 1.0f, 0.0f); //swipe card or something to unlock sound
-                achievements.AchieveMax(6, 1); 
+                audio.PlayCue((int)SoundEffect.speed_unlocked1, 1.0f, 0.0f); //swipe card or something to unlock sound
+                achievements.AchieveMax((int)AchieveType.SPEED_UNLOCKED, 1); 
                 speed_unlocked = true;
                 // The popup sits higher during gameplay than on other screens.
                 CreatePopup("SPEED MODE UNLOCKED!", "", 5.0f, game_state == GameState.GS_GAMEPLAY ? -320.0f : -375.0f, false);
@@ -557,13 +557,13 @@ namespace Ralvelia {
                 // timer passes zero.
                 if (menu_timer > 0.0f) {
                     if (ui_front.TypeExists(UIElementType.HUD)==false)
-                        ui_front.CreateUIElement(Vector2.zero, 4000, UIElementType.HUD);
+                        ui_front.CreateUIElement(Vector2.zero, UIManager.SORT_MEDIUM1, UIElementType.HUD);
                     menu_state = 1;
                     paused = false;
                 }
                 break;
             case 1:
-                if (InputPressComplete(9)) {
+                if (InputPressComplete(BACK_INDEX)) {
                     switch (menu_selection) {
                     // Case 0 and case 9 behave the same: both pause and open options.
                     case 0: case 9://MENU BUTTON OR MENU BUTTON "DEBUG BACK" == RESUMEBUTTON
@@ -579,7 +579,7 @@ namespace Ralvelia {
                         next_game_state = GameState.GS_SHARE;
                         menu_state = 0;
                         menu_timer = 0.0f;
-                        tut_shown[5] = true; //turn off this popup forever!
+                        tut_shown[(int)TutType.REPLAY] = true; //turn off this popup forever!
                         paused = true;
                         ui_front.DestroyAll();
                         AudioPlaySelect();
@@ -620,7 +620,7 @@ namespace Ralvelia {
                     if (tutorial_state == TutorialState.FIRST_AD2 || tutorial_state == TutorialState.FIRST_AD3) {
                         tutorial_state = TutorialState.DONE;
                     }
-                    ui_front.CreateUIElement(Vector2.zero, 4000, UIElementType.AD_MENU); //add ad menu next frame
+                    ui_front.CreateUIElement(Vector2.zero, UIManager.SORT_MEDIUM1, UIElementType.AD_MENU); //add ad menu next frame
                     menu_state = 3;
                     menu_timer = 0.0f;
                 }
@@ -653,7 +653,7 @@ namespace Ralvelia {
                 // A skip waits until the grid has settled. WAITING_FOR_AD then blocks grid actions
                 // until the ad returns.
                 if (grid.state == GridState.READY) {
-                    audio.PlayCue(1, 1.0f, 1.0f); //AD SKIP
+                    audio.PlayCue((int)SoundEffect.ad_warning, 1.0f, 1.0f); //AD SKIP
                     grid.state = GridState.WAITING_FOR_AD; //we are waiting to show ad, not to do anything in the grid (just waiting)
                     menu_state = 11;
                     menu_timer = 0.0f;
@@ -671,8 +671,8 @@ namespace Ralvelia {
                 // READY.
                 if (watching_complete || watching_skipped) {
                     ad_timer = 0;
-					ad_countdown_moves = 5; //may not need RESET ON INIT
-                    ad_timer_moves = 10; //autoreset
+					ad_countdown_moves = AD_MOVE_COUNT; //may not need RESET ON INIT
+                    ad_timer_moves = AD_MOVE_TIMER_MIN; //autoreset
 					countdown_showing = false;
                     menu_state = 1;
                     grid.state = GridState.READY; //continue game :)
@@ -707,7 +707,7 @@ namespace Ralvelia {
                         CreatePopup(ULTIMATE_GEMS+" GEMS ADDED", "WATCHING COMPLETE", 3.0f, POPUP_OFFSET, true);
                     }
                     else { //10 gems and skip (overkill)
-                        AddGems(10);
+                        AddGems(NORMAL_GEMS);
                         AddSkips();
                         CreatePopup("GEMS ADDED, AD SKIPS UPDATED ("+game_skips+" TOTAL)", "WATCHING COMPLETE", 3.0f, POPUP_OFFSET, true);
                     }
@@ -727,7 +727,7 @@ namespace Ralvelia {
             case 9: //get it?  IAP!  start in case IAP should be after short pause or delay, mimics ad flow for in-app purchase selection
                 if (menu_timer > 0.5f) {
                     menu_state = 10;
-                    AnalyticsEvent0("iap_initiate");
+                    AnalyticsEvent0(AnalyticsHandler.IAP_INITIATE);
                     iap_status = IAPStatus.ATTEMPT_TO_BUY;
                     game_manager.iap_manager.InitiatePurchase(0);
 
@@ -745,7 +745,7 @@ namespace Ralvelia {
                     break;
                 case IAPStatus.FAILED://if failed return back to ad/iap menu
                     CreatePopup("PURCHASE CANCELLED", "", 3.0f, POPUP_OFFSET, true);
-                    AnalyticsEvent0("iap_failed");
+                    AnalyticsEvent0(AnalyticsHandler.IAP_FAILED);
                     // The status is set back to NONE so the next purchase starts from a known
                     // state.
                     iap_status = IAPStatus.NONE;
@@ -767,13 +767,13 @@ namespace Ralvelia {
             switch (menu_state) {
             case 0: //intialize AD MENU
                 if (menu_timer > 0.0f) {
-                    ui_front.CreateUIElement(Vector2.zero, 4500, UIElementType.AD_MENU);
+                    ui_front.CreateUIElement(Vector2.zero, UIManager.SORT_MEDIUM2, UIElementType.AD_MENU);
                     menu_state = 1;
                     menu_timer = 0.0f;
                 }
                 break;
             case 1: //do AD MENU
-                if (InputPressComplete(9)) {
+                if (InputPressComplete(BACK_INDEX)) {
                     if (menu_selection == 9) { //resume button
                         // The title is kept while everything else is removed.
                         ui_front.DestroyAllButType(UIElementType.GAME_TITLE); //get rid of title so gameover gets put there only
@@ -818,7 +818,7 @@ namespace Ralvelia {
                         CreatePopup(ULTIMATE_GEMS+" GEMS ADDED", "WATCHING COMPLETE", 3.0f, POPUP_OFFSET, true);
                     }
                     else { //10 gems and skip (overkill)
-                        AddGems(10);
+                        AddGems(NORMAL_GEMS);
                         AddSkips();
                         CreatePopup("GEMS ADDED, AD SKIPS UPDATED ("+game_skips+" TOTAL)", "WATCHING COMPLETE", 3.0f, POPUP_OFFSET, true);
                     }
@@ -837,7 +837,7 @@ namespace Ralvelia {
             case 9: //get it?  IAP!  start in case IAP should be after short pause or delay, mimics ad flow for in-app purchase selection
                 if (menu_timer > 0.5f) {
                     menu_state = 10;
-                    AnalyticsEvent0("iap_initiate");
+                    AnalyticsEvent0(AnalyticsHandler.IAP_INITIATE);
                     iap_status = IAPStatus.ATTEMPT_TO_BUY;
                     game_manager.iap_manager.InitiatePurchase(0);
                     
@@ -854,7 +854,7 @@ namespace Ralvelia {
                     break;
                 case IAPStatus.FAILED: //if failed return back to ad/iap menu
                     CreatePopup("PURCHASE CANCELLED", "", 3.0f, POPUP_OFFSET, true);
-                    AnalyticsEvent0("iap_failed");
+                    AnalyticsEvent0(AnalyticsHandler.IAP_FAILED);
                     iap_status = IAPStatus.NONE;
                     menu_state = 1;
                     menu_timer = 0.0f;
@@ -911,13 +911,13 @@ namespace Ralvelia {
 				// or stale.
 				for (int i=0; i<5; i++) mt_unlocked[i] = LocalGetBool("MTU"+i, mt_unlocked[i]);
                 for (int i=0; i<5; i++) cp_unlocked[i] = LocalGetBool("CPU"+i, cp_unlocked[i]);
-                for (int i=0; i<20; i++) {
+                for (int i=0; i<MAX_SCORES; i++) {
                     scores_nrml[i] = LocalGetInt("SN"+i, scores_nrml[i]);
                     scores_spd[i] = LocalGetInt("SS"+i, scores_spd[i]);
                 }
 
-				for (int i=0; i<9; i++) tut_shown[i] = LocalGetBool("TUTS"+i, tut_shown[i]);
-				for (int i=0; i<10; i++) {
+				for (int i=0; i<(int)TutType.NUM; i++) tut_shown[i] = LocalGetBool("TUTS"+i, tut_shown[i]);
+				for (int i=0; i<(int)AchieveType.NUM_ACHIEVEMENTS; i++) {
 					achievements.achieve_value[i] = LocalGetLong("AV"+i, achievements.achieve_value[i]);
 					achievements.achieve_complete[i] = LocalGetBool("AC"+i, achievements.achieve_complete[i]);
 				}
@@ -948,7 +948,7 @@ namespace Ralvelia {
             LocalSetInt("GORC", game_over_rate_count);
             LocalSetBool("GORU", game_over_rate_used);
             LocalSetInt("TUT", (int)tutorial_state);
-            for (int i=0; i<9; i++) LocalSetBool("TUTS"+i, tut_shown[i]);
+            for (int i=0; i<(int)TutType.NUM; i++) LocalSetBool("TUTS"+i, tut_shown[i]);
             
             LocalSetInt("GG", game_gems);
 			LocalSetInt("RANK", (int)game_rank);
@@ -961,11 +961,11 @@ namespace Ralvelia {
             LocalSetInt("CPA", cp_active);
             LocalSetInt("MTA", mt_active);
             
-            for (int i=0; i<20; i++) {
+            for (int i=0; i<MAX_SCORES; i++) {
                 LocalSetInt("SN"+i, scores_nrml[i]);
                 LocalSetInt("SS"+i, scores_spd[i]);
             }
-			for (int i=0; i<10; i++) {
+			for (int i=0; i<(int)AchieveType.NUM_ACHIEVEMENTS; i++) {
 				LocalSetLong("AV"+i, achievements.achieve_value[i]);
 				LocalSetBool("AC"+i, achievements.achieve_complete[i]);
 			}
@@ -974,7 +974,7 @@ namespace Ralvelia {
             
             if (show_popup) {
                        
-                    int new_ui = ui_front.CreateUIElement(Vector2.up*(UI_BOTTOM-55.0f) + Vector2.right*SCREEN_CENTER.x, 7500, UIElementType.BASIC_TEXT, "SAVING...");
+                    int new_ui = ui_front.CreateUIElement(Vector2.up*(UI_BOTTOM-55.0f) + Vector2.right*SCREEN_CENTER.x, UIManager.SORT_HIGH2, UIElementType.BASIC_TEXT, "SAVING...");
                     // A negative index means no element was created, so it is left alone.
                     if (new_ui > -1) {
                         ui_front.ui_element[new_ui].alpha = 1.0f;
@@ -996,7 +996,7 @@ namespace Ralvelia {
             LocalSetBool(prefix + "IV", gs.is_valid);
             
             if (gs.is_valid) {
-                for (int col=0; col<8; col++) {
+                for (int col=0; col<COLS; col++) {
                     for (int row=0; row<ROWS; row++) {
                         // Keys are built as prefix, column, row, for example "M" + 3 + 12 gives
                         // "M312". Columns stay single-digit (0 to 7), which keeps keys with

@@ -23,7 +23,7 @@ namespace Ralvelia
 			gs.is_valid = LocalGetBool(prefix+"IV", gs.is_valid);
 
 			if (gs.is_valid) {
-				for (int x=0; x<8; x++) {
+				for (int x=0; x<COLS; x++) {
 					for (int y=0; y<ROWS; y++) {
 						// x is always one digit (0..7), so x followed by y stays unique even when
 						// y has two digits. For example, x=1, y=12 gives "112", which no other
@@ -65,7 +65,7 @@ namespace Ralvelia
 		public void SaveGridSaveData(GridSave gs) {
 			gs.is_valid = true;
 
-			for (int x=0; x<8; x++) {
+			for (int x=0; x<COLS; x++) {
 				for (int y=0; y<ROWS; y++) {
 					gs.blocks[x,y].alive = grid.blocks[x,y].alive;
 					// Attributes are copied only for live cells, so dead cells in gs keep stale
@@ -101,7 +101,7 @@ namespace Ralvelia
 		public void LoadGridSaveData(GridSave gs) 
 		{
 			if (gs.is_valid) {
-				for (int x=0; x<8; x++) {
+				for (int x=0; x<COLS; x++) {
 					for (int y=0; y<ROWS; y++) {
 						grid.blocks[x,y].alive = gs.blocks[x,y].alive;
 						if (grid.blocks[x,y].alive) {
@@ -454,7 +454,7 @@ namespace Ralvelia
 					if (mp.frame == 1)
                     {
 						Vector2 v = Vector2.right * UnityEngine.Random.Range(400.0f, 500.0f) + Vector2.up * 30.0f;
-						pm_add.Single2(54, // particle type
+						pm_add.Single2((int)AtlasIndex0.GRADIENT_LR, // particle type
 							mp.pos,  // initial position
 							Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, // rotation linvel anglevel gravity
 							v, // initial size
@@ -482,10 +482,10 @@ namespace Ralvelia
 			float inner_scl;
 			Color clr = Color.Lerp(mp.c1, mp.c2, UnityEngine.Random.value);
 			clr.a = (mp.frame / 15f);
-			DrawBlockOutlineCustom(mp.pos, 0.1f, 0.6f, (ShapeType)mp.special, clr, 18);
+			DrawBlockOutlineCustom(mp.pos, 0.1f, 0.6f, (ShapeType)mp.special, clr, (int)AtlasIndex0.BOX_SOLID1);
 			clr.a = UnityEngine.Random.Range(0.8f, 1f);
 			inner_scl = sc + 0.05f + mp.frame * 0.04f;
-			DrawBlockOutlineCustom(mp.pos, sc, inner_scl, (ShapeType)mp.special, clr, 7);
+			DrawBlockOutlineCustom(mp.pos, sc, inner_scl, (ShapeType)mp.special, clr, (int)AtlasIndex0.BOX_GLOW2);
 		}
 
 		public void LockOutlineStep(MSParticle mp)
@@ -496,10 +496,10 @@ namespace Ralvelia
 			float inner_scl;
 			Color clr = Color.Lerp(mp.c1, mp.c2, UnityEngine.Random.value);
 			clr.a = (mp.frame / 12f);
-			DrawBlockOutlineCustom(mp.pos, 0.1f, 0.6f, (ShapeType)mp.special, clr, 18);
+			DrawBlockOutlineCustom(mp.pos, 0.1f, 0.6f, (ShapeType)mp.special, clr, (int)AtlasIndex0.BOX_SOLID1);
 			clr.a = UnityEngine.Random.Range(0.8f, 1f);
 			inner_scl = sc + 0.05f + mp.frame * 0.04f;
-			DrawBlockOutlineCustom(mp.pos, sc, inner_scl, (ShapeType)mp.special, clr, 7);
+			DrawBlockOutlineCustom(mp.pos, sc, inner_scl, (ShapeType)mp.special, clr, (int)AtlasIndex0.BOX_GLOW2);
 		}
 
 		public void ColorLineStep(MSParticle mp)
@@ -512,7 +512,7 @@ namespace Ralvelia
 			// Alternates above and below the line each frame. The offset grows from 35 at frame 20
 			// to 92 at frame 1.
 			pos.y += (mp.frame % 2 == 0 ? 1.0f : -1.0f) * (95.0f - mp.frame * 3.0f);
-			pm_add.DirectionalStreaks2(71,
+			pm_add.DirectionalStreaks2((int)AtlasIndex0.STREAK2,
 				pos,
 				1, 50.0f, 5.0f, DEGREES_90,
 				vel, Vector2.up * 0.1f,
@@ -520,7 +520,7 @@ namespace Ralvelia
 				  mp.c1, mp.c2,
 				  UnityEngine.Random.Range(0.5f, 0.6f) + (mp.frame * 0.01f), 2.0f, 2.5f, false);
 
-			pm_add.DirectionalStreaks2(71,
+			pm_add.DirectionalStreaks2((int)AtlasIndex0.STREAK2,
 				pos,
 				1, 50.0f, 5.0f, DEGREES_270,
 				vel, Vector2.up * 0.1f,
@@ -530,12 +530,12 @@ namespace Ralvelia
 
 			// Walks the 8 columns in turn. (xp - 3.5) centers them, so column 0 sits at -3.5 *
 			// GRID_SZ.
-			int xp = (mp.frame % 8);
+			int xp = (mp.frame % COLS);
 			pos.x = (xp - 3.5f) * GRID_SZ;
 			pos.y = mp.pos.y + UnityEngine.Random.Range(-60.0f, 60.0f);
 			vel = Vector2.one * 29.25f;
 			vel *= 1.1f;
-			grid.game.pm_add.Single(13, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
+			grid.game.pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
 				UnityEngine.Random.Range(0.8f, 0.9f), UnityEngine.Random.Range(3.0f, 4.0f));
 		}
 
@@ -554,7 +554,7 @@ namespace Ralvelia
 				pos.y = mp.pos.y + GRID_SZ / 4.0f * (UnityEngine.Random.Range(-2, 2) + 0.5f);
 				
 				
-				grid.game.pm_add.Single(6, 
+				grid.game.pm_add.Single((int)AtlasIndex0.BOX_GLOW1, 
 					pos, 
 					Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f,
 					vel, 
@@ -576,7 +576,7 @@ namespace Ralvelia
 			float sz = 6.0f + mp.frame * 0.3f, osz = BOSZ + mp.frame * 0.3f;
 			for (int i = 0; i < 4; i++)
 			{
-				pm_add.DirectionalStreaks2(69,
+				pm_add.DirectionalStreaks2((int)AtlasIndex0.STREAK1,
 					pos,
 					1, osz, osz, DEGREES_90*i + DEGREES_45,
 					vel, Vector2.up * 0.1f,
@@ -595,20 +595,20 @@ namespace Ralvelia
 			vel = Vector2.one * 29.25f;
 			// Spawns are clipped to the board's vertical extent of ±520.
 			if (pos.y < 520.0f) {
-				grid.game.pm_front.Single2(14, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
+				grid.game.pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE3, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
 					mp.c2,
 					UnityEngine.Random.Range(0.6f, 0.8f), UnityEngine.Random.Range(2.0f, 2.5f), false);
 					
-				grid.game.pm_add.Single(13, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
+				grid.game.pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
 					UnityEngine.Random.Range(0.8f, 0.9f), UnityEngine.Random.Range(2.5f, 3.0f));
 			}
 			pos.y = mp.pos.y - down * GRID_SZ;
 			if (pos.y > -520.0f) {
-				grid.game.pm_front.Single2(14, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
+				grid.game.pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE3, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
 					mp.c2,
 					UnityEngine.Random.Range(0.6f, 0.8f), UnityEngine.Random.Range(2.0f, 2.5f), false);
 					
-				grid.game.pm_add.Single(13, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
+				grid.game.pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
 					UnityEngine.Random.Range(0.8f, 0.9f), UnityEngine.Random.Range(2.5f, 3.0f));
 			}
 		}
@@ -629,8 +629,8 @@ namespace Ralvelia
 				pos.y = mp.pos.y + up * GRID_SZ;
 				if (pos.y < 520.0f)
 				{
-					grid.game.pm_back.Single2(12, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one*-0.2f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.6f, 1.2f), false);
-					grid.game.pm_front.Single2(12, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * 0.05f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.8f, 1.5f), false);
+					grid.game.pm_back.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one*-0.2f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.6f, 1.2f), false);
+					grid.game.pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * 0.05f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.8f, 1.5f), false);
 
 				}
 			}
@@ -653,10 +653,10 @@ namespace Ralvelia
 				if (pos.y < 520.0f)
 				{
 					if (i == 0)
-						grid.game.pm_back.Single2(18, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.05f, mp.c1, mp.c2,
+						grid.game.pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.05f, mp.c1, mp.c2,
 							fade, UnityEngine.Random.Range(0.8f, 1.2f), false);
 					else
-						grid.game.pm_back.Single2(18, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1, mp.c2,
+						grid.game.pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1, mp.c2,
 							fade, UnityEngine.Random.Range(0.6f, 1.0f), false);
 				}
 			}
@@ -683,7 +683,7 @@ namespace Ralvelia
 							k = UnityEngine.Random.Range(0, 4);
 							// Each spark starts at one of four random offsets from breaker_offset,
 							// which must have at least 4 entries.
-							grid.game.pm_back.Single2(6, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
+							grid.game.pm_back.Single2((int)AtlasIndex0.BOX_GLOW1, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
 								fade*UnityEngine.Random.Range(1.0f, 1.5f), UnityEngine.Random.Range(0.8f, 1.2f), false);
 						}
 					} else {
@@ -692,7 +692,7 @@ namespace Ralvelia
 						for (j = 0; j < 2; j++)
 						{
 							k = UnityEngine.Random.Range(0, 4);
-							grid.game.pm_back.Single2(6, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
+							grid.game.pm_back.Single2((int)AtlasIndex0.BOX_GLOW1, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
 								fade * UnityEngine.Random.Range(1.0f, 1.5f), UnityEngine.Random.Range(1.0f, 1.5f), false);
 						}
 					}
@@ -717,12 +717,12 @@ namespace Ralvelia
 				// board bounds of ±260 by ±520.
 				if (pos.y < 520.0f && pos.y > -520.0f && pos.x < 260.0f && pos.x > -260.0f)
 				{
-					grid.game.pm_add.Single2(12, pos,
+					grid.game.pm_add.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos,
 						Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f,
 						vel,
 						Vector2.one*UnityEngine.Random.Range(0.3f,0.5f), mp.c1, mp.c2,
 						UnityEngine.Random.Range(1.0f, 1.5f), UnityEngine.Random.Range(5.0f, 6.0f), false);
-					grid.game.pm_front.Single(13, pos,
+					grid.game.pm_front.Single((int)AtlasIndex0.BOX_OUTLINE2, pos,
 						Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f,
 						vel * 0.9f,
 						Vector2.one * 0.1f, mp.c1,

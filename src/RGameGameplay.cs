@@ -530,9 +530,9 @@ namespace Ralvelia {
                 // second of the new countdown.
                 move_timer_warning = 10;
                 // Each drop sets the next move's time to 5 seconds plus half of what was left,
-                // kept between 5 and BOSZ. With 3 seconds left, the next move gets 6.5. With 0
-                // left, it gets 5. Fast play builds up spare time, but it never grows past BOSZ.
-                move_timer = Mathf.Clamp(5.0f + move_timer*0.5f, 5.0f, BOSZ);
+                // kept between 5 and 10. With 3 seconds left, the next move gets 6.5. With 0
+                // left, it gets 5. Fast play builds up spare time, but it never grows past 10.
+                move_timer = Mathf.Clamp(5.0f + move_timer*0.5f, 5.0f, 10.0f);
             }
             game_manager.StartRecording();
         }

@@ -400,8 +400,7 @@ namespace Ralvelia
 					msp[i].frame = 20;
 					break;
 				case MSPType.BREAKER:
-					// The breaker effect runs one step per row.
-					msp[i].frame = ROWS;
+					msp[i].frame = 16;
 					break;
 				case MSPType.GRAY:
 					msp[i].frame = 15;
@@ -549,8 +548,8 @@ namespace Ralvelia
 			for (i = 0; i < count; i++)
 			{
 				// The integer Random.Range excludes its upper bound, so the offsets lie in
-				// -ROWS..ROWS-1, shifted by half a step.
-				pos.x = GRID_SZ / 4.0f * (UnityEngine.Random.Range(-ROWS, ROWS) + 0.5f);
+				// -16..15, shifted by half a step.
+				pos.x = GRID_SZ / 4.0f * (UnityEngine.Random.Range(-16, 16) + 0.5f);
 				pos.y = mp.pos.y + GRID_SZ / 4.0f * (UnityEngine.Random.Range(-2, 2) + 0.5f);
 				
 				

@@ -667,7 +667,7 @@ namespace Ralvelia
 			font_info.char_infos[111].yoffset = 44;
 			font_info.char_infos[111].xadvance = 58;
            
-			// Like the entry above, this one ends at 44 + 89 = 133, past char_height.
+			// Like entry 103, this one ends at 44 + 89 = 133, past char_height.
 			font_info.char_infos[112].x = 140;
 			font_info.char_infos[112].y = 294;
 			font_info.char_infos[112].width = 68;
@@ -780,7 +780,7 @@ namespace Ralvelia
         }
 
         /// <summary>
-        /// ss_tex is assigned only after the wait, one frame after ScreenshotForSharing is called.
+        /// ss_tex is assigned only after the wait, at the end of the frame ScreenshotForSharing is called in.
         /// Anything that reads ss_tex sooner sees whatever was stored there before.
         /// </summary>
         System.Collections.IEnumerator CRTakeScreenshot(float x, float y, float w, float h)

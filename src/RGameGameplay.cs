@@ -88,8 +88,8 @@ namespace Ralvelia {
 
                     if ( randomize_colors ) MaybeRandomizeColors(true);
                     // Rounds the score down to a multiple of COLOR_SWITCH, then adds one more
-                    // step. With a COLOR_SWITCH of 1000, a resumed score of 2500 gives a target of
-                    // 3000. Integer division is what drops the remainder.
+                    // step. With a COLOR_SWITCH of 2000, a resumed score of 2500 gives a target of
+                    // 4000. Integer division is what drops the remainder.
                     target_color_switch_score = ( game_score / COLOR_SWITCH ) * COLOR_SWITCH + COLOR_SWITCH;
                     
                     countdown_showing = false;
@@ -409,7 +409,7 @@ namespace Ralvelia {
                     switch (menu_selection) {
                     case 0: //WATCH AD TO DOUBLE GEMS
                         // State 3 waits half a second, then moves to state 2 to watch the ad
-                        // result. Both states return to 1 when the ad ends.
+                        // result. State 2 returns to 1 when the ad ends.
                         menu_state = 3; //going to this else 2's timer will end up going to rate us (this could be a problem)
                         menu_timer = 0.0f;
                         AudioPlaySelect();
@@ -526,8 +526,8 @@ namespace Ralvelia {
             audio.PlayCue((int)SoundEffect.block_drop1, 0.5f, 0.0f);
             audio.PlayCue((int)SoundEffect.ui_touch2, 0.5f, 0.0f); //wave fx will be slowdown usually
             if (speed_mode) {
-                // Warnings restart from 10 so the whole-second check below fires again for each
-                // second of the new countdown.
+                // Warnings restart from 10 so the whole-second check in GameplayUpdate fires
+                // again for each second of the new countdown.
                 move_timer_warning = 10;
                 // Each drop sets the next move's time to 5 seconds plus half of what was left,
                 // kept between 5 and 10. With 3 seconds left, the next move gets 6.5. With 0
@@ -543,7 +543,7 @@ namespace Ralvelia {
                 audio.PlayCue((int)SoundEffect.speed_unlocked1, 1.0f, 0.0f); //swipe card or something to unlock sound
                 achievements.AchieveMax((int)AchieveType.SPEED_UNLOCKED, 1); 
                 speed_unlocked = true;
-                // The popup sits higher during gameplay than on other screens.
+                // The popup sits lower during gameplay than on other screens.
                 CreatePopup("SPEED MODE UNLOCKED!", "", 5.0f, game_state == GameState.GS_GAMEPLAY ? -320.0f : -375.0f, false);
             }
         }
@@ -984,7 +984,7 @@ namespace Ralvelia {
             }
 			
             
-            // Flushing after every write commits the whole save together.
+            // Flushing once, after all the writes, commits the whole save together.
             LocalFlush();
         }
         

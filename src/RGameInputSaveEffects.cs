@@ -110,7 +110,7 @@ namespace Ralvelia
 							grid.blocks[x,y].type = gs.blocks[x,y].type;
 
 							// Staggers the fade-in by row. Row 0 starts at 0, row 3 at -0.3, so
-							// lower rows appear later.
+							// higher rows appear later.
 							grid.blocks[x,y].create_fade = -y * 0.1f;
                         }
 						
@@ -587,7 +587,7 @@ namespace Ralvelia
 
 		public void GrayStep(MSParticle mp) {
 			Vector2 pos = mp.pos, vel;
-			// down starts at 0 when frame equals ROWS and grows by one per step, sending two
+			// down starts at 1 (GRAY starts at frame 15) and grows by one per step, sending two
 			// mirrored sparks up and down one cell per frame.
 			int down = ROWS - mp.frame;
 			pos.y = mp.pos.y + down * GRID_SZ;

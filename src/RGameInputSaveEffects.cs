@@ -240,9 +240,7 @@ namespace Ralvelia
 				} else {
 					if (touch_frames > 0) {
 						touch_up = true;
-					} else {
-						mouse_position = Vector2.up * 1000.0f;
-                    }
+					}
 
 					touch_frames = 0;
 
@@ -534,7 +532,7 @@ namespace Ralvelia
 			pos.y = mp.pos.y + UnityEngine.Random.Range(-60.0f, 60.0f);
 			vel = Vector2.one * 29.25f;
 			vel *= 1.1f;
-			grid.game.pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
+			pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
 				UnityEngine.Random.Range(0.8f, 0.9f), UnityEngine.Random.Range(3.0f, 4.0f));
 		}
 
@@ -553,7 +551,7 @@ namespace Ralvelia
 				pos.y = mp.pos.y + GRID_SZ / 4.0f * (UnityEngine.Random.Range(-2, 2) + 0.5f);
 				
 				
-				grid.game.pm_add.Single((int)AtlasIndex0.BOX_GLOW1, 
+				pm_add.Single((int)AtlasIndex0.BOX_GLOW1, 
 					pos, 
 					Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f,
 					vel, 
@@ -594,20 +592,20 @@ namespace Ralvelia
 			vel = Vector2.one * 29.25f;
 			// Spawns are clipped to the board's vertical extent of ±520.
 			if (pos.y < 520.0f) {
-				grid.game.pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE3, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
+				pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE3, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
 					mp.c2,
 					UnityEngine.Random.Range(0.6f, 0.8f), UnityEngine.Random.Range(2.0f, 2.5f), false);
 					
-				grid.game.pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
+				pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
 					UnityEngine.Random.Range(0.8f, 0.9f), UnityEngine.Random.Range(2.5f, 3.0f));
 			}
 			pos.y = mp.pos.y - down * GRID_SZ;
 			if (pos.y > -520.0f) {
-				grid.game.pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE3, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
+				pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE3, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.3f, mp.c1,
 					mp.c2,
 					UnityEngine.Random.Range(0.6f, 0.8f), UnityEngine.Random.Range(2.0f, 2.5f), false);
 					
-				grid.game.pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
+				pm_add.Single((int)AtlasIndex0.BOX_OUTLINE2, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1,
 					UnityEngine.Random.Range(0.8f, 0.9f), UnityEngine.Random.Range(2.5f, 3.0f));
 			}
 		}
@@ -628,8 +626,8 @@ namespace Ralvelia
 				pos.y = mp.pos.y + up * GRID_SZ;
 				if (pos.y < 520.0f)
 				{
-					grid.game.pm_back.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one*-0.2f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.6f, 1.2f), false);
-					grid.game.pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * 0.05f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.8f, 1.5f), false);
+					pm_back.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one*-0.2f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.6f, 1.2f), false);
+					pm_front.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * 0.05f, C_danger1 * 0.6f, C_danger1, fade, UnityEngine.Random.Range(0.8f, 1.5f), false);
 
 				}
 			}
@@ -652,10 +650,10 @@ namespace Ralvelia
 				if (pos.y < 520.0f)
 				{
 					if (i == 0)
-						grid.game.pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.05f, mp.c1, mp.c2,
+						pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.05f, mp.c1, mp.c2,
 							fade, UnityEngine.Random.Range(0.8f, 1.2f), false);
 					else
-						grid.game.pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1, mp.c2,
+						pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, pos, Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.one * -0.1f, mp.c1, mp.c2,
 							fade, UnityEngine.Random.Range(0.6f, 1.0f), false);
 				}
 			}
@@ -682,7 +680,7 @@ namespace Ralvelia
 							k = UnityEngine.Random.Range(0, 4);
 							// Each spark starts at one of four random offsets from breaker_offset,
 							// which must have at least 4 entries.
-							grid.game.pm_back.Single2((int)AtlasIndex0.BOX_GLOW1, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
+							pm_back.Single2((int)AtlasIndex0.BOX_GLOW1, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
 								fade*UnityEngine.Random.Range(1.0f, 1.5f), UnityEngine.Random.Range(0.8f, 1.2f), false);
 						}
 					} else {
@@ -691,7 +689,7 @@ namespace Ralvelia
 						for (j = 0; j < 2; j++)
 						{
 							k = UnityEngine.Random.Range(0, 4);
-							grid.game.pm_back.Single2((int)AtlasIndex0.BOX_GLOW1, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
+							pm_back.Single2((int)AtlasIndex0.BOX_GLOW1, pos + breaker_offset[k], Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f, vel, Vector2.zero, mp.c1, mp.c2,
 								fade * UnityEngine.Random.Range(1.0f, 1.5f), UnityEngine.Random.Range(1.0f, 1.5f), false);
 						}
 					}
@@ -716,12 +714,12 @@ namespace Ralvelia
 				// board bounds of ±260 by ±520.
 				if (pos.y < 520.0f && pos.y > -520.0f && pos.x < 260.0f && pos.x > -260.0f)
 				{
-					grid.game.pm_add.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos,
+					pm_add.Single2((int)AtlasIndex0.BOX_OUTLINE1, pos,
 						Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f,
 						vel,
 						Vector2.one*UnityEngine.Random.Range(0.3f,0.5f), mp.c1, mp.c2,
 						UnityEngine.Random.Range(1.0f, 1.5f), UnityEngine.Random.Range(5.0f, 6.0f), false);
-					grid.game.pm_front.Single((int)AtlasIndex0.BOX_OUTLINE2, pos,
+					pm_front.Single((int)AtlasIndex0.BOX_OUTLINE2, pos,
 						Vector2.up, 0.0f, 0.0f, 0.0f, 0.0f,
 						vel * 0.9f,
 						Vector2.one * 0.1f, mp.c1,

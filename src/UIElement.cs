@@ -72,9 +72,9 @@ namespace Ralvelia
 		/// Sets the string and lifetime after Create, because Create clears both; the order cannot
 		/// be swapped.
 		/// </summary>
-		public void CreateTimer( Vector2 pos, int e_num, int s, UIElementType ut, int o, string s1, float timer )
+		public void CreateTimer( Vector2 pos, int e_num, int s, UIElementType ut, int manager_index, string s1, float timer )
 		{
-			this.Create( pos, e_num, s, ut, o );
+			this.Create( pos, e_num, s, ut, manager_index );
 			this.display_string = s1;
 			this.death_timer = timer;
 		}
@@ -82,21 +82,21 @@ namespace Ralvelia
 		/// Each overload calls the base Create first, since that call empties all four strings and
 		/// runs Initialize.
 		/// </summary>
-		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int o, string s1 )
+		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int manager_index, string s1 )
 		{
-			this.Create( pos, e_num, s, ut, o );
+			this.Create( pos, e_num, s, ut, manager_index );
 			this.display_string = s1;
 		}
-		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int o, string s1, string s2, float dt )
+		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int manager_index, string s1, string s2, float dt )
 		{
-			this.Create( pos, e_num, s, ut, o );
+			this.Create( pos, e_num, s, ut, manager_index );
 			this.display_string = s1;
 			this.display_string2 = s2;
 			this.death_timer = dt;
 		}
-		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int o, string s1, string s2, string s3, string s4, float dt )
+		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int manager_index, string s1, string s2, string s3, string s4, float dt )
 		{
-			this.Create( pos, e_num, s, ut, o );
+			this.Create( pos, e_num, s, ut, manager_index );
 			this.display_string = s1;
 			this.display_string2 = s2;
 			this.display_string3 = s3;
@@ -107,7 +107,7 @@ namespace Ralvelia
 		/// Base creation: resets the strings and releases any popup slot claim (-1), then re-arms
 		/// the fade state through Initialize.
 		/// </summary>
-		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int o )
+		public void Create( Vector2 pos, int e_num, int s, UIElementType ut, int manager_index )
 		{
 			this.position = pos;
 			this.type = ut;
@@ -515,9 +515,9 @@ namespace Ralvelia
 			{
 				vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 				vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-				bool flag = this.game.tutorial_state > TutorialState.COLOR_LINE && this.game.game_manager.CanShareGIF();
-				this.SelectAndDrawIconItem( vector, 1, !flag, 111, true );
-				if ( flag && ( this.game.share_flash > 0f || this.game.share_flashing ) )
+				bool can_share = this.game.tutorial_state > TutorialState.COLOR_LINE && this.game.game_manager.CanShareGIF();
+				this.SelectAndDrawIconItem( vector, 1, !can_share, 111, true );
+				if ( can_share && ( this.game.share_flash > 0f || this.game.share_flashing ) )
 				{
 					c = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.value );
 					// Cubic ease-out of share_flash: 1 - (1 - f)³. At f = 0.5 that gives 0.875,
@@ -546,16 +546,16 @@ namespace Ralvelia
 			}
 			// Cubic offset that pushes the ad button off to the right: 200 × (1 - s)³. At s = 0.5
 			// the offset is 25; at s = 0 it is 200.
-			float num = 200f * ( 1f - this.anim_state4 ) * ( 1f - this.anim_state4 ) * ( 1f - this.anim_state4 );
+			float ad_button_slide = 200f * ( 1f - this.anim_state4 ) * ( 1f - this.anim_state4 ) * ( 1f - this.anim_state4 );
 			if ( UnityCamera.TALL )
 			{
 				vector.y = RGame.UI_BOTTOM - 94f;
-				vector.x = RGame.UI_RIGHT - this.IPX_OFFSET + this.AppearRev() * 200f + num;
+				vector.x = RGame.UI_RIGHT - this.IPX_OFFSET + this.AppearRev() * 200f + ad_button_slide;
 			}
 			else
 			{
 				vector.y = 0f;
-				vector.x = RGame.UI_RIGHT - 40f + this.AppearRev() * 200f + num;
+				vector.x = RGame.UI_RIGHT - 40f + this.AppearRev() * 200f + ad_button_slide;
 			}
 			this.SelectAndDrawIconItem( vector, 2, false, 110, true );
 			if ( this.game.game_skips <= 0 )
@@ -611,18 +611,18 @@ namespace Ralvelia
 			// The watch button is disabled when ads are not ready. It is also disabled when the
 			// player already has ultimate mode or at least 20 skips, and ad_bonuses has reached
 			// 99999.
-			bool flag = !this.game.AreAdsReady();
-			if ( !flag )
+			bool watch_disabled = !this.game.AreAdsReady();
+			if ( !watch_disabled )
 			{
-				flag = ( ( this.game.ultimate_mode || this.game.game_skips >= 20 ) && this.game.ad_bonuses >= 99999 );
+				watch_disabled = ( ( this.game.ultimate_mode || this.game.game_skips >= 20 ) && this.game.ad_bonuses >= 99999 );
 			}
-			this.SelectAndDrawItem( "WATCH NOW", vector, 1, flag, 105, 0.75f );
+			this.SelectAndDrawItem( "WATCH NOW", vector, 1, watch_disabled, 105, 0.75f );
 			if ( this.game.game_skips > 0 )
 			{
 				this.DrawStringSmall( "SKIPS: " + this.game.game_skips, vector - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 			}
 			vector.y += 50f;
-			int num = this.game.WatchSkipCount();
+			int skip_count = this.game.WatchSkipCount();
 			string s = string.Empty;
 			if ( this.game.ultimate_mode )
 			{
@@ -635,13 +635,13 @@ namespace Ralvelia
 				s = string.Concat( new object[]
 				{
 					"SKIP ",
-					num,
+					skip_count,
 					" AD",
-					( num != 1 ) ? "S" : string.Empty,
+					( skip_count != 1 ) ? "S" : string.Empty,
 					( this.game.ad_bonuses < 99999 ) ? ( " AND COLLECT " + 10.ToString() + " GEMS" ) : string.Empty
 				} );
 			}
-			if ( flag )
+			if ( watch_disabled )
 			{
 				s = "REWARDED ADS INACTIVE";
 			}
@@ -715,17 +715,17 @@ namespace Ralvelia
 			}
 			// Size factor during fade-in is (2 - alpha²) × rotation: twice the size at alpha 0,
 			// shrinking to rotation at full alpha. At alpha 0.5 with rotation 1 it is 1.75.
-			float num = ( ( this.fade_in ) ? ( 2f - this.alpha * this.alpha ) : 1f ) * this.rotation;
+			float size = ( ( this.fade_in ) ? ( 2f - this.alpha * this.alpha ) : 1f ) * this.rotation;
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 			c = Color.Lerp( c, this.game.C_hi5, this.anim_state4 );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position, this.SCREEN_W, 80f * num, this.game.C_hi5, this.alpha * this.anim_state4, 56 );
+				this.game.DrawQuadUI( position, this.SCREEN_W, 80f * size, this.game.C_hi5, this.alpha * this.anim_state4, 56 );
 			}
-			this.game.DrawQuadUI( position, this.SCREEN_W, 38f * num, c, this.alpha * 0.8f, 12 );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 30f * num, c, this.alpha * 0.8f, 17 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 38f * size, c, this.alpha * 0.8f, 12 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 30f * size, c, this.alpha * 0.8f, 17 );
 			c = Color.Lerp( this.game.C_ui0, this.game.C_ui1, UnityEngine.Random.Range( 0f, 0.5f ) );
-			this.DrawStringSmall( this.display_string, position, 1.2f * num, StringOffset.CENTER, c, 1f );
+			this.DrawStringSmall( this.display_string, position, 1.2f * size, StringOffset.CENTER, c, 1f );
 		}
 		/// <summary>
 		/// Game-over banner showing the final score. The score and the title slide by different
@@ -774,26 +774,26 @@ namespace Ralvelia
 			else
 			{
 				// The best score is taken from the table for the mode that was just played.
-				int num = this.game.speed_mode ? this.game.best_score_speed : this.game.best_score_normal;
-				this.DrawTitleMedium( vector, "BEST SCORE: " + RUtility.ConvertToScore( num ), string.Empty, 0.8f );
+				int best_score = this.game.speed_mode ? this.game.best_score_speed : this.game.best_score_normal;
+				this.DrawTitleMedium( vector, "BEST SCORE: " + RUtility.ConvertToScore( best_score ), string.Empty, 0.8f );
 			}
 			vector.x = this.position.x + this.AppearRev() * 300f;
 			vector.y += 40f;
 			this.DrawMinorHeader( vector, this.game.game_rank.ToString() );
 			vector.y = -45f;
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			float num2 = UIElement.SMALL_WIDE;
+			float half_w = UIElement.SMALL_WIDE;
 			if ( this.game.ultimate_mode )
 			{
 				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 				this.game.DrawQuadUI( vector, this.SCREEN_W, 40f, this.game.C_ui0, this.alpha * 0.8f, 18 );
-				this.DrawWideBox( vector, num2, 23f, this.game.C_ui3, this.alpha, 18 );
+				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, 18 );
 				Color c = ( this.game.menu_selection != 0 ) ? this.game.C_ui5 : this.game.C_hi4;
-				this.DrawWideBox( vector, num2, 28f, c, this.alpha, 13 );
+				this.DrawWideBox( vector, half_w, 28f, c, this.alpha, 13 );
 				// Gems shown as earned are doubled once gems_doubled is set. Display type 1
 				// prefixes "+".
-				this.DrawGems( vector + Vector2.right * num2, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
-				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( num2 + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
+				this.DrawGems( vector + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
+				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
 				this.game.DrawQuadUI( vector + Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 				vector.y += 65f;
 			}
@@ -801,11 +801,11 @@ namespace Ralvelia
 			{
 				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 				this.game.DrawQuadUI( vector + Vector2.up * 61f, this.SCREEN_W, 97f, this.game.C_ui0, this.alpha * 0.8f, 18 );
-				this.DrawWideBox( vector, num2, 23f, this.game.C_ui3, this.alpha, 18 );
+				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, 18 );
 				Color c2 = ( this.game.menu_selection != 0 ) ? this.game.C_ui5 : this.game.C_hi4;
-				this.DrawWideBox( vector, num2, 28f, c2, this.alpha, 13 );
-				this.DrawGems( vector + Vector2.right * num2, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
-				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( num2 + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
+				this.DrawWideBox( vector, half_w, 28f, c2, this.alpha, 13 );
+				this.DrawGems( vector + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
+				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
 				vector.y += 90f;
 				this.SelectAndDrawLargeItem( (this.game.gems_doubled)?"GEMS DOUBLED!":"DOUBLE GEMS", vector, 0, this.game.gems_doubled, 105 );
 				this.game.DrawQuadUI( vector + Vector2.up * 75f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
@@ -875,18 +875,18 @@ namespace Ralvelia
 			}
 			this.game.DrawQuadUI( position, this.SCREEN_W, 50f, c, this.alpha * 0.8f, 17 );
 			Vector2 b = Vector2.right * ( this.Appear() * 800f );
-			// A band value of 0.25 gives num = 1: the rules move 3 units further out and thicken
+			// A band value of 0.25 gives band_pulse = 1: the rules move 3 units further out and thicken
 			// from 2 to 5.
-			float num = this.game.audio.vol_bands[ 1 ] * 4f;
-			c = Color.Lerp( this.game.C_ui2, this.game.C_hi5, num );
-			float num2 = 60f + num * 3f;
-			this.game.DrawQuadUI( position + Vector2.up * num2, this.SCREEN_W, 2f + num * 3f, c, this.alpha, 18 );
-			this.game.DrawQuadUI( position - Vector2.up * num2, this.SCREEN_W, 2f + num * 3f, c, this.alpha, 18 );
+			float band_pulse = this.game.audio.vol_bands[ 1 ] * 4f;
+			c = Color.Lerp( this.game.C_ui2, this.game.C_hi5, band_pulse );
+			float rule_offset = 60f + band_pulse * 3f;
+			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 2f + band_pulse * 3f, c, this.alpha, 18 );
+			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 2f + band_pulse * 3f, c, this.alpha, 18 );
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) );
 			this.game.DrawQuadUI( position + Vector2.up * 53f, this.SCREEN_W, 1.3f, c, this.alpha, 18 );
 			this.game.DrawQuadUI( position - Vector2.up * 53f, this.SCREEN_W, 1.3f, c, this.alpha, 18 );
 			this.game.DrawQuadUI( position, 500f, 70f, this.game.C_hi2, UnityEngine.Random.Range( 0.45f, 0.5f ), 56 );
-			this.game.DrawQuadUI( position + b, 700f, 50f, this.game.C_hi5, UnityEngine.Random.Range( 0.45f, 0.5f ) + num * 0.2f, 40 );
+			this.game.DrawQuadUI( position + b, 700f, 50f, this.game.C_hi5, UnityEngine.Random.Range( 0.45f, 0.5f ) + band_pulse * 0.2f, 40 );
 			this.game.DrawSpriteUI( position + b, 0.3f, 0.3f, this.game.C_hi5, this.alpha, 87 );
 			this.game.DrawSpriteUI( position + b, 0.3f, 0.3f, this.game.C_ui2, this.alpha * 0.9f, 86 );
 			position.x = this.position.x;
@@ -994,9 +994,9 @@ namespace Ralvelia
 				this.anim_state4 = Mathf.Max( 0f, this.anim_state4 - RGame.FRAMETIME_ACTUAL * 2.5f );
 			}
 			Color c = Color.Lerp( this.game.C_ui0, this.game.C_hi1, this.anim_state4 );
-			float num = 14f;
-			this.game.DrawQuadUI( position + Vector2.up * num, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), 54 );
-			this.game.DrawQuadUI( position - Vector2.up * num, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), 54 );
+			float rule_offset = 14f;
+			this.game.DrawQuadUI( position + Vector2.up * rule_offset, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), 54 );
+			this.game.DrawQuadUI( position - Vector2.up * rule_offset, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), 54 );
 			this.game.DrawQuadUI( position, wide, 12f, c, this.alpha * 0.9f, 54 );
 			if ( this.anim_state4 > 0f )
 			{
@@ -1022,9 +1022,9 @@ namespace Ralvelia
 				this.anim_state4 = Mathf.Max( 0f, this.anim_state4 - RGame.FRAMETIME_ACTUAL * 2.5f );
 			}
 			Color c = Color.Lerp( this.game.C_ui2, this.game.C_hi2, this.anim_state4 );
-			float num = 16f + this.rotation * 12f;
-			this.game.DrawQuadUI( position + Vector2.up * num, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), 54 );
-			this.game.DrawQuadUI( position - Vector2.up * num, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), 54 );
+			float rule_offset = 16f + this.rotation * 12f;
+			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), 54 );
+			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), 54 );
 			this.game.DrawQuadUI( position, this.SCREEN_W, 13f + this.rotation * 12f, c, this.alpha * 0.4f, 54 );
 			if ( this.anim_state4 > 0f )
 			{
@@ -1091,7 +1091,7 @@ namespace Ralvelia
 			this.SelectAndDrawScaleOptionItem( "MUSIC", vector, 1, this.game.option_volume_music, 104 );
 			vector.y += 120f;
 			Vector2 a = Vector2.zero;
-			int num = 0;
+			int unlocked_count = 0;
 			// Five items spaced 110 apart and centred: offsets of −220, −110, 0, 110 and 220.
 			for ( int i = 0; i < 5; i++ )
 			{
@@ -1099,11 +1099,11 @@ namespace Ralvelia
 				// item_active is static and set just before each mini item, because DrawMiniItem
 				// reads it to colour the "ACTIVE" label.
 				UIElement.item_active = ( this.game.cp_active == i );
-				bool flag = this.game.cp_unlocked[ i ] || this.game.ultimate_mode;
-				num += ( ( flag ) ? 1 : 0 );
+				bool unlocked = this.game.cp_unlocked[ i ] || this.game.ultimate_mode;
+				unlocked_count += ( ( unlocked ) ? 1 : 0 );
 				// Locked items show their gem cost; unlocked ones show READY or ACTIVE. Selections
 				// 10–14 are colours and 20–24 are tracks.
-				this.SelectAndDrawMiniItem( this.game.GetColorName( i ), vector + a, 10 + i, false, ( !flag ) ? this.game.cp_cost[ i ] : 0, ( this.game.cp_active != i ) ? "READY" : "ACTIVE" );
+				this.SelectAndDrawMiniItem( this.game.GetColorName( i ), vector + a, 10 + i, false, ( !unlocked ) ? this.game.cp_cost[ i ] : 0, ( this.game.cp_active != i ) ? "READY" : "ACTIVE" );
 				if ( UIElement.item_active )
 				{
 					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, 12 );
@@ -1111,7 +1111,7 @@ namespace Ralvelia
 			}
 			// The randomize toggle becomes selectable only after all five are unlocked; before
 			// that a plain label is drawn.
-			if ( num == 5 )
+			if ( unlocked_count == 5 )
 			{
 				this.SelectAndDrawSkinnyItem( "COLOR SCHEME", "SINGLE", "RANDOMIZED", vector - Vector2.up * 55f, 2, false, this.game.randomize_colors );
 			}
@@ -1120,20 +1120,20 @@ namespace Ralvelia
 				this.DrawTitleSmallBright( vector - Vector2.up * 55f, "COLOR SCHEME" + ( (this.game.randomize_colors)?" (RANDOMIZED)":string.Empty) );
 			}
 			vector.y += 120f;
-			num = 0;
+			unlocked_count = 0;
 			for ( int j = 0; j < 5; j++ )
 			{
 				a.x = ( -2f + j ) * 110f;
 				UIElement.item_active = ( this.game.mt_active == j );
-				bool flag2 = this.game.mt_unlocked[ j ] || this.game.ultimate_mode;
-				num += ( ( flag2 ) ? 1 : 0 );
-				this.SelectAndDrawMiniItem( this.game.GetTrackName( j ), vector + a, 20 + j, false, ( !flag2 ) ? this.game.mt_cost[ j ] : 0, ( this.game.mt_active != j ) ? "READY" : "ACTIVE" );
+				bool unlocked = this.game.mt_unlocked[ j ] || this.game.ultimate_mode;
+				unlocked_count += ( ( unlocked ) ? 1 : 0 );
+				this.SelectAndDrawMiniItem( this.game.GetTrackName( j ), vector + a, 20 + j, false, ( !unlocked ) ? this.game.mt_cost[ j ] : 0, ( this.game.mt_active != j ) ? "READY" : "ACTIVE" );
 				if ( UIElement.item_active )
 				{
 					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, 12 );
 				}
 			}
-			if ( num == 5 )
+			if ( unlocked_count == 5 )
 			{
 				this.SelectAndDrawSkinnyItem( "MUSIC TRACK", "SINGLE", "RANDOMIZED", vector - Vector2.up * 55f, 3, false, this.game.randomize_tracks );
 			}
@@ -1250,11 +1250,11 @@ namespace Ralvelia
 			{
 				return;
 			}
-			float num = this.ad_transition;
-			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui0, num * 0.9f * this.alpha, 17 );
-			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui3, this.alpha * num * num, 56 );
-			this.game.DrawQuadUI( this.position, this.SCREEN_W * num, 22f, this.game.C_ui1, num * this.alpha, 54 );
-			this.DrawStringSmall( "THANKS FOR SUPPORTING SLYDRIS 2", this.position + Vector2.right * ( 400f * ( 1f - num ) * ( 1f - num ) * ( 1f - num ) ), 0.75f, StringOffset.CENTER, this.game.C_hi2, 1f * num );
+			float t = this.ad_transition;
+			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui0, t * 0.9f * this.alpha, 17 );
+			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui3, this.alpha * t * t, 56 );
+			this.game.DrawQuadUI( this.position, this.SCREEN_W * t, 22f, this.game.C_ui1, t * this.alpha, 54 );
+			this.DrawStringSmall( "THANKS FOR SUPPORTING SLYDRIS 2", this.position + Vector2.right * ( 400f * ( 1f - t ) * ( 1f - t ) * ( 1f - t ) ), 0.75f, StringOffset.CENTER, this.game.C_hi2, 1f * t );
 		}
 		/// <summary>
 		/// Gem counter right-aligned to the left of a gem icon. display_type 0 also reacts to
@@ -1264,7 +1264,7 @@ namespace Ralvelia
 		public void DrawGems( Vector2 pos, int gems, float scl, int display_type )
 		{
 			Color color = this.game.C_ui1;
-			float num = ( ( display_type <= 1 ) ? 80f : 60f ) * scl;
+			float backing_w = ( ( display_type <= 1 ) ? 80f : 60f ) * scl;
 			// Glow level from two audio bands, clamped to [0,1]. gem_flash can later push it above
 			// 1.
 			float t = Mathf.Clamp01( this.game.audio.vol_bands[ 1 ]*2f + this.game.audio.vol_bands[6] * 3f );
@@ -1273,14 +1273,14 @@ namespace Ralvelia
 				t += this.game.gem_flash * 0.3f;
 				color = Color.Lerp( this.game.C_ui1, this.game.C_hi4, this.game.gem_flash * 0.7f );
 			}
-			this.game.DrawQuadUI( pos - Vector2.right * num, num, 14f * scl, color, this.alpha * 0.8f, 55 );
+			this.game.DrawQuadUI( pos - Vector2.right * backing_w, backing_w, 14f * scl, color, this.alpha * 0.8f, 55 );
 			this.game.DrawQuadUI( pos, 26f * scl, 26f * scl, this.game.C_ui1, this.alpha * UnityEngine.Random.Range( 0.8f, 0.85f ), 30 );
 			color = Color.Lerp( this.game.C_ui3, this.game.C_hi3, t );
 			this.game.DrawQuadUI( pos, 16f * scl, 16f * scl, color, this.alpha, 31 );
 			color = Color.Lerp( this.game.C_hi3, this.game.C_hi5, t );
 			this.game.DrawQuadUI( pos, 12f * scl, 12f * scl, color, this.alpha, 37 );
-			num = ( 15f + t * 15f ) * scl;
-			this.game.DrawQuadUI( pos, num, num, this.game.C_hi5, this.alpha * t, 39 );
+			float glow_size = ( 15f + t * 15f ) * scl;
+			this.game.DrawQuadUI( pos, glow_size, glow_size, this.game.C_hi5, this.alpha * t, 39 );
 			pos.x -= 22f * scl;
 			string s = RUtility.ConvertToScore( gems );
 			switch ( display_type )
@@ -1308,16 +1308,16 @@ namespace Ralvelia
 			for ( int i = 0; i < 8; i++ )
 			{
 				pos.x = (-3.5f + i) * 64f;
-				float num = this.game.audio.vol_bands[ i ];
-				num *= 500f;
-				this.game.DrawQuadUI( pos - Vector2.up * num, 30f, num, this.game.C_ui1, this.alpha * 0.5f, 18 );
+				float bar_h = this.game.audio.vol_bands[ i ];
+				bar_h *= 500f;
+				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 30f, bar_h, this.game.C_ui1, this.alpha * 0.5f, 18 );
 			}
 			for ( int j = 0; j < 512; j++ )
 			{
 				pos.x = -( 256.0f ) + j;
-				float num = this.game.audio.spect_samples[ j ];
-				num *= 800f;
-				this.game.DrawQuadUI( pos - Vector2.up * num, 1f, num, this.game.C_ui4, this.alpha, 18 );
+				float bar_h = this.game.audio.spect_samples[ j ];
+				bar_h *= 800f;
+				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 1f, bar_h, this.game.C_ui4, this.alpha, 18 );
 			}
 		}
 		public void DrawMoreInfoMenu()
@@ -1368,27 +1368,27 @@ namespace Ralvelia
 			vector.y = -120f * ( ( !this.game.speed_mode ) ? 1.5f : 1f );
 			this.game.DrawQuadUI( vector - Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			Color color;
-			int num = ( !this.game.speed_mode ) ? 4 : 3;
-			for ( int i = 0; i < num; i++ )
+			int row_count = ( !this.game.speed_mode ) ? 4 : 3;
+			for ( int i = 0; i < row_count; i++ )
 			{
 				// Row indices: normal mode uses 0, 1, 3 and 5; speed mode uses 0, 2 and 4. The
 				// index serves as the menu selection, the rank compared for unlocking, and the
 				// index into the difficulty tables.
-				int num2 = ( !this.game.speed_mode ) ? Mathf.Max( 0, i * 2 - 1 ) : ( i * 2 );
-				bool flag = this.game.menu_selection == num2;
-				bool flag2 = this.game.game_rank >= ( GameRank )num2;
-				color = ( ( !flag ) ? this.game.C_ui3 : this.game.C_hi4 );
-				this.DrawWideBox( vector, 500f, 43f, ( !flag ) ? this.game.C_ui0 : this.game.C_ui2, this.alpha * ( ( !flag2 ) ? 0.3f : 1f ), 18 );
-				this.DrawWideBox( vector, 500f, UIElement.LARGE_STRING, color, this.alpha * ( ( !flag2 ) ? 0.3f : 1f ), 12 );
-				this.SelectAndDrawItem( this.game.advance_start_diff[ num2 ] + " DIFFICULTY", vector - Vector2.right * 120f, num2, !flag2, 109, 0.6f );
-				if ( flag2 )
+				int row = ( !this.game.speed_mode ) ? Mathf.Max( 0, i * 2 - 1 ) : ( i * 2 );
+				bool selected = this.game.menu_selection == row;
+				bool unlocked = this.game.game_rank >= ( GameRank )row;
+				color = ( ( !selected ) ? this.game.C_ui3 : this.game.C_hi4 );
+				this.DrawWideBox( vector, 500f, 43f, ( !selected ) ? this.game.C_ui0 : this.game.C_ui2, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), 18 );
+				this.DrawWideBox( vector, 500f, UIElement.LARGE_STRING, color, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), 12 );
+				this.SelectAndDrawItem( this.game.advance_start_diff[ row ] + " DIFFICULTY", vector - Vector2.right * 120f, row, !unlocked, 109, 0.6f );
+				if ( unlocked )
 				{
 					this.DrawStringSmall( "STARTING SCORE", vector + Vector2.right * 250f - Vector2.up * UIElement.SKINNY_THICK, 0.4f, StringOffset.RIGHT, color, 0.8f );
-					this.DrawStringSmall( RUtility.ConvertToScore( this.game.advance_start_score[ num2 ] ), vector + Vector2.right * 245f + Vector2.up * 10f, 0.6f, StringOffset.RIGHT, color, 1f );
+					this.DrawStringSmall( RUtility.ConvertToScore( this.game.advance_start_score[ row ] ), vector + Vector2.right * 245f + Vector2.up * 10f, 0.6f, StringOffset.RIGHT, color, 1f );
 				}
 				else
 				{
-					this.DrawStringSmall( "UNLOCKED AT " + (GameRank)num2, vector + Vector2.right * UIElement.SMALL_WIDE, 0.5f, StringOffset.RIGHT, this.game.C_ui2, 1f );
+					this.DrawStringSmall( "UNLOCKED AT " + (GameRank)row, vector + Vector2.right * UIElement.SMALL_WIDE, 0.5f, StringOffset.RIGHT, this.game.C_ui2, 1f );
 				}
 				vector.y += 120f;
 			}
@@ -1412,18 +1412,18 @@ namespace Ralvelia
 			this.DrawTitleMedium( vector, "SHARE THE AWESOMENESS", "SLYDRIS 2 GIF SHARING", 0.8f );
 			vector.x = 0f;
 			vector.y = -185f;
-			float num = UnityCamera.ui_ratio * 520f;
+			float gif_w = UnityCamera.ui_ratio * 520f;
 			Color c = this.game.C_ui4;
 			c.a = this.alpha;
-			this.game.DrawFrameFullCenter( vector, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, num - UIElement.SMALL_STRING, 500f, c, 14 );
+			this.game.DrawFrameFullCenter( vector, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, gif_w - UIElement.SMALL_STRING, 500f, c, 14 );
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			vector.y = 150f;
 			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			this.SelectAndDrawItem( "EXPORT & UPLOAD", vector, 1, this.game.gif_export_started, 123, 0.75f );
 			vector.y += 90f;
 			this.SelectAndDrawItem( "SHARE GIPHY", vector, 2, !this.game.game_manager.gif_upload_complete, 120, 0.75f );
-			float num2 = 28f;
-			this.game.DrawQuadUI( vector - Vector2.right * 125f, num2, num2, this.game.C_white, this.alpha * ( ( !this.game.game_manager.gif_upload_complete ) ? 0.3f : 1f ), 119 );
+			float icon_size = 28f;
+			this.game.DrawQuadUI( vector - Vector2.right * 125f, icon_size, icon_size, this.game.C_white, this.alpha * ( ( !this.game.game_manager.gif_upload_complete ) ? 0.3f : 1f ), 119 );
 			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			vector.y += 95f;
 			// Highlight alpha reaches full at 20% progress (20 × 0.05 = 1).
@@ -1785,10 +1785,10 @@ namespace Ralvelia
 		/// </summary>
 		public void DrawLargeItem( string s, Vector2 pos, bool highlight, bool fade, int tex = -1 )
 		{
-			float num = 360f;
+			float bar_len = 360f;
 			float wide = UIElement.LARGE_WIDE;
 			float boxd = 43f;
-			float num2 = 51f;
+			float rule_offset = 51f;
 			Color color = this.game.C_ui1;
 			color.a = 0.5f * this.alpha;
 			this.game.DrawQuadBarHorizontal( pos, 63f, 63f, 800f, color, 18 );
@@ -1798,8 +1798,8 @@ namespace Ralvelia
 				color2 = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.Range( 0f, 1f ) );
 				color2.a = this.alpha;
 				this.game.DrawQuadBarHorizontal( pos, 49f, 49f, UIElement.LARGE_WIDE, color2, 12 );
-				this.game.DrawQuadUI( pos - Vector2.up * num2, 800f, 1.3f, color2, this.alpha, 18 );
-				this.game.DrawQuadUI( pos + Vector2.up * num2, 800f, 1.3f, color2, this.alpha, 18 );
+				this.game.DrawQuadUI( pos - Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
+				this.game.DrawQuadUI( pos + Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
 				this.game.DrawQuadUI( pos - Vector2.right * 225f, boxd, boxd, this.game.C_hi4, this.alpha, 18 );
 				if ( tex > -1 )
 				{
@@ -1808,7 +1808,7 @@ namespace Ralvelia
 				pos.x += UIElement.LARGE_THICK;
 				color = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 				color.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, num, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, bar_len, color, 18 );
 				color2 = this.game.C_ui0;
 			}
 			else
@@ -1816,8 +1816,8 @@ namespace Ralvelia
 				color2 = this.game.C_ui5;
 				color2.a = this.alpha * ( ( !fade ) ? 1f : 0.5f );
 				this.game.DrawQuadBarHorizontal( pos, 50f, 50f, wide, color2, 12 );
-				this.game.DrawQuadUI( pos - Vector2.up * num2, 800f, 1.3f, color2, this.alpha, 18 );
-				this.game.DrawQuadUI( pos + Vector2.up * num2, 800f, 1.3f, color2, this.alpha, 18 );
+				this.game.DrawQuadUI( pos - Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
+				this.game.DrawQuadUI( pos + Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
 				color2 = Color.Lerp( this.game.C_hi2, this.game.C_hi3, UnityEngine.Random.Range( 0f, 0.2f ) );
 				if ( tex > -1 )
 				{
@@ -1826,7 +1826,7 @@ namespace Ralvelia
 				pos.x += UIElement.LARGE_THICK;
 				color = this.game.C_ui1;
 				color.a = this.alpha * ( ( !fade ) ? 1f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, num, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, bar_len, color, 18 );
 			}
 			pos.x -= 210f;
 			this.DrawStringSmall( s, pos, 1.2f, StringOffset.LEFT, color2, ( !fade ) ? 1f : 0.5f );

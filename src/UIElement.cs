@@ -562,7 +562,7 @@ namespace Ralvelia
 			{
 				// Highlight alpha falls by 0.2 for each remaining countdown move, and can go
 				// negative once several moves remain.
-				float a2 = 0.3f + this.game.pulse_out - ((float)this.game.ad_countdown_moves) * 0.2f;
+				float a2 = 0.3f + this.game.pulse_out - this.game.ad_countdown_moves * 0.2f;
 				this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, this.game.C_hi4, a2 * this.alpha, 13 );
 			}
 			this.game.DrawQuadUI( vector, 50f, 50f, this.game.C_hi5, this.alpha * this.game.ad_flash * this.game.ad_flash, 6 );
@@ -1052,15 +1052,13 @@ namespace Ralvelia
 		}
 		public void DrawTitleSmall( Vector2 pos, string s, bool highlight = false )
 		{
-			float middle = 285f;
 			Color color = ( !highlight ) ? this.game.C_ui2 : this.game.C_hi2;
-			this.DrawOutlineBackdrop( pos, UIElement.SKINNY_THICK, middle, color, 1 );
+			this.DrawOutlineBackdrop( pos, UIElement.SKINNY_THICK, 285f, color, 1 );
 			this.DrawStringSmall( s, pos, 0.5f, StringOffset.CENTER, color, this.alpha );
 		}
 		public void DrawTitleSmallBright( Vector2 pos, string s )
 		{
-			float middle = UIElement.SKINNY_WIDE;
-			this.DrawOutlineBackdrop( pos, UIElement.SKINNY_THICK, middle, this.game.C_ui3, 1 );
+			this.DrawOutlineBackdrop( pos, UIElement.SKINNY_THICK, UIElement.SKINNY_WIDE, this.game.C_ui3, 1 );
 			this.DrawStringSmall( s, pos, 0.5f, StringOffset.CENTER, this.game.C_ui4, this.alpha );
 		}
 		/// <summary>
@@ -1342,8 +1340,7 @@ namespace Ralvelia
 			this.SelectAndDrawItem( "POWER SAVE: " + ( ( this.game.low_power_mode ) ? "ON" : "OFF" ), vector, 4, false, 100, 0.75f );
 			if ( this.game.low_power_mode )
 			{
-				float x = 30f;
-				this.DrawWideBox( vector + Vector2.right * x, 95f, 25f, this.game.C_hi2, this.alpha * 1f, 12 );
+				this.DrawWideBox( vector + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha * 1f, 12 );
 			}
 			vector.y += 90f;
 			this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 1, false, 99, 0.75f );
@@ -1427,7 +1424,7 @@ namespace Ralvelia
 			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			vector.y += 95f;
 			// Highlight alpha reaches full at 20% progress (20 × 0.05 = 1).
-			float t = Mathf.Clamp01( (float)this.game.game_manager.gif_progress * 0.05f );
+			float t = Mathf.Clamp01( this.game.game_manager.gif_progress * 0.05f );
 			if ( this.game.game_manager.gif_upload_error )
 			{
 				this.DrawTitleSmall( vector, "UPLOAD ERROR", false );
@@ -1445,12 +1442,12 @@ namespace Ralvelia
 					{
 						// Half-width is 285 × progress / 200, so at 100% the bar is 285 units wide
 						// after DrawWideBox doubles it.
-						this.DrawWideBox( vector, 285f * ( (float)this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, 18 );
+						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, 18 );
 						this.DrawTitleSmall( vector, "UPLOAD PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
 					}
 					else
 					{
-						this.DrawWideBox( vector, 285f * ( (float)this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, 18 );
+						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, 18 );
 						this.DrawTitleSmall( vector, "EXPORT PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
 					}
 				}

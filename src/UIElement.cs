@@ -236,7 +236,7 @@ namespace Ralvelia
 			}
 			// Phase wraps at 2π. At 0.1 rad per reference frame it needs about 63 frames per
 			// cycle, and anim_state2 maps its sine to a 0..1 pulse.
-			this.anim_state = ( this.anim_state + 0.1f * RGame.FRAMETIME_RATIO ) % 6.28318548f;
+			this.anim_state = ( this.anim_state + 0.1f * RGame.FRAMETIME_RATIO ) % RGame.DEGREES_360;
 			this.anim_state2 = 0.5f + Mathf.Sin( this.anim_state ) * 0.5f;
 			this.anim_state3 = Mathf.Max( 0f, this.anim_state3 - RGame.FRAMETIME_ACTUAL );
 			// Only a positive timer counts down. FadeAndDie starts the fade-out, and the element
@@ -524,7 +524,7 @@ namespace Ralvelia
 					// plus pulse_out2 while flashing continuously.
 					float a = 1f - ( 1f - this.game.share_flash ) * ( 1f - this.game.share_flash ) * ( 1f - this.game.share_flash ) + ( ( this.game.share_flashing ) ? this.game.pulse_out2 : 0f );
 					this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, c, a * this.alpha, 13 );
-					if ( this.game.share_flashing && !this.game.tut_shown[ 5 ] )
+					if ( this.game.share_flashing && !this.game.tut_shown[ (int)TutType.REPLAY ] )
 					{
 						vector.y += 45f;
 						this.DrawStringSmall( "REPLAY!", vector, 0.4f, StringOffset.CENTER, c, this.game.pulse_out2 + 0.5f );
@@ -614,7 +614,7 @@ namespace Ralvelia
 			bool watch_disabled = !this.game.AreAdsReady();
 			if ( !watch_disabled )
 			{
-				watch_disabled = ( ( this.game.ultimate_mode || this.game.game_skips >= 20 ) && this.game.ad_bonuses >= 99999 );
+				watch_disabled = ( ( this.game.ultimate_mode || this.game.game_skips >= RGame.AD_SKIP_LIMIT ) && this.game.ad_bonuses >= RGame.AD_BONUS_LIMIT );
 			}
 			this.SelectAndDrawItem( "WATCH NOW", vector, 1, watch_disabled, 105, 0.75f );
 			if ( this.game.game_skips > 0 )
@@ -626,7 +626,7 @@ namespace Ralvelia
 			string s = string.Empty;
 			if ( this.game.ultimate_mode )
 			{
-				s = "COLLECT " + 50.ToString() + " GEMS";
+				s = "COLLECT " + RGame.ULTIMATE_GEMS.ToString() + " GEMS";
 			}
 			else
 			{
@@ -638,7 +638,7 @@ namespace Ralvelia
 					skip_count,
 					" AD",
 					( skip_count != 1 ) ? "S" : string.Empty,
-					( this.game.ad_bonuses < 99999 ) ? ( " AND COLLECT " + 10.ToString() + " GEMS" ) : string.Empty
+					( this.game.ad_bonuses < RGame.AD_BONUS_LIMIT ) ? ( " AND COLLECT " + RGame.NORMAL_GEMS.ToString() + " GEMS" ) : string.Empty
 				} );
 			}
 			if ( watch_disabled )
@@ -673,8 +673,8 @@ namespace Ralvelia
 				this.DrawStringSmall( "WATCH A REWARDED AD TO SKIP A FEW", vector + Vector2.up * 85f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 			}
 			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * 400f;
-			this.SelectAndDrawItem( "BACK", vector, 9, false, 97, 0.75f );
+			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
 			if ( this.game.menu_state > 5 )
 			{
 				this.ad_transition = Mathf.Min( 1f, this.ad_transition + RGame.FRAMETIME_ACTUAL * 2f );
@@ -696,18 +696,18 @@ namespace Ralvelia
 			if ( this.AppearDoneFrame() )
 			{
 				this.anim_state4 = 1f;
-				this.game.audio.PlayCue( 27, 0.6f * this.rotation, 0f );
-				// Below a rotation of 1.195, cue 13 plays in place of cue 12. The second argument
-				// is derived from rotation each time.
+				this.game.audio.PlayCue( (int)SoundEffect.row_destroy1, 0.6f * this.rotation, 0f );
+				// Below a rotation of 1.195, combo_rock_low plays in place of combo_rocks. The second
+				// argument is derived from rotation each time.
 				if ( this.rotation < 1.195f )
 				{
-					this.game.audio.PlayCue( 13, 1.1f * this.rotation - 1f, 0f );
+					this.game.audio.PlayCue( (int)SoundEffect.combo_rock_low, 1.1f * this.rotation - 1f, 0f );
 				}
 				else
 				{
-					this.game.audio.PlayCue( 12, 1.1f * this.rotation - 1f, 0f );
+					this.game.audio.PlayCue( (int)SoundEffect.combo_rocks, 1.1f * this.rotation - 1f, 0f );
 				}
-				this.game.audio.PlayCue( 12, 1.5f * this.rotation - 1.5f, -0.5f );
+				this.game.audio.PlayCue( (int)SoundEffect.combo_rocks, 1.5f * this.rotation - 1.5f, -0.5f );
 			}
 			else
 			{
@@ -754,7 +754,7 @@ namespace Ralvelia
 			Vector2 a = Vector2.right * ( this.Appear() * 600f );
 			c = Color.Lerp( this.game.C_ui0, this.game.C_ui1, UnityEngine.Random.Range( 0f, 0.5f ) );
 			this.DrawStringSmall( RUtility.ConvertToScore( this.game.game_score ), position + a, 1.2f, StringOffset.CENTER, c, 1f );
-			a = Vector2.right * ( this.Appear() * 400f );
+			a = Vector2.right * ( this.Appear() * UIElement.DOWNSCREEN );
 			this.DrawTitleSmallBright( position - Vector2.up * 55f + a, "GAME OVER!" );
 		}
 		/// <summary>
@@ -837,7 +837,7 @@ namespace Ralvelia
 			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 			vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-			this.SelectAndDrawIconItem( vector, 9, false, 98, true );
+			this.SelectAndDrawIconItem( vector, RGame.BACK_INDEX, false, 98, true );
 			// The threshold here is menu_state > 1, unlike the > 5 used by the HUD and ad menu.
 			if ( this.game.menu_state > 1 )
 			{
@@ -1080,7 +1080,7 @@ namespace Ralvelia
 				this.game.ui_bg = true;
 			}
 			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 400f;
+			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			vector.y -= 180f;
 			this.DrawMinorHeader( vector - Vector2.up * 80f, "OPTIONS" );
 			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
@@ -1165,14 +1165,14 @@ namespace Ralvelia
 				this.DrawGems( vector, this.game.game_gems, 1f, 0 );
 			}
 			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * 400f;
+			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
 			if ( this.game.paused )
 			{
-				this.SelectAndDrawItem( "RESUME PLAY", vector, 9, false, 109, 0.75f );
+				this.SelectAndDrawItem( "RESUME PLAY", vector, RGame.BACK_INDEX, false, 109, 0.75f );
 			}
 			else
 			{
-				this.SelectAndDrawItem( "BACK", vector, 9, false, 97, 0.75f );
+				this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
 			}
 			if ( this.game.paused )
 			{
@@ -1214,7 +1214,7 @@ namespace Ralvelia
 		{
 			Vector2 position = this.position;
 			position.x = 0f;
-			position.x = position.x + this.AppearRev() * 400f;
+			position.x = position.x + this.AppearRev() * UIElement.DOWNSCREEN;
 			position.y += 50f;
 			position.y -= ( this.game.speed_unlocked ) ? 150f : 90f;
 			this.game.DrawQuadUI( position - Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
@@ -1231,7 +1231,7 @@ namespace Ralvelia
 				this.game.DrawQuadUI( position + Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 				position.y += 240f;
 			}
-			position.x = this.position.x - this.AppearRev() * 400f;
+			position.x = this.position.x - this.AppearRev() * UIElement.DOWNSCREEN;
 			this.game.DrawQuadUI( position - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			this.SelectAndDrawItem( "OPTIONS", position, 4, false, 108, 0.75f );
 			position.y += 90f;
@@ -1351,7 +1351,7 @@ namespace Ralvelia
 			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, 9, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
 		}
 		public void DrawScoreAdvanceMenu()
 		{
@@ -1393,7 +1393,7 @@ namespace Ralvelia
 			this.game.DrawQuadUI( vector + Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * 600f;
-			this.SelectAndDrawItem( "BACK", vector, 9, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
 		}
 		/// <summary>
 		/// GIF share screen. It also sets game.gif_fade to alpha², so the preview fades in step
@@ -1409,7 +1409,7 @@ namespace Ralvelia
 			this.DrawTitleMedium( vector, "SHARE THE AWESOMENESS", "SLYDRIS 2 GIF SHARING", 0.8f );
 			vector.x = 0f;
 			vector.y = -185f;
-			float gif_w = UnityCamera.ui_ratio * 520f;
+			float gif_w = UnityCamera.ui_ratio * UIElement.GIF_SIZE;
 			Color c = this.game.C_ui4;
 			c.a = this.alpha;
 			this.game.DrawFrameFullCenter( vector, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, gif_w - UIElement.SMALL_STRING, 500f, c, 14 );
@@ -1455,7 +1455,7 @@ namespace Ralvelia
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
 			// Back is disabled while an export is in progress.
-			this.SelectAndDrawItem( "BACK", vector, 9, this.game.game_manager.gif_export_in_progress, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, this.game.game_manager.gif_export_in_progress, 97, 0.75f );
 		}
 		/// <summary>
 		/// Local high-score table with up to 20 rows, 32.5 units apart. It has two columns when
@@ -1490,7 +1490,7 @@ namespace Ralvelia
 			else
 			{
 				vector.y += 47.5f;
-				for ( int i = 0; i < 20; i++ )
+				for ( int i = 0; i < RGame.MAX_SCORES; i++ )
 				{
 					if ( this.game.scores_nrml[ i ] > 0 || this.game.scores_spd[ i ] > 0 )
 					{
@@ -1521,7 +1521,7 @@ namespace Ralvelia
 			}
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, 9, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
 			vector.y -= 90f;
 			vector.x = -this.AppearRev() * 500f;
 			this.SelectAndDrawItem("GOOGLE PLAY", vector, 1, !this.game.GameServicesActive(), 121, 0.75f);
@@ -1570,10 +1570,10 @@ namespace Ralvelia
 						}
 					}
 				}
-				pos.x += 30f;
+				pos.x += UIElement.SMALL_THICK;
 				color = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 				color.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, 30f, 30f, 190f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.SMALL_THICK, UIElement.SMALL_THICK, 190f, color, 18 );
 				color2 = this.game.C_ui0;
 			}
 			else
@@ -1597,10 +1597,10 @@ namespace Ralvelia
 						}
 					}
 				}
-				pos.x += 30f;
+				pos.x += UIElement.SMALL_THICK;
 				color = this.game.C_ui1;
 				color.a = this.alpha * ( ( !fade ) ? 1f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos, 30f, 30f, 190f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.SMALL_THICK, UIElement.SMALL_THICK, 190f, color, 18 );
 			}
 			pos.x -= 115f;
 			this.DrawStringSmall( s, pos, tsz, StringOffset.LEFT, color2, ( !fade ) ? 1f : 0.5f );
@@ -1907,8 +1907,8 @@ namespace Ralvelia
 			c1.a = alpha_mod * this.alpha;
 			// The shadow is alpha² × 0.2, matching SHADOW_ALPHA, and is offset by 2 units on both
 			// axes.
-			c2.a = alpha_mod * this.alpha * this.alpha * 0.2f;
-			pos.y += 3f * scale;
+			c2.a = alpha_mod * this.alpha * this.alpha * UIElement.SHADOW_ALPHA;
+			pos.y += UIElement.STRING_OFFSETY * scale;
 			switch ( so )
 			{
 				case StringOffset.CENTER:
@@ -1936,8 +1936,8 @@ namespace Ralvelia
 			c1.a = alpha_mod * this.alpha;
 			// Same nudges as STRING_OFFSETX and STRING_OFFSETY, scaled: at scale 0.5 the text
 			// moves by −1.25 and 1.5.
-			pos.x += -2.5f * scale;
-			pos.y += 3f * scale;
+			pos.x += UIElement.STRING_OFFSETX * scale;
+			pos.y += UIElement.STRING_OFFSETY * scale;
 			switch ( so )
 			{
 				case StringOffset.CENTER:

@@ -154,11 +154,7 @@ namespace Ralvelia
 		/// </summary>
 		public void PostInitialize()
 		{
-			UIElementType uIElementType = this.type;
-			if ( uIElementType != UIElementType.COMBO_POPUP )
-			{
-			}
-			else
+			if ( this.type == UIElementType.COMBO_POPUP )
 			{
 				this.fade_speed = 4f;
 			}
@@ -400,10 +396,6 @@ namespace Ralvelia
 		/// </summary>
 		public float AppearRev()
 		{
-			if ( this.fade_in )
-			{
-				return Mathfx.Coserp( 0f, 1f, 1f - this.alpha ) * Mathfx.Coserp( 0f, 1f, 1f - this.alpha );
-			}
 			return Mathfx.Coserp( 0f, 1f, 1f - this.alpha ) * Mathfx.Coserp( 0f, 1f, 1f - this.alpha );
 		}
 		/// <summary>
@@ -472,16 +464,11 @@ namespace Ralvelia
 				this.DrawStringSmall( this.game.game_rank.ToString(), vector, 0.5f, StringOffset.CENTER, this.game.C_ui1, 1f );
 			}
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			vector.y = RGame.UI_TOP + 80f;
-			if ( Application.isEditor )
-			{
-			}
 			vector.y = -487.5f;
 			// The danger banner appears only while danger_fade is positive. A random 0.2–0.25
 			// factor adds flicker on top.
 			if ( this.game.danger_fade > 0f )
 			{
-				Color c3 = this.game.C_danger1;
 				this.DrawWideBox( vector, 227.5f, 34.449997f, this.game.C_danger2, this.game.danger_fade * ( UnityEngine.Random.Range( 0.2f, 0.25f ) + this.game.pulse_out2 * 0.3f ) * this.alpha, 2 );
 				this.DrawWideBox( vector, 227.5f, 29.25f, this.game.C_danger1, this.game.danger_fade * UnityEngine.Random.Range( 0.2f, 0.25f ) * this.alpha, 18 );
 				this.DrawStringSmall( "DANGER!", vector, 1f, StringOffset.CENTER, this.game.C_danger2, UnityEngine.Random.Range( 0.9f, 0.95f ) * this.game.danger_fade );
@@ -503,7 +490,7 @@ namespace Ralvelia
 				else
 				{
 					vector.y = 0f;
-					vector.x = RGame.UI_LEFT + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
+					vector.x = RGame.UI_LEFT + 40f - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
 				}
 				this.SelectAndDrawIconItem( vector, 3, false, 122, false );
 				vector.y += ( UnityCamera.TALL ) ? 64f : 45f;
@@ -692,7 +679,7 @@ namespace Ralvelia
 		public void DrawAwesomePopup()
 		{
 			Vector2 position = this.position;
-			Color c = this.game.C_ui1;
+			Color c;
 			if ( this.AppearDoneFrame() )
 			{
 				this.anim_state4 = 1f;
@@ -734,7 +721,7 @@ namespace Ralvelia
 		public void DrawGameOverPopup()
 		{
 			Vector2 position = this.position;
-			Color c = this.game.C_ui1;
+			Color c;
 			if ( this.AppearDoneFrame() )
 			{
 				this.anim_state4 = 1f;
@@ -858,7 +845,7 @@ namespace Ralvelia
 			Vector2 position;
 			position.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? 160f : 150f );
 			position.x = RGame.SCREEN_CENTER.x;
-			Color c = this.game.C_ui2;
+			Color c;
 			if ( this.AppearDoneFrame() )
 			{
 				this.anim_state4 = 1f;
@@ -918,7 +905,7 @@ namespace Ralvelia
 		public void DrawMinorPopup()
 		{
 			Vector2 position = this.position;
-			Color c = this.game.C_ui1;
+			Color c;
 			if ( this.AppearDoneFrame() )
 			{
 				this.anim_state4 = 1f;
@@ -1213,8 +1200,7 @@ namespace Ralvelia
 		public void DrawMainMenu()
 		{
 			Vector2 position = this.position;
-			position.x = 0f;
-			position.x = position.x + this.AppearRev() * UIElement.DOWNSCREEN;
+			position.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			position.y += 50f;
 			position.y -= ( this.game.speed_unlocked ) ? 150f : 90f;
 			this.game.DrawQuadUI( position - Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
@@ -1252,7 +1238,7 @@ namespace Ralvelia
 			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui0, t * 0.9f * this.alpha, 17 );
 			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui3, this.alpha * t * t, 56 );
 			this.game.DrawQuadUI( this.position, this.SCREEN_W * t, 22f, this.game.C_ui1, t * this.alpha, 54 );
-			this.DrawStringSmall( "THANKS FOR SUPPORTING SLYDRIS 2", this.position + Vector2.right * ( 400f * ( 1f - t ) * ( 1f - t ) * ( 1f - t ) ), 0.75f, StringOffset.CENTER, this.game.C_hi2, 1f * t );
+			this.DrawStringSmall( "THANKS FOR SUPPORTING SLYDRIS 2", this.position + Vector2.right * ( 400f * ( 1f - t ) * ( 1f - t ) * ( 1f - t ) ), 0.75f, StringOffset.CENTER, this.game.C_hi2, t );
 		}
 		/// <summary>
 		/// Gem counter right-aligned to the left of a gem icon. display_type 0 also reacts to
@@ -1312,7 +1298,7 @@ namespace Ralvelia
 			}
 			for ( int j = 0; j < 512; j++ )
 			{
-				pos.x = -( 256.0f ) + j;
+				pos.x = -256f + j;
 				float bar_h = this.game.audio.spect_samples[ j ];
 				bar_h *= 800f;
 				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 1f, bar_h, this.game.C_ui4, this.alpha, 18 );
@@ -1340,7 +1326,7 @@ namespace Ralvelia
 			this.SelectAndDrawItem( "POWER SAVE: " + ( ( this.game.low_power_mode ) ? "ON" : "OFF" ), vector, 4, false, 100, 0.75f );
 			if ( this.game.low_power_mode )
 			{
-				this.DrawWideBox( vector + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha * 1f, 12 );
+				this.DrawWideBox( vector + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha, 12 );
 			}
 			vector.y += 90f;
 			this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 1, false, 99, 0.75f );

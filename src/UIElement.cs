@@ -673,7 +673,7 @@ namespace Ralvelia
 			this.DrawAdTransition();
 		}
 		/// <summary>
-		/// Large celebration pop-up. rotation sets both its size scale and the pitch and choice of
+		/// Large celebration pop-up. rotation sets both its size scale and the volume and choice of
 		/// the sounds played on the frame it becomes fully visible.
 		/// </summary>
 		public void DrawAwesomePopup()
@@ -965,7 +965,7 @@ namespace Ralvelia
 			}
 		}
 		/// <summary>
-		/// Score pop-up, 300 wide. The flash stripe sweeps from x − 600 to x + 600 as anim_state4
+		/// Score pop-up, 300 wide. The flash stripe sweeps from x + 600 to x − 600 as anim_state4
 		/// decays from 1 to 0 over 0.4 s.
 		/// </summary>
 		public void DrawScorePopup()
@@ -1346,7 +1346,7 @@ namespace Ralvelia
 			vector.y = -315f;
 			this.DrawTitleMedium( vector, "STARTING DIFFICULTY", ( !this.game.speed_mode ) ? "NORMAL MODE" : "SPEED MODE", 0.8f );
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			// Normal mode lists four rows starting lower (−180); speed mode lists three starting
+			// Normal mode lists four rows starting higher (−180); speed mode lists three starting
 			// at −120.
 			vector.y = -120f * ( ( !this.game.speed_mode ) ? 1.5f : 1f );
 			this.game.DrawQuadUI( vector - Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );

@@ -405,19 +405,19 @@ namespace Ralvelia
 		public void DrawBackdrop( Vector2 pos, float h, float middle, Color c1, Color c2, int line_thick )
 		{
 			c1.a = this.alpha * 0.8f;
-			this.game.DrawQuadBarHorizontal( pos, h - 5f, h - 5f, middle, c1, 18 );
+			this.game.DrawQuadBarHorizontal( pos, h - 5f, h - 5f, middle, c1, (int)AtlasIndex0.BOX_SOLID1 );
 			c2.a = this.alpha;
-			this.game.DrawQuadBarHorizontal( pos, h, h, middle, c2, 12 + line_thick );
+			this.game.DrawQuadBarHorizontal( pos, h, h, middle, c2, (int)AtlasIndex0.BOX_OUTLINE1 + line_thick );
 		}
 		public void DrawSimpleBackdrop( Vector2 pos, float h, float middle, Color c )
 		{
 			c.a = this.alpha * 0.8f;
-			this.game.DrawQuadBarHorizontal( pos, h, h, middle, c, 18 );
+			this.game.DrawQuadBarHorizontal( pos, h, h, middle, c, (int)AtlasIndex0.BOX_SOLID1 );
 		}
 		public void DrawOutlineBackdrop( Vector2 pos, float h, float middle, Color c, int line_thick )
 		{
 			c.a = this.alpha;
-			this.game.DrawQuadBarHorizontal( pos, h, h, middle, c, 12 + line_thick );
+			this.game.DrawQuadBarHorizontal( pos, h, h, middle, c, (int)AtlasIndex0.BOX_OUTLINE1 + line_thick );
 		}
 		/// <summary>
 		/// HUD drawn during play: logo, score, danger warning, and the pause, drop, share and
@@ -436,8 +436,8 @@ namespace Ralvelia
 			// Picked randomly every frame, which gives a flicker; this value is only the starting
 			// value and is overwritten before its later use.
 			Color c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) );
-			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_hi3, this.alpha, 86 );
-			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_ui1, this.alpha * 0.7f, 87 );
+			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_hi3, this.alpha, (int)AtlasIndex0.TITLE1 );
+			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_ui1, this.alpha * 0.7f, (int)AtlasIndex0.TITLE2 );
 			vector.y = RGame.UI_BOTTOM - 30f;
 			vector.x = this.AppearRev() * 500f;
 			// Before the tutorial passes COLOR_LINE, the title and "HOW TO PLAY" show in place of the
@@ -452,13 +452,13 @@ namespace Ralvelia
 			else
 			{
 				Color c2 = Color.Lerp( this.game.C_hi1, this.game.C_hi3, this.game.score_flash );
-				this.game.DrawQuadUI( vector, 900f, 22f, c2, this.alpha, 54 );
+				this.game.DrawQuadUI( vector, 900f, 22f, c2, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 				// The scale grows linearly up to a flash of 1, then by square root so large
 				// flashes stay bounded. With a flash of 0.5 the scale is 0.9; with 4 it is 0.8 + 2
 				// × 0.2 = 1.2.
 				float scl = 0.8f + ( ( this.game.score_flash <= 1f ) ? ( this.game.score_flash * 0.2f ) : ( Mathf.Sqrt( this.game.score_flash ) * 0.2f ) );
 				this.DrawTitleMedium( vector, RUtility.ConvertToScore( this.game.game_score ), string.Empty, scl );
-				this.game.DrawQuadUI( vector, 400f, 18f, this.game.C_hi4, this.game.score_flash * this.alpha * 0.7f, 54 );
+				this.game.DrawQuadUI( vector, 400f, 18f, this.game.C_hi4, this.game.score_flash * this.alpha * 0.7f, (int)AtlasIndex0.GRADIENT_LR );
 				vector.y -= 33f;
 				vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 				this.DrawStringSmall( this.game.game_rank.ToString(), vector, 0.5f, StringOffset.CENTER, this.game.C_ui1, 1f );
@@ -469,15 +469,15 @@ namespace Ralvelia
 			// factor adds flicker on top.
 			if ( this.game.danger_fade > 0f )
 			{
-				this.DrawWideBox( vector, 227.5f, 34.449997f, this.game.C_danger2, this.game.danger_fade * ( UnityEngine.Random.Range( 0.2f, 0.25f ) + this.game.pulse_out2 * 0.3f ) * this.alpha, 2 );
-				this.DrawWideBox( vector, 227.5f, 29.25f, this.game.C_danger1, this.game.danger_fade * UnityEngine.Random.Range( 0.2f, 0.25f ) * this.alpha, 18 );
+				this.DrawWideBox( vector, 227.5f, 34.449997f, this.game.C_danger2, this.game.danger_fade * ( UnityEngine.Random.Range( 0.2f, 0.25f ) + this.game.pulse_out2 * 0.3f ) * this.alpha, (int)AtlasIndex0.BLOCK_POISON1 );
+				this.DrawWideBox( vector, 227.5f, 29.25f, this.game.C_danger1, this.game.danger_fade * UnityEngine.Random.Range( 0.2f, 0.25f ) * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				this.DrawStringSmall( "DANGER!", vector, 1f, StringOffset.CENTER, this.game.C_danger2, UnityEngine.Random.Range( 0.9f, 0.95f ) * this.game.danger_fade );
 			}
 			// Top-left corner button (selection 0). It is dimmed and not hit-tested during the
 			// early tutorial.
 			vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 			vector.x = RGame.UI_LEFT + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) - this.AppearRev() * 200f;
-			this.SelectAndDrawIconItem( vector, 0, this.game.tutorial_state <= TutorialState.COLOR_LINE, 108, false );
+			this.SelectAndDrawIconItem( vector, 0, this.game.tutorial_state <= TutorialState.COLOR_LINE, (int)AtlasIndex0.ICON_OPTIONS1, false );
 			// Drop button slides in from the left: at drop_button_fade 0 it sits 150 units further
 			// out.
 			if ( this.game.drop_button_fade > 0f )
@@ -492,7 +492,7 @@ namespace Ralvelia
 					vector.y = 0f;
 					vector.x = RGame.UI_LEFT + 40f - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
 				}
-				this.SelectAndDrawIconItem( vector, 3, false, 122, false );
+				this.SelectAndDrawIconItem( vector, 3, false, (int)AtlasIndex0.ICON_DROP1, false );
 				vector.y += ( UnityCamera.TALL ) ? 64f : 45f;
 				this.DrawStringSmall( "DROP", vector, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
 			}
@@ -503,14 +503,14 @@ namespace Ralvelia
 				vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 				vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
 				bool can_share = this.game.tutorial_state > TutorialState.COLOR_LINE && this.game.game_manager.CanShareGIF();
-				this.SelectAndDrawIconItem( vector, 1, !can_share, 111, true );
+				this.SelectAndDrawIconItem( vector, 1, !can_share, (int)AtlasIndex0.ICON_SHARE1, true );
 				if ( can_share && ( this.game.share_flash > 0f || this.game.share_flashing ) )
 				{
 					c = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.value );
 					// Cubic ease-out of share_flash: 1 - (1 - f)³. At f = 0.5 that gives 0.875,
 					// plus pulse_out2 while flashing continuously.
 					float a = 1f - ( 1f - this.game.share_flash ) * ( 1f - this.game.share_flash ) * ( 1f - this.game.share_flash ) + ( ( this.game.share_flashing ) ? this.game.pulse_out2 : 0f );
-					this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, c, a * this.alpha, 13 );
+					this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, c, a * this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 					if ( this.game.share_flashing && !this.game.tut_shown[ (int)TutType.REPLAY ] )
 					{
 						vector.y += 45f;
@@ -544,15 +544,15 @@ namespace Ralvelia
 				vector.y = 0f;
 				vector.x = RGame.UI_RIGHT - 40f + this.AppearRev() * 200f + ad_button_slide;
 			}
-			this.SelectAndDrawIconItem( vector, 2, false, 110, true );
+			this.SelectAndDrawIconItem( vector, 2, false, (int)AtlasIndex0.ICON_ADCOUNTDOWN1, true );
 			if ( this.game.game_skips <= 0 )
 			{
 				// Highlight alpha falls by 0.2 for each remaining countdown move, and can go
 				// negative once several moves remain.
 				float a2 = 0.3f + this.game.pulse_out - this.game.ad_countdown_moves * 0.2f;
-				this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, this.game.C_hi4, a2 * this.alpha, 13 );
+				this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, this.game.C_hi4, a2 * this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 			}
-			this.game.DrawQuadUI( vector, 50f, 50f, this.game.C_hi5, this.alpha * this.game.ad_flash * this.game.ad_flash, 6 );
+			this.game.DrawQuadUI( vector, 50f, 50f, this.game.C_hi5, this.alpha * this.game.ad_flash * this.game.ad_flash, (int)AtlasIndex0.BOX_GLOW1 );
 			// "?" shows while the after-ad timer runs; otherwise the number of moves left before
 			// an ad.
 			string s = ( this.game.ad_after_timer > 0f ) ? "?" : this.game.ad_countdown_moves.ToString();
@@ -561,7 +561,7 @@ namespace Ralvelia
 			{
 				vector.y += ( UnityCamera.TALL ) ? 64f : 48f;
 				c = Color.Lerp( this.game.C_ui1, this.game.C_hi2, this.game.skip_flash );
-				this.game.DrawQuadUI( vector, 120f, 13f, c, this.alpha * 0.95f, 55 );
+				this.game.DrawQuadUI( vector, 120f, 13f, c, this.alpha * 0.95f, (int)AtlasIndex0.GRADIENT_RIGHT );
 				if ( this.game.game_skips > 0 )
 				{
 					c = Color.Lerp( this.game.C_hi3, this.game.C_hi5, this.game.skip_flash );
@@ -591,7 +591,7 @@ namespace Ralvelia
 			Vector2 vector = this.position;
 			vector.x = this.AppearRev() * 600f;
 			vector.y = -198f;
-			this.game.DrawQuadUI( vector - Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector - Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			this.DrawMinorHeader( vector, "ADVERTISEMENTS SUPPORT RALVELIA" );
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			vector.y += 90f;
@@ -603,7 +603,7 @@ namespace Ralvelia
 			{
 				watch_disabled = ( ( this.game.ultimate_mode || this.game.game_skips >= RGame.AD_SKIP_LIMIT ) && this.game.ad_bonuses >= RGame.AD_BONUS_LIMIT );
 			}
-			this.SelectAndDrawItem( "WATCH NOW", vector, 1, watch_disabled, 105, 0.75f );
+			this.SelectAndDrawItem( "WATCH NOW", vector, 1, watch_disabled, (int)AtlasIndex0.ICON_WATCH1, 0.75f );
 			if ( this.game.game_skips > 0 )
 			{
 				this.DrawStringSmall( "SKIPS: " + this.game.game_skips, vector - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
@@ -638,7 +638,7 @@ namespace Ralvelia
 			{
 				this.DrawStringSmall( "ACTIVATED!", vector - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_hi3, 1f );
 			}
-			this.SelectAndDrawItem( "ULTIMATE MODE", vector, 2, this.game.ultimate_mode, 102, 0.75f );
+			this.SelectAndDrawItem( "ULTIMATE MODE", vector, 2, this.game.ultimate_mode, (int)AtlasIndex0.ICON_COLORS1, 0.75f );
 			vector.y += 50f;
 			// If the IAP price lookup throws, the button falls back to a label without a price.
 			try
@@ -653,7 +653,7 @@ namespace Ralvelia
 			vector.y += 35f;
 			s = "UNLOCK ALL SONGS + COLORS";
 			this.DrawTitleSmall( vector, s, this.game.menu_selection == 2 );
-			this.game.DrawQuadUI( vector + Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector + Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			if ( !this.game.ultimate_mode )
 			{
 				this.DrawStringSmall( "NORMAL ADS SHOW ONCE IN A WHILE", vector + Vector2.up * 60f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
@@ -661,7 +661,7 @@ namespace Ralvelia
 			}
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 			if ( this.game.menu_state > 5 )
 			{
 				this.ad_transition = Mathf.Min( 1f, this.ad_transition + RGame.FRAMETIME_ACTUAL * 2f );
@@ -707,10 +707,10 @@ namespace Ralvelia
 			c = Color.Lerp( c, this.game.C_hi5, this.anim_state4 );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position, this.SCREEN_W, 80f * size, this.game.C_hi5, this.alpha * this.anim_state4, 56 );
+				this.game.DrawQuadUI( position, this.SCREEN_W, 80f * size, this.game.C_hi5, this.alpha * this.anim_state4, (int)AtlasIndex0.GRADIENT_UD );
 			}
-			this.game.DrawQuadUI( position, this.SCREEN_W, 38f * size, c, this.alpha * 0.8f, 12 );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 30f * size, c, this.alpha * 0.8f, 17 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 38f * size, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_OUTLINE1 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 30f * size, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID0 );
 			c = Color.Lerp( this.game.C_ui0, this.game.C_ui1, UnityEngine.Random.Range( 0f, 0.5f ) );
 			this.DrawStringSmall( this.display_string, position, 1.2f * size, StringOffset.CENTER, c, 1f );
 		}
@@ -734,10 +734,10 @@ namespace Ralvelia
 			c = Color.Lerp( c, this.game.C_hi5, this.anim_state4 );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position, this.SCREEN_W, 80f, this.game.C_hi5, this.alpha * this.anim_state4, 56 );
+				this.game.DrawQuadUI( position, this.SCREEN_W, 80f, this.game.C_hi5, this.alpha * this.anim_state4, (int)AtlasIndex0.GRADIENT_UD );
 			}
-			this.game.DrawQuadUI( position, this.SCREEN_W, 38f, c, this.alpha * 0.8f, 12 );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 30f, c, this.alpha * 0.8f, 17 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 38f, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_OUTLINE1 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 30f, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID0 );
 			Vector2 a = Vector2.right * ( this.Appear() * 600f );
 			c = Color.Lerp( this.game.C_ui0, this.game.C_ui1, UnityEngine.Random.Range( 0f, 0.5f ) );
 			this.DrawStringSmall( RUtility.ConvertToScore( this.game.game_score ), position + a, 1.2f, StringOffset.CENTER, c, 1f );
@@ -772,44 +772,44 @@ namespace Ralvelia
 			float half_w = UIElement.SMALL_WIDE;
 			if ( this.game.ultimate_mode )
 			{
-				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-				this.game.DrawQuadUI( vector, this.SCREEN_W, 40f, this.game.C_ui0, this.alpha * 0.8f, 18 );
-				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, 18 );
+				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( vector, this.SCREEN_W, 40f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				Color c = ( this.game.menu_selection != 0 ) ? this.game.C_ui5 : this.game.C_hi4;
-				this.DrawWideBox( vector, half_w, 28f, c, this.alpha, 13 );
+				this.DrawWideBox( vector, half_w, 28f, c, this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 				// Gems shown as earned are doubled once gems_doubled is set. Display type 1
 				// prefixes "+".
 				this.DrawGems( vector + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
 				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
-				this.game.DrawQuadUI( vector + Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+				this.game.DrawQuadUI( vector + Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				vector.y += 65f;
 			}
 			else
 			{
-				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-				this.game.DrawQuadUI( vector + Vector2.up * 61f, this.SCREEN_W, 97f, this.game.C_ui0, this.alpha * 0.8f, 18 );
-				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, 18 );
+				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( vector + Vector2.up * 61f, this.SCREEN_W, 97f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				Color c2 = ( this.game.menu_selection != 0 ) ? this.game.C_ui5 : this.game.C_hi4;
-				this.DrawWideBox( vector, half_w, 28f, c2, this.alpha, 13 );
+				this.DrawWideBox( vector, half_w, 28f, c2, this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 				this.DrawGems( vector + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
 				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
 				vector.y += 90f;
-				this.SelectAndDrawLargeItem( (this.game.gems_doubled)?"GEMS DOUBLED!":"DOUBLE GEMS", vector, 0, this.game.gems_doubled, 105 );
-				this.game.DrawQuadUI( vector + Vector2.up * 75f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+				this.SelectAndDrawLargeItem( (this.game.gems_doubled)?"GEMS DOUBLED!":"DOUBLE GEMS", vector, 0, this.game.gems_doubled, (int)AtlasIndex0.ICON_WATCH1 );
+				this.game.DrawQuadUI( vector + Vector2.up * 75f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				vector.y += 95f;
 			}
 			vector.x += RGame.UI_RIGHT - 25f;
 			this.DrawGems( vector, this.game.game_gems, 1f, 0 );
 			vector.x = this.AppearRev() * 500f;
 			vector.y += 180f;
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.SelectAndDrawItem( "SHARE", vector, 1, !this.game.game_manager.CanShareGIF(), 111, 0.75f );
+			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "SHARE", vector, 1, !this.game.game_manager.CanShareGIF(), (int)AtlasIndex0.ICON_SHARE1, 0.75f );
 			vector.y += 90f;
-			this.SelectAndDrawItem( "PLAY AGAIN", vector, 2, false, 109, 0.75f );
+			this.SelectAndDrawItem( "PLAY AGAIN", vector, 2, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
 			if ( this.game.show_game_over_rate )
 			{
 				vector.y += 90f;
-				this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 3, false, 99, 0.75f );
+				this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 3, false, (int)AtlasIndex0.ICON_TITLE1, 0.75f );
 			}
 			else
 			{
@@ -821,10 +821,10 @@ namespace Ralvelia
 					this.DrawStringSmall( "ALL UNLOCKS FOUND IN THE OPTIONS MENU", vector + Vector2.up * 110f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 				}
 			}
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 			vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-			this.SelectAndDrawIconItem( vector, RGame.BACK_INDEX, false, 98, true );
+			this.SelectAndDrawIconItem( vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_MENU1, true );
 			// The threshold here is menu_state > 1, unlike the > 5 used by the HUD and ad menu.
 			if ( this.game.menu_state > 1 )
 			{
@@ -854,28 +854,28 @@ namespace Ralvelia
 			{
 				this.anim_state4 = Mathf.Max( 0f, this.anim_state4 - RGame.FRAMETIME_ACTUAL * 2f );
 			}
-			this.game.DrawQuadUI( position, this.SCREEN_W, 65f, this.game.C_ui1, this.alpha * 0.5f, 17 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 65f, this.game.C_ui1, this.alpha * 0.5f, (int)AtlasIndex0.BOX_SOLID0 );
 			c = Color.Lerp( this.game.C_ui2, this.game.C_ui3, this.anim_state4 );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position, this.SCREEN_W, 100f, this.game.C_ui3, this.alpha * this.anim_state4, 56 );
+				this.game.DrawQuadUI( position, this.SCREEN_W, 100f, this.game.C_ui3, this.alpha * this.anim_state4, (int)AtlasIndex0.GRADIENT_UD );
 			}
-			this.game.DrawQuadUI( position, this.SCREEN_W, 50f, c, this.alpha * 0.8f, 17 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 50f, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID0 );
 			Vector2 b = Vector2.right * ( this.Appear() * 800f );
 			// A band value of 0.25 gives band_pulse = 1: the rules move 3 units further out and thicken
 			// from 2 to 5.
 			float band_pulse = this.game.audio.vol_bands[ 1 ] * 4f;
 			c = Color.Lerp( this.game.C_ui2, this.game.C_hi5, band_pulse );
 			float rule_offset = 60f + band_pulse * 3f;
-			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 2f + band_pulse * 3f, c, this.alpha, 18 );
-			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 2f + band_pulse * 3f, c, this.alpha, 18 );
+			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 2f + band_pulse * 3f, c, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 2f + band_pulse * 3f, c, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) );
-			this.game.DrawQuadUI( position + Vector2.up * 53f, this.SCREEN_W, 1.3f, c, this.alpha, 18 );
-			this.game.DrawQuadUI( position - Vector2.up * 53f, this.SCREEN_W, 1.3f, c, this.alpha, 18 );
-			this.game.DrawQuadUI( position, 500f, 70f, this.game.C_hi2, UnityEngine.Random.Range( 0.45f, 0.5f ), 56 );
-			this.game.DrawQuadUI( position + b, 700f, 50f, this.game.C_hi5, UnityEngine.Random.Range( 0.45f, 0.5f ) + band_pulse * 0.2f, 40 );
-			this.game.DrawSpriteUI( position + b, 0.3f, 0.3f, this.game.C_hi5, this.alpha, 87 );
-			this.game.DrawSpriteUI( position + b, 0.3f, 0.3f, this.game.C_ui2, this.alpha * 0.9f, 86 );
+			this.game.DrawQuadUI( position + Vector2.up * 53f, this.SCREEN_W, 1.3f, c, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.game.DrawQuadUI( position - Vector2.up * 53f, this.SCREEN_W, 1.3f, c, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.game.DrawQuadUI( position, 500f, 70f, this.game.C_hi2, UnityEngine.Random.Range( 0.45f, 0.5f ), (int)AtlasIndex0.GRADIENT_UD );
+			this.game.DrawQuadUI( position + b, 700f, 50f, this.game.C_hi5, UnityEngine.Random.Range( 0.45f, 0.5f ) + band_pulse * 0.2f, (int)AtlasIndex0.DOT_GLOW2 );
+			this.game.DrawSpriteUI( position + b, 0.3f, 0.3f, this.game.C_hi5, this.alpha, (int)AtlasIndex0.TITLE2 );
+			this.game.DrawSpriteUI( position + b, 0.3f, 0.3f, this.game.C_ui2, this.alpha * 0.9f, (int)AtlasIndex0.TITLE1 );
 			position.x = this.position.x;
 			position.x -= this.Appear() * 500f;
 			position.y -= ( UnityCamera.TALL ) ? 90f : 100f;
@@ -893,9 +893,9 @@ namespace Ralvelia
 		/// </summary>
 		public void DrawMinorHeader( Vector2 pos, string s )
 		{
-			this.game.DrawQuadUI( pos, this.SCREEN_W, 12f, this.game.C_ui0, this.alpha, 18 );
-			this.game.DrawQuadUI( pos + Vector2.up * 15f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.game.DrawQuadUI( pos - Vector2.up * 15f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( pos, this.SCREEN_W, 12f, this.game.C_ui0, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.game.DrawQuadUI( pos + Vector2.up * 15f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.game.DrawQuadUI( pos - Vector2.up * 15f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			this.DrawStringSmall( s, pos, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 		}
 		/// <summary>
@@ -916,15 +916,15 @@ namespace Ralvelia
 			}
 			if ( this.game.popup_shadow )
 			{
-				this.game.DrawQuadUI( position, this.SCREEN_W, 120f, this.game.C_bg, this.alpha, 56 );
+				this.game.DrawQuadUI( position, this.SCREEN_W, 120f, this.game.C_bg, this.alpha, (int)AtlasIndex0.GRADIENT_UD );
 			}
 			c = Color.Lerp( this.game.C_ui2, this.game.C_hi2, this.anim_state4 );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position, this.SCREEN_W, 50f, this.game.C_ui1, this.alpha * this.anim_state4, 56 );
+				this.game.DrawQuadUI( position, this.SCREEN_W, 50f, this.game.C_ui1, this.alpha * this.anim_state4, (int)AtlasIndex0.GRADIENT_UD );
 			}
-			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, c, this.alpha * 0.8f, 17 );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, this.game.C_ui4, this.alpha * 0.9f, 13 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID0 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, this.game.C_ui4, this.alpha * 0.9f, (int)AtlasIndex0.BOX_OUTLINE2 );
 			Vector2 a = Vector2.right * ( this.Appear() * 800f );
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) );
 			this.DrawStringSmall( this.display_string, position + a, 0.8f, StringOffset.CENTER, c, 1f );
@@ -944,8 +944,8 @@ namespace Ralvelia
 		{
 			Vector2 position = this.position;
 			Color c = this.game.C_ui1;
-			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, c, this.alpha * 0.8f, 17 );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, this.game.C_ui4, this.alpha * 0.9f, 13 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, c, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID0 );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 20f, this.game.C_ui4, this.alpha * 0.9f, (int)AtlasIndex0.BOX_OUTLINE2 );
 			Vector2 a = Vector2.right * ( this.Appear() * 800f );
 			this.DrawStringSmall( this.display_string, position + a, 0.8f, StringOffset.CENTER, this.game.C_hi3, 1f );
 			c = this.game.C_ui3;
@@ -953,14 +953,14 @@ namespace Ralvelia
 			{
 				a = Vector2.right * ( this.Appear() * 700f );
 				position.y += 40f;
-				this.game.DrawQuadUI( position, 400f, 15f, this.game.C_ui0, this.alpha * 0.8f, 54 );
+				this.game.DrawQuadUI( position, 400f, 15f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.GRADIENT_LR );
 				this.DrawStringSmall( this.display_string2, position + a, 0.6f, StringOffset.CENTER, c, 1f );
 			}
 			if ( this.display_string3 != string.Empty )
 			{
 				a = Vector2.right * ( this.Appear() * 600f );
 				position.y += 35f;
-				this.game.DrawQuadUI( position, 400f, 15f, this.game.C_ui0, this.alpha * 0.8f, 54 );
+				this.game.DrawQuadUI( position, 400f, 15f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.GRADIENT_LR );
 				this.DrawStringSmall( this.display_string3, position + a, 0.6f, StringOffset.CENTER, c, 1f );
 			}
 		}
@@ -982,12 +982,12 @@ namespace Ralvelia
 			}
 			Color c = Color.Lerp( this.game.C_ui0, this.game.C_hi1, this.anim_state4 );
 			float rule_offset = 14f;
-			this.game.DrawQuadUI( position + Vector2.up * rule_offset, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), 54 );
-			this.game.DrawQuadUI( position - Vector2.up * rule_offset, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), 54 );
-			this.game.DrawQuadUI( position, wide, 12f, c, this.alpha * 0.9f, 54 );
+			this.game.DrawQuadUI( position + Vector2.up * rule_offset, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), (int)AtlasIndex0.GRADIENT_LR );
+			this.game.DrawQuadUI( position - Vector2.up * rule_offset, wide, 1.5f, this.game.C_hi2, this.alpha * ( 0.5f + this.anim_state4 * 0.7f ), (int)AtlasIndex0.GRADIENT_LR );
+			this.game.DrawQuadUI( position, wide, 12f, c, this.alpha * 0.9f, (int)AtlasIndex0.GRADIENT_LR );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position - Vector2.right * ( 600f - this.anim_state4 * 1200f ), UIElement.DOWNSCREEN, 12f, this.game.C_hi5, this.alpha, 54 );
+				this.game.DrawQuadUI( position - Vector2.right * ( 600f - this.anim_state4 * 1200f ), UIElement.DOWNSCREEN, 12f, this.game.C_hi5, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 			}
 			// Values past 1 clamp in Lerp, so the text stays at C_hi4 while the flash is high.
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) + this.anim_state4 );
@@ -1010,12 +1010,12 @@ namespace Ralvelia
 			}
 			Color c = Color.Lerp( this.game.C_ui2, this.game.C_hi2, this.anim_state4 );
 			float rule_offset = 16f + this.rotation * 12f;
-			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), 54 );
-			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), 54 );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 13f + this.rotation * 12f, c, this.alpha * 0.4f, 54 );
+			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), (int)AtlasIndex0.GRADIENT_LR );
+			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), (int)AtlasIndex0.GRADIENT_LR );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 13f + this.rotation * 12f, c, this.alpha * 0.4f, (int)AtlasIndex0.GRADIENT_LR );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position - Vector2.right * ( 800f - this.anim_state4 * 1600f ), UIElement.DOWNSCREEN + this.rotation * 2000f, 13f + this.rotation * 12f, this.game.C_hi5, this.alpha, 54 );
+				this.game.DrawQuadUI( position - Vector2.right * ( 800f - this.anim_state4 * 1600f ), UIElement.DOWNSCREEN + this.rotation * 2000f, 13f + this.rotation * 12f, this.game.C_hi5, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 			}
 			Vector2 a = Vector2.right * ( this.Appear() * 800f );
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) + this.anim_state4 );
@@ -1027,8 +1027,8 @@ namespace Ralvelia
 		/// </summary>
 		public void DrawTitleMedium( Vector2 pos, string s1, string s2, float scl = 0.8f )
 		{
-			this.game.DrawQuadUI( pos, this.SCREEN_W, 20f, this.game.C_ui2, this.alpha * 0.8f, 17 );
-			this.game.DrawQuadUI( pos, this.SCREEN_W, 20f, this.game.C_ui4, this.alpha * 0.9f, 13 );
+			this.game.DrawQuadUI( pos, this.SCREEN_W, 20f, this.game.C_ui2, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID0 );
+			this.game.DrawQuadUI( pos, this.SCREEN_W, 20f, this.game.C_ui4, this.alpha * 0.9f, (int)AtlasIndex0.BOX_OUTLINE2 );
 			Color c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) );
 			this.DrawStringSmall( s1, pos, scl, StringOffset.CENTER, c, 1f );
 			if ( s2 != string.Empty )
@@ -1070,10 +1070,10 @@ namespace Ralvelia
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			vector.y -= 180f;
 			this.DrawMinorHeader( vector - Vector2.up * 80f, "OPTIONS" );
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.SelectAndDrawScaleOptionItem( "SOUND FX", vector, 0, this.game.option_volume_sfx, 103 );
+			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawScaleOptionItem( "SOUND FX", vector, 0, this.game.option_volume_sfx, (int)AtlasIndex0.ICON_SFX1 );
 			vector.y += 90f;
-			this.SelectAndDrawScaleOptionItem( "MUSIC", vector, 1, this.game.option_volume_music, 104 );
+			this.SelectAndDrawScaleOptionItem( "MUSIC", vector, 1, this.game.option_volume_music, (int)AtlasIndex0.ICON_MUSIC1 );
 			vector.y += 120f;
 			Vector2 a = Vector2.zero;
 			int unlocked_count = 0;
@@ -1091,7 +1091,7 @@ namespace Ralvelia
 				this.SelectAndDrawMiniItem( this.game.GetColorName( i ), vector + a, 10 + i, false, ( !unlocked ) ? this.game.cp_cost[ i ] : 0, ( this.game.cp_active != i ) ? "READY" : "ACTIVE" );
 				if ( UIElement.item_active )
 				{
-					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, 12 );
+					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 				}
 			}
 			// The randomize toggle becomes selectable only after all five are unlocked; before
@@ -1115,7 +1115,7 @@ namespace Ralvelia
 				this.SelectAndDrawMiniItem( this.game.GetTrackName( j ), vector + a, 20 + j, false, ( !unlocked ) ? this.game.mt_cost[ j ] : 0, ( this.game.mt_active != j ) ? "READY" : "ACTIVE" );
 				if ( UIElement.item_active )
 				{
-					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, 12 );
+					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 				}
 			}
 			if ( unlocked_count == 5 )
@@ -1138,13 +1138,13 @@ namespace Ralvelia
 				this.SelectAndDrawMiniItem( ( ( GameRank )k ).ToString(), vector + a, 30 + k, (int)this.game.game_rank<k - 1, ( (int)this.game.game_rank>=k) ? 0 : this.game.rank_cost[ k ], ( this.game.game_rank != ( GameRank )k ) ? string.Empty : "CURRENT" );
 				if ( UIElement.item_active )
 				{
-					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, 12 );
+					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 				}
 			}
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			vector.y += 100f;
 			vector.x = this.AppearRev() * 600f;
-			this.SelectAndDrawItem( "MORE OPTIONS", vector, 7, false, 116, 0.75f );
+			this.SelectAndDrawItem( "MORE OPTIONS", vector, 7, false, (int)AtlasIndex0.ICON_MOREINFO2, 0.75f );
 			if ( this.game.paused )
 			{
 				vector.x += RGame.UI_RIGHT - 25f;
@@ -1155,17 +1155,17 @@ namespace Ralvelia
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
 			if ( this.game.paused )
 			{
-				this.SelectAndDrawItem( "RESUME PLAY", vector, RGame.BACK_INDEX, false, 109, 0.75f );
+				this.SelectAndDrawItem( "RESUME PLAY", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
 			}
 			else
 			{
-				this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
+				this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 			}
 			if ( this.game.paused )
 			{
 				vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
 				vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-				this.SelectAndDrawIconItem( vector, 6, false, 98, true );
+				this.SelectAndDrawIconItem( vector, 6, false, (int)AtlasIndex0.ICON_MENU1, true );
 			}
 		}
 		/// <summary>
@@ -1189,7 +1189,7 @@ namespace Ralvelia
 			this.DrawOutlineBackdrop( pos, 12f, 48f, color, 1 );
 			for ( int i = 0; i < 4; i++ )
 			{
-				tex = ( ( amt > i ) ? 18 : 13 );
+				tex = ( ( amt > i ) ? (int)AtlasIndex0.BOX_SOLID1 : (int)AtlasIndex0.BOX_OUTLINE2 );
 				this.game.DrawQuadUI( pos - Vector2.right * ( ( 1.5f - i ) * 16f ), 8f, 8f, color, this.alpha, tex );
 			}
 		}
@@ -1203,26 +1203,26 @@ namespace Ralvelia
 			position.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			position.y += 50f;
 			position.y -= ( this.game.speed_unlocked ) ? 150f : 90f;
-			this.game.DrawQuadUI( position - Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.SelectAndDrawLargeItem( "PLAY SLYDRIS 2", position, 0, false, 109 );
+			this.game.DrawQuadUI( position - Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawLargeItem( "PLAY SLYDRIS 2", position, 0, false, (int)AtlasIndex0.ICON_PLAY1 );
 			if ( this.game.speed_unlocked )
 			{
 				position.y += 105f;
-				this.SelectAndDrawItem( "PLAY SPEED MODE", position, 1, false, 109, 0.75f );
-				this.game.DrawQuadUI( position + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+				this.SelectAndDrawItem( "PLAY SPEED MODE", position, 1, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
+				this.game.DrawQuadUI( position + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				position.y += 180f;
 			}
 			else
 			{
-				this.game.DrawQuadUI( position + Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+				this.game.DrawQuadUI( position + Vector2.up * 70f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				position.y += 240f;
 			}
 			position.x = this.position.x - this.AppearRev() * UIElement.DOWNSCREEN;
-			this.game.DrawQuadUI( position - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.SelectAndDrawItem( "OPTIONS", position, 4, false, 108, 0.75f );
+			this.game.DrawQuadUI( position - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "OPTIONS", position, 4, false, (int)AtlasIndex0.ICON_OPTIONS1, 0.75f );
 			position.y += 90f;
-			this.SelectAndDrawItem( "HIGH SCORES", position, 5, false, 107, 0.75f );
-			this.game.DrawQuadUI( position + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.SelectAndDrawItem( "HIGH SCORES", position, 5, false, (int)AtlasIndex0.ICON_LEADERBOARDS1, 0.75f );
+			this.game.DrawQuadUI( position + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 		}
 		/// <summary>
 		/// Full-screen thank-you overlay driven by ad_transition in [0,1]. The bar width scales
@@ -1235,9 +1235,9 @@ namespace Ralvelia
 				return;
 			}
 			float t = this.ad_transition;
-			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui0, t * 0.9f * this.alpha, 17 );
-			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui3, this.alpha * t * t, 56 );
-			this.game.DrawQuadUI( this.position, this.SCREEN_W * t, 22f, this.game.C_ui1, t * this.alpha, 54 );
+			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui0, t * 0.9f * this.alpha, (int)AtlasIndex0.BOX_SOLID0 );
+			this.game.DrawQuadUI( this.position, this.SCREEN_W, this.SCREEN_W, this.game.C_ui3, this.alpha * t * t, (int)AtlasIndex0.GRADIENT_UD );
+			this.game.DrawQuadUI( this.position, this.SCREEN_W * t, 22f, this.game.C_ui1, t * this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 			this.DrawStringSmall( "THANKS FOR SUPPORTING SLYDRIS 2", this.position + Vector2.right * ( 400f * ( 1f - t ) * ( 1f - t ) * ( 1f - t ) ), 0.75f, StringOffset.CENTER, this.game.C_hi2, t );
 		}
 		/// <summary>
@@ -1257,14 +1257,14 @@ namespace Ralvelia
 				t += this.game.gem_flash * 0.3f;
 				color = Color.Lerp( this.game.C_ui1, this.game.C_hi4, this.game.gem_flash * 0.7f );
 			}
-			this.game.DrawQuadUI( pos - Vector2.right * backing_w, backing_w, 14f * scl, color, this.alpha * 0.8f, 55 );
-			this.game.DrawQuadUI( pos, 26f * scl, 26f * scl, this.game.C_ui1, this.alpha * UnityEngine.Random.Range( 0.8f, 0.85f ), 30 );
+			this.game.DrawQuadUI( pos - Vector2.right * backing_w, backing_w, 14f * scl, color, this.alpha * 0.8f, (int)AtlasIndex0.GRADIENT_RIGHT );
+			this.game.DrawQuadUI( pos, 26f * scl, 26f * scl, this.game.C_ui1, this.alpha * UnityEngine.Random.Range( 0.8f, 0.85f ), (int)AtlasIndex0.DIAMOND_GLOW2 );
 			color = Color.Lerp( this.game.C_ui3, this.game.C_hi3, t );
-			this.game.DrawQuadUI( pos, 16f * scl, 16f * scl, color, this.alpha, 31 );
+			this.game.DrawQuadUI( pos, 16f * scl, 16f * scl, color, this.alpha, (int)AtlasIndex0.DIAMOND_OUTLINE1 );
 			color = Color.Lerp( this.game.C_hi3, this.game.C_hi5, t );
-			this.game.DrawQuadUI( pos, 12f * scl, 12f * scl, color, this.alpha, 37 );
+			this.game.DrawQuadUI( pos, 12f * scl, 12f * scl, color, this.alpha, (int)AtlasIndex0.DIAMOND4 );
 			float glow_size = ( 15f + t * 15f ) * scl;
-			this.game.DrawQuadUI( pos, glow_size, glow_size, this.game.C_hi5, this.alpha * t, 39 );
+			this.game.DrawQuadUI( pos, glow_size, glow_size, this.game.C_hi5, this.alpha * t, (int)AtlasIndex0.DOT_GLOW1 );
 			pos.x -= 22f * scl;
 			string s = RUtility.ConvertToScore( gems );
 			switch ( display_type )
@@ -1294,14 +1294,14 @@ namespace Ralvelia
 				pos.x = (-3.5f + i) * 64f;
 				float bar_h = this.game.audio.vol_bands[ i ];
 				bar_h *= 500f;
-				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 30f, bar_h, this.game.C_ui1, this.alpha * 0.5f, 18 );
+				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 30f, bar_h, this.game.C_ui1, this.alpha * 0.5f, (int)AtlasIndex0.BOX_SOLID1 );
 			}
 			for ( int j = 0; j < 512; j++ )
 			{
 				pos.x = -256f + j;
 				float bar_h = this.game.audio.spect_samples[ j ];
 				bar_h *= 800f;
-				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 1f, bar_h, this.game.C_ui4, this.alpha, 18 );
+				this.game.DrawQuadUI( pos - Vector2.up * bar_h, 1f, bar_h, this.game.C_ui4, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			}
 		}
 		public void DrawMoreInfoMenu()
@@ -1318,26 +1318,26 @@ namespace Ralvelia
 			this.DrawTitleMedium( vector, "JORDAN PARKER", "ART/MUSIC/CODE/DESIGN", 0.8f );
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			vector.y += 100f;
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.SelectAndDrawItem( "REPLAY TUTORIAL", vector, 0, false, 109, 0.75f );
+			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "REPLAY TUTORIAL", vector, 0, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
 			vector.y += 50f;
 			this.DrawTitleSmall( vector, "IN-PROGRESS GAME WILL BE LOST", this.game.menu_selection == 0 );
 			vector.y += 70f;
-			this.SelectAndDrawItem( "POWER SAVE: " + ( ( this.game.low_power_mode ) ? "ON" : "OFF" ), vector, 4, false, 100, 0.75f );
+			this.SelectAndDrawItem( "POWER SAVE: " + ( ( this.game.low_power_mode ) ? "ON" : "OFF" ), vector, 4, false, (int)AtlasIndex0.ICON_TRACK1, 0.75f );
 			if ( this.game.low_power_mode )
 			{
-				this.DrawWideBox( vector + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha, 12 );
+				this.DrawWideBox( vector + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 			}
 			vector.y += 90f;
-			this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 1, false, 99, 0.75f );
+			this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 1, false, (int)AtlasIndex0.ICON_TITLE1, 0.75f );
 			vector.y += 90f;
-			this.SelectAndDrawItem( "MORE GAMES", vector, 2, false, 114, 0.75f );
+			this.SelectAndDrawItem( "MORE GAMES", vector, 2, false, (int)AtlasIndex0.ICON_MOREGAMES1, 0.75f );
 			vector.y += 90f;
-			this.SelectAndDrawItem( "NEWSLETTER", vector, 3, false, 115, 0.75f );
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.SelectAndDrawItem( "NEWSLETTER", vector, 3, false, (int)AtlasIndex0.ICON_NEWSLETTER1, 0.75f );
+			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 		}
 		public void DrawScoreAdvanceMenu()
 		{
@@ -1349,7 +1349,7 @@ namespace Ralvelia
 			// Normal mode lists four rows starting higher (−180); speed mode lists three starting
 			// at −120.
 			vector.y = -120f * ( ( !this.game.speed_mode ) ? 1.5f : 1f );
-			this.game.DrawQuadUI( vector - Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector - Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			Color color;
 			int row_count = ( !this.game.speed_mode ) ? 4 : 3;
 			for ( int i = 0; i < row_count; i++ )
@@ -1361,9 +1361,9 @@ namespace Ralvelia
 				bool selected = this.game.menu_selection == row;
 				bool unlocked = this.game.game_rank >= ( GameRank )row;
 				color = ( ( !selected ) ? this.game.C_ui3 : this.game.C_hi4 );
-				this.DrawWideBox( vector, 500f, 43f, ( !selected ) ? this.game.C_ui0 : this.game.C_ui2, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), 18 );
-				this.DrawWideBox( vector, 500f, UIElement.LARGE_STRING, color, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), 12 );
-				this.SelectAndDrawItem( this.game.advance_start_diff[ row ] + " DIFFICULTY", vector - Vector2.right * 120f, row, !unlocked, 109, 0.6f );
+				this.DrawWideBox( vector, 500f, 43f, ( !selected ) ? this.game.C_ui0 : this.game.C_ui2, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawWideBox( vector, 500f, UIElement.LARGE_STRING, color, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.SelectAndDrawItem( this.game.advance_start_diff[ row ] + " DIFFICULTY", vector - Vector2.right * 120f, row, !unlocked, (int)AtlasIndex0.ICON_PLAY1, 0.6f );
 				if ( unlocked )
 				{
 					this.DrawStringSmall( "STARTING SCORE", vector + Vector2.right * 250f - Vector2.up * UIElement.SKINNY_THICK, 0.4f, StringOffset.RIGHT, color, 0.8f );
@@ -1376,10 +1376,10 @@ namespace Ralvelia
 				vector.y += 120f;
 			}
 			vector.y -= 120f;
-			this.game.DrawQuadUI( vector + Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector + Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * 600f;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 		}
 		/// <summary>
 		/// GIF share screen. It also sets game.gif_fade to alpha², so the preview fades in step
@@ -1398,16 +1398,16 @@ namespace Ralvelia
 			float gif_w = UnityCamera.ui_ratio * UIElement.GIF_SIZE;
 			Color c = this.game.C_ui4;
 			c.a = this.alpha;
-			this.game.DrawFrameFullCenter( vector, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, gif_w - UIElement.SMALL_STRING, 500f, c, 14 );
+			this.game.DrawFrameFullCenter( vector, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, gif_w - UIElement.SMALL_STRING, 500f, c, (int)AtlasIndex0.BOX_OUTLINE3 );
 			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			vector.y = 150f;
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
-			this.SelectAndDrawItem( "EXPORT & UPLOAD", vector, 1, this.game.gif_export_started, 123, 0.75f );
+			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "EXPORT & UPLOAD", vector, 1, this.game.gif_export_started, (int)AtlasIndex0.ICON_EXPORT1, 0.75f );
 			vector.y += 90f;
-			this.SelectAndDrawItem( "SHARE GIPHY", vector, 2, !this.game.game_manager.gif_upload_complete, 120, 0.75f );
+			this.SelectAndDrawItem( "SHARE GIPHY", vector, 2, !this.game.game_manager.gif_upload_complete, (int)AtlasIndex0.ICON_GIPHY1, 0.75f );
 			float icon_size = 28f;
-			this.game.DrawQuadUI( vector - Vector2.right * 125f, icon_size, icon_size, this.game.C_white, this.alpha * ( ( !this.game.game_manager.gif_upload_complete ) ? 0.3f : 1f ), 119 );
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, 18 );
+			this.game.DrawQuadUI( vector - Vector2.right * 125f, icon_size, icon_size, this.game.C_white, this.alpha * ( ( !this.game.game_manager.gif_upload_complete ) ? 0.3f : 1f ), (int)AtlasIndex0.ICON_GIPHY2 );
+			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			vector.y += 95f;
 			// Highlight alpha reaches full at 20% progress (20 × 0.05 = 1).
 			float t = Mathf.Clamp01( this.game.game_manager.gif_progress * 0.05f );
@@ -1428,12 +1428,12 @@ namespace Ralvelia
 					{
 						// Half-width is 285 × progress / 200, so at 100% the bar is 285 units wide
 						// after DrawWideBox doubles it.
-						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, 18 );
+						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 						this.DrawTitleSmall( vector, "UPLOAD PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
 					}
 					else
 					{
-						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, 18 );
+						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 						this.DrawTitleSmall( vector, "EXPORT PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
 					}
 				}
@@ -1441,7 +1441,7 @@ namespace Ralvelia
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
 			// Back is disabled while an export is in progress.
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, this.game.game_manager.gif_export_in_progress, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, this.game.game_manager.gif_export_in_progress, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 		}
 		/// <summary>
 		/// Local high-score table with up to 20 rows, 32.5 units apart. It has two columns when
@@ -1482,7 +1482,7 @@ namespace Ralvelia
 					{
 						// A row backing is drawn if either mode has a score; alternating rows use
 						// 0.6 and 0.8 alpha.
-						this.game.DrawQuadUI( vector, UIElement.DOWNSCREEN, UIElement.SKINNY_THICK, this.game.C_bg, ( ( i % 2 != 1 ) ? 0.6f : 0.8f ) * this.alpha, 54 );
+						this.game.DrawQuadUI( vector, UIElement.DOWNSCREEN, UIElement.SKINNY_THICK, this.game.C_bg, ( ( i % 2 != 1 ) ? 0.6f : 0.8f ) * this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 					}
 					if ( this.game.speed_unlocked )
 					{
@@ -1507,10 +1507,10 @@ namespace Ralvelia
 			}
 			vector.y = RGame.UI_BOTTOM - 80f;
 			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, 97, 0.75f );
+			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 			vector.y -= 90f;
 			vector.x = -this.AppearRev() * 500f;
-			this.SelectAndDrawItem("GOOGLE PLAY", vector, 1, !this.game.GameServicesActive(), 121, 0.75f);
+			this.SelectAndDrawItem("GOOGLE PLAY", vector, 1, !this.game.GameServicesActive(), (int)AtlasIndex0.ICON_LEADERBOARDS2, 0.75f);
 		}
 		/// <summary>
 		/// Shared by every element, so it must be set just before each DrawMiniItem that reads it.
@@ -1538,20 +1538,20 @@ namespace Ralvelia
 			{
 				color2 = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.Range( 0f, 1f ) );
 				color2.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, UIElement.SMALL_WIDE, color2, 12 );
-				this.game.DrawQuadUI( pos - Vector2.right * 125f, boxd, boxd, this.game.C_hi4, this.alpha, 18 );
+				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, UIElement.SMALL_WIDE, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.game.DrawQuadUI( pos - Vector2.right * 125f, boxd, boxd, this.game.C_hi4, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				if ( tex > -1 )
 				{
 					this.game.DrawQuadUI( pos - Vector2.right * 125f, boxd, boxd, this.game.C_ui0, this.alpha, tex );
 					// Texture 102 gets three audio-reactive bars 16.5 apart over its icon.
-					if ( tex == 102 )
+					if ( tex == (int)AtlasIndex0.ICON_COLORS1 )
 					{
 						Vector2 a = pos-Vector2.right * 125f;
 						a.x -= 16.5f;
 						color = Color.Lerp( this.game.C_bg, this.game.C_hi2, Mathf.Clamp01( this.game.audio.low_vol_avg * 4f ) );
 						for ( int i = 0; i < 3; i++ )
 						{
-							this.game.DrawQuadUI( a, 4f, 22f, color, this.alpha * 0.9f, 18 );
+							this.game.DrawQuadUI( a, 4f, 22f, color, this.alpha * 0.9f, (int)AtlasIndex0.BOX_SOLID1 );
 							a.x += 16.5f;
 						}
 					}
@@ -1559,26 +1559,26 @@ namespace Ralvelia
 				pos.x += UIElement.SMALL_THICK;
 				color = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 				color.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, UIElement.SMALL_THICK, UIElement.SMALL_THICK, 190f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.SMALL_THICK, UIElement.SMALL_THICK, 190f, color, (int)AtlasIndex0.BOX_SOLID1 );
 				color2 = this.game.C_ui0;
 			}
 			else
 			{
 				color2 = this.game.C_ui5;
 				color2.a = this.alpha * ( ( !fade ) ? 1f : 0.5f );
-				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, wide, color2, 12 );
+				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, wide, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
 				color2 = Color.Lerp( this.game.C_hi2, this.game.C_hi3, UnityEngine.Random.Range( 0f, 0.2f ) );
 				if ( tex > -1 )
 				{
 					this.game.DrawQuadUI( pos - Vector2.right * 125f, boxd, boxd, color2, this.alpha * ( ( !fade ) ? 1f : 0.5f ), tex );
-					if ( tex == 102 )
+					if ( tex == (int)AtlasIndex0.ICON_COLORS1 )
 					{
 						Vector2 a = pos-Vector2.right * 125f;
 						a.x -= 16.5f;
 						color = Color.Lerp( this.game.C_hi1, this.game.C_hi5, Mathf.Clamp01( this.game.audio.low_vol_avg * 5f ) );
 						for ( int i = 0; i < 3; i++ )
 						{
-							this.game.DrawQuadUI( a, 4f, 22f, color, this.alpha, 18 );
+							this.game.DrawQuadUI( a, 4f, 22f, color, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 							a.x += 16.5f;
 						}
 					}
@@ -1586,7 +1586,7 @@ namespace Ralvelia
 				pos.x += UIElement.SMALL_THICK;
 				color = this.game.C_ui1;
 				color.a = this.alpha * ( ( !fade ) ? 1f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos, UIElement.SMALL_THICK, UIElement.SMALL_THICK, 190f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.SMALL_THICK, UIElement.SMALL_THICK, 190f, color, (int)AtlasIndex0.BOX_SOLID1 );
 			}
 			pos.x -= 115f;
 			this.DrawStringSmall( s, pos, tsz, StringOffset.LEFT, color2, ( !fade ) ? 1f : 0.5f );
@@ -1614,9 +1614,9 @@ namespace Ralvelia
 			{
 				color2 = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.Range( 0f, 1f ) );
 				color2.a = this.alpha;
-				this.DrawWideBox( pos + Vector2.right * x, wide * 0.5f, 37f, this.game.C_ui1, 0.9f * this.alpha, 18 );
-				this.game.DrawQuadBarHorizontal( pos + Vector2.right * x, 35f, 35f, wide, color2, 12 );
-				this.game.DrawQuadUI( pos, boxd, boxd, this.game.C_hi4, this.alpha, 18 );
+				this.DrawWideBox( pos + Vector2.right * x, wide * 0.5f, 37f, this.game.C_ui1, 0.9f * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadBarHorizontal( pos + Vector2.right * x, 35f, 35f, wide, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.game.DrawQuadUI( pos, boxd, boxd, this.game.C_hi4, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				if ( tex > -1 )
 				{
 					this.game.DrawQuadUI( pos, boxd, boxd, this.game.C_ui0, this.alpha, tex );
@@ -1626,8 +1626,8 @@ namespace Ralvelia
 			{
 				color2 = this.game.C_ui5;
 				color2.a = this.alpha * ( ( !fade ) ? 1f : 0.5f );
-				this.DrawWideBox( pos + Vector2.right * x, wide * 0.5f, 37f, this.game.C_ui0, ( (!fade)?0.9f : 0.5f) * this.alpha, 18 );
-				this.game.DrawQuadBarHorizontal( pos + Vector2.right * x, 35f, 35f, wide, color2, 12 );
+				this.DrawWideBox( pos + Vector2.right * x, wide * 0.5f, 37f, this.game.C_ui0, ( (!fade)?0.9f : 0.5f) * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadBarHorizontal( pos + Vector2.right * x, 35f, 35f, wide, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
 				color2 = Color.Lerp( this.game.C_hi2, this.game.C_hi3, UnityEngine.Random.Range( 0f, 0.2f ) );
 				if ( tex > -1 )
 				{
@@ -1655,7 +1655,7 @@ namespace Ralvelia
 			{
 				color2 = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.Range( 0f, 1f ) );
 				color2.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, 17f, 17f, UIElement.SKINNY_WIDE, color2, 12 );
+				this.game.DrawQuadBarHorizontal( pos, 17f, 17f, UIElement.SKINNY_WIDE, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
 				color = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 				color.a = this.alpha;
 				color2 = this.game.C_ui0;
@@ -1664,31 +1664,31 @@ namespace Ralvelia
 			{
 				color2 = this.game.C_ui5;
 				color2.a = this.alpha * ( ( !fade ) ? 1f : 0.5f );
-				this.game.DrawQuadBarHorizontal( pos, 17f, 17f, wide, color2, 12 );
+				this.game.DrawQuadBarHorizontal( pos, 17f, 17f, wide, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
 				color = this.game.C_ui1;
 				color.a = this.alpha * ( ( !fade ) ? 1f : 0.3f );
 			}
-			this.game.DrawQuadBarHorizontal( pos, 13f, 13f, wide, color, 18 );
+			this.game.DrawQuadBarHorizontal( pos, 13f, 13f, wide, color, (int)AtlasIndex0.BOX_SOLID1 );
 			pos.x -= wide * 0.5f;
 			this.DrawStringSmall( s, pos, 0.5f, StringOffset.LEFT, color2, ( !fade ) ? 1f : 0.5f );
 			pos.x += wide * 0.75f;
 			wide *= 0.125f;
 			if ( active2 )
 			{
-				this.game.DrawQuadBarHorizontal( pos + Vector2.right * wide, 12f, 12f, wide * 2f, color2, 13 );
+				this.game.DrawQuadBarHorizontal( pos + Vector2.right * wide, 12f, 12f, wide * 2f, color2, (int)AtlasIndex0.BOX_OUTLINE2 );
 				this.DrawStringSmall( s3, pos + Vector2.right * wide, 0.45f, StringOffset.CENTER, color2, ( !fade ) ? 1f : 0.5f );
 				color = this.game.C_ui0;
 				color.a = this.alpha * ( ( !fade ) ? 0.8f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos - Vector2.right * ( wide + 25f ), 12f, 12f, wide * 2f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos - Vector2.right * ( wide + 25f ), 12f, 12f, wide * 2f, color, (int)AtlasIndex0.BOX_SOLID1 );
 				this.DrawStringSmall( s2, pos - Vector2.right * ( wide + 25f ), 0.45f, StringOffset.CENTER, ( !highlight ) ? this.game.C_ui1 : this.game.C_ui4, ( !fade ) ? 1f : 0.5f );
 			}
 			else
 			{
-				this.game.DrawQuadBarHorizontal( pos - Vector2.right * ( wide + 25f ), 12f, 12f, wide * 2f, color2, 13 );
+				this.game.DrawQuadBarHorizontal( pos - Vector2.right * ( wide + 25f ), 12f, 12f, wide * 2f, color2, (int)AtlasIndex0.BOX_OUTLINE2 );
 				this.DrawStringSmall( s2, pos - Vector2.right * ( wide + 25f ), 0.45f, StringOffset.CENTER, color2, ( !fade ) ? 1f : 0.5f );
 				color = this.game.C_ui0;
 				color.a = this.alpha * ( ( !fade ) ? 0.8f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos + Vector2.right * wide, 12f, 12f, wide * 2f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos + Vector2.right * wide, 12f, 12f, wide * 2f, color, (int)AtlasIndex0.BOX_SOLID1 );
 				this.DrawStringSmall( s3, pos + Vector2.right * wide, 0.45f, StringOffset.CENTER, ( !highlight ) ? this.game.C_ui1 : this.game.C_ui4, ( !fade ) ? 1f : 0.5f );
 			}
 		}
@@ -1712,28 +1712,28 @@ namespace Ralvelia
 			{
 				color2 = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.Range( 0f, 1f ) );
 				color2.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, MINI_WIDE, color2, 12 );
+				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, MINI_WIDE, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
 				pos.y -= 15f;
 				color = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 				color.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, 15f, 15f, MINI_WIDE+30f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, 15f, 15f, MINI_WIDE+30f, color, (int)AtlasIndex0.BOX_SOLID1 );
 				color2 = this.game.C_ui0;
 			}
 			else
 			{
 				color2 = this.game.C_ui5;
 				color2.a = this.alpha * ( ( !fade ) ? 1f : 0.5f );
-				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, MINI_WIDE, color2, 12 );
+				this.game.DrawQuadBarHorizontal( pos, 35f, 35f, MINI_WIDE, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
 				pos.y -= 15f;
 				color = this.game.C_ui1;
 				color.a = this.alpha * ( ( !fade ) ? 1f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos, 15f, 15f, MINI_WIDE + 30f, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, 15f, 15f, MINI_WIDE + 30f, color, (int)AtlasIndex0.BOX_SOLID1 );
 			}
 			this.DrawStringSmall( s, pos, 0.5f, StringOffset.CENTER, color2, ( !fade ) ? 1f : 0.5f );
 			pos.y += 30f;
 			if ( highlight )
 			{
-				this.game.DrawQuadBarHorizontal( pos, 15f, 15f, MINI_WIDE + 30f, color, 13 );
+				this.game.DrawQuadBarHorizontal( pos, 15f, 15f, MINI_WIDE + 30f, color, (int)AtlasIndex0.BOX_OUTLINE2 );
 			}
 			if ( cost > 0 )
 			{
@@ -1774,16 +1774,16 @@ namespace Ralvelia
 			float rule_offset = 51f;
 			Color color = this.game.C_ui1;
 			color.a = 0.5f * this.alpha;
-			this.game.DrawQuadBarHorizontal( pos, 63f, 63f, 800f, color, 18 );
+			this.game.DrawQuadBarHorizontal( pos, 63f, 63f, 800f, color, (int)AtlasIndex0.BOX_SOLID1 );
 			Color color2;
 			if ( highlight )
 			{
 				color2 = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.Range( 0f, 1f ) );
 				color2.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, 49f, 49f, UIElement.LARGE_WIDE, color2, 12 );
-				this.game.DrawQuadUI( pos - Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
-				this.game.DrawQuadUI( pos + Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
-				this.game.DrawQuadUI( pos - Vector2.right * 225f, boxd, boxd, this.game.C_hi4, this.alpha, 18 );
+				this.game.DrawQuadBarHorizontal( pos, 49f, 49f, UIElement.LARGE_WIDE, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.game.DrawQuadUI( pos - Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos + Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos - Vector2.right * 225f, boxd, boxd, this.game.C_hi4, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				if ( tex > -1 )
 				{
 					this.game.DrawQuadUI( pos - Vector2.right * 225f, boxd, boxd, this.game.C_ui0, this.alpha, tex );
@@ -1791,16 +1791,16 @@ namespace Ralvelia
 				pos.x += UIElement.LARGE_THICK;
 				color = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 				color.a = this.alpha;
-				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, bar_len, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, bar_len, color, (int)AtlasIndex0.BOX_SOLID1 );
 				color2 = this.game.C_ui0;
 			}
 			else
 			{
 				color2 = this.game.C_ui5;
 				color2.a = this.alpha * ( ( !fade ) ? 1f : 0.5f );
-				this.game.DrawQuadBarHorizontal( pos, 50f, 50f, wide, color2, 12 );
-				this.game.DrawQuadUI( pos - Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
-				this.game.DrawQuadUI( pos + Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, 18 );
+				this.game.DrawQuadBarHorizontal( pos, 50f, 50f, wide, color2, (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.game.DrawQuadUI( pos - Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos + Vector2.up * rule_offset, 800f, 1.3f, color2, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				color2 = Color.Lerp( this.game.C_hi2, this.game.C_hi3, UnityEngine.Random.Range( 0f, 0.2f ) );
 				if ( tex > -1 )
 				{
@@ -1809,7 +1809,7 @@ namespace Ralvelia
 				pos.x += UIElement.LARGE_THICK;
 				color = this.game.C_ui1;
 				color.a = this.alpha * ( ( !fade ) ? 1f : 0.3f );
-				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, bar_len, color, 18 );
+				this.game.DrawQuadBarHorizontal( pos, UIElement.LARGE_THICK, UIElement.LARGE_THICK, bar_len, color, (int)AtlasIndex0.BOX_SOLID1 );
 			}
 			pos.x -= 210f;
 			this.DrawStringSmall( s, pos, 1.2f, StringOffset.LEFT, color2, ( !fade ) ? 1f : 0.5f );

@@ -430,91 +430,91 @@ namespace Ralvelia
 			{
 				this.ignore_input = true;
 			}
-			Vector2 vector = this.position;
-			vector.y = -555f;
-			vector.x = this.AppearRev() * 600f;
+			Vector2 pos = this.position;
+			pos.y = -555f;
+			pos.x = this.AppearRev() * 600f;
 			// Picked randomly every frame, which gives a flicker; this value is only the starting
 			// value and is overwritten before its later use.
 			Color c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) );
-			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_hi3, this.alpha, (int)AtlasIndex0.TITLE1 );
-			this.game.DrawSpriteUI( vector, 0.13f, 0.13f, this.game.C_ui1, this.alpha * 0.7f, (int)AtlasIndex0.TITLE2 );
-			vector.y = RGame.UI_BOTTOM - 30f;
-			vector.x = this.AppearRev() * 500f;
+			this.game.DrawSpriteUI( pos, 0.13f, 0.13f, this.game.C_hi3, this.alpha, (int)AtlasIndex0.TITLE1 );
+			this.game.DrawSpriteUI( pos, 0.13f, 0.13f, this.game.C_ui1, this.alpha * 0.7f, (int)AtlasIndex0.TITLE2 );
+			pos.y = RGame.UI_BOTTOM - 30f;
+			pos.x = this.AppearRev() * 500f;
 			// Before the tutorial passes COLOR_LINE, the title and "HOW TO PLAY" show in place of the
 			// score and rank.
 			if ( this.game.tutorial_state <= TutorialState.COLOR_LINE )
 			{
-				this.DrawTitleMedium( vector, "SLYDRIS 2", string.Empty, 0.8f );
-				vector.y -= 32f;
-				vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-				this.DrawStringSmall( "HOW TO PLAY", vector, 0.5f, StringOffset.CENTER, this.game.C_ui1, 1f );
+				this.DrawTitleMedium( pos, "SLYDRIS 2", string.Empty, 0.8f );
+				pos.y -= 32f;
+				pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+				this.DrawStringSmall( "HOW TO PLAY", pos, 0.5f, StringOffset.CENTER, this.game.C_ui1, 1f );
 			}
 			else
 			{
 				Color c2 = Color.Lerp( this.game.C_hi1, this.game.C_hi3, this.game.score_flash );
-				this.game.DrawQuadUI( vector, 900f, 22f, c2, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
+				this.game.DrawQuadUI( pos, 900f, 22f, c2, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 				// The scale grows linearly up to a flash of 1, then by square root so large
 				// flashes stay bounded. With a flash of 0.5 the scale is 0.9; with 4 it is 0.8 + 2
 				// × 0.2 = 1.2.
 				float scl = 0.8f + ( ( this.game.score_flash <= 1f ) ? ( this.game.score_flash * 0.2f ) : ( Mathf.Sqrt( this.game.score_flash ) * 0.2f ) );
-				this.DrawTitleMedium( vector, RUtility.ConvertToScore( this.game.game_score ), string.Empty, scl );
-				this.game.DrawQuadUI( vector, 400f, 18f, this.game.C_hi4, this.game.score_flash * this.alpha * 0.7f, (int)AtlasIndex0.GRADIENT_LR );
-				vector.y -= 33f;
-				vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-				this.DrawStringSmall( this.game.game_rank.ToString(), vector, 0.5f, StringOffset.CENTER, this.game.C_ui1, 1f );
+				this.DrawTitleMedium( pos, RUtility.ConvertToScore( this.game.game_score ), string.Empty, scl );
+				this.game.DrawQuadUI( pos, 400f, 18f, this.game.C_hi4, this.game.score_flash * this.alpha * 0.7f, (int)AtlasIndex0.GRADIENT_LR );
+				pos.y -= 33f;
+				pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+				this.DrawStringSmall( this.game.game_rank.ToString(), pos, 0.5f, StringOffset.CENTER, this.game.C_ui1, 1f );
 			}
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			vector.y = -487.5f;
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y = -487.5f;
 			// The danger banner appears only while danger_fade is positive. A random 0.2–0.25
 			// factor adds flicker on top.
 			if ( this.game.danger_fade > 0f )
 			{
-				this.DrawWideBox( vector, 227.5f, 34.449997f, this.game.C_danger2, this.game.danger_fade * ( UnityEngine.Random.Range( 0.2f, 0.25f ) + this.game.pulse_out2 * 0.3f ) * this.alpha, (int)AtlasIndex0.BLOCK_POISON1 );
-				this.DrawWideBox( vector, 227.5f, 29.25f, this.game.C_danger1, this.game.danger_fade * UnityEngine.Random.Range( 0.2f, 0.25f ) * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-				this.DrawStringSmall( "DANGER!", vector, 1f, StringOffset.CENTER, this.game.C_danger2, UnityEngine.Random.Range( 0.9f, 0.95f ) * this.game.danger_fade );
+				this.DrawWideBox( pos, 227.5f, 34.449997f, this.game.C_danger2, this.game.danger_fade * ( UnityEngine.Random.Range( 0.2f, 0.25f ) + this.game.pulse_out2 * 0.3f ) * this.alpha, (int)AtlasIndex0.BLOCK_POISON1 );
+				this.DrawWideBox( pos, 227.5f, 29.25f, this.game.C_danger1, this.game.danger_fade * UnityEngine.Random.Range( 0.2f, 0.25f ) * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawStringSmall( "DANGER!", pos, 1f, StringOffset.CENTER, this.game.C_danger2, UnityEngine.Random.Range( 0.9f, 0.95f ) * this.game.danger_fade );
 			}
 			// Top-left corner button (selection 0). It is dimmed and not hit-tested during the
 			// early tutorial.
-			vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
-			vector.x = RGame.UI_LEFT + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) - this.AppearRev() * 200f;
-			this.SelectAndDrawIconItem( vector, 0, this.game.tutorial_state <= TutorialState.COLOR_LINE, (int)AtlasIndex0.ICON_OPTIONS1, false );
+			pos.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
+			pos.x = RGame.UI_LEFT + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) - this.AppearRev() * 200f;
+			this.SelectAndDrawIconItem( pos, 0, this.game.tutorial_state <= TutorialState.COLOR_LINE, (int)AtlasIndex0.ICON_OPTIONS1, false );
 			// Drop button slides in from the left: at drop_button_fade 0 it sits 150 units further
 			// out.
 			if ( this.game.drop_button_fade > 0f )
 			{
 				if ( UnityCamera.TALL )
 				{
-					vector.y = RGame.UI_BOTTOM - 94f;
-					vector.x = RGame.UI_LEFT + this.IPX_OFFSET - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
+					pos.y = RGame.UI_BOTTOM - 94f;
+					pos.x = RGame.UI_LEFT + this.IPX_OFFSET - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
 				}
 				else
 				{
-					vector.y = 0f;
-					vector.x = RGame.UI_LEFT + 40f - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
+					pos.y = 0f;
+					pos.x = RGame.UI_LEFT + 40f - ( ( 1f - this.game.drop_button_fade ) * 150f ) - this.AppearRev() * 200f;
 				}
-				this.SelectAndDrawIconItem( vector, 3, false, (int)AtlasIndex0.ICON_DROP1, false );
-				vector.y += ( UnityCamera.TALL ) ? 64f : 45f;
-				this.DrawStringSmall( "DROP", vector, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
+				this.SelectAndDrawIconItem( pos, 3, false, (int)AtlasIndex0.ICON_DROP1, false );
+				pos.y += ( UnityCamera.TALL ) ? 64f : 45f;
+				this.DrawStringSmall( "DROP", pos, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
 			}
 			// The share button is hidden in speed mode and enabled only after the tutorial, when a
 			// GIF can be shared.
 			if ( !this.game.speed_mode )
 			{
-				vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
-				vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
+				pos.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
+				pos.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
 				bool can_share = this.game.tutorial_state > TutorialState.COLOR_LINE && this.game.game_manager.CanShareGIF();
-				this.SelectAndDrawIconItem( vector, 1, !can_share, (int)AtlasIndex0.ICON_SHARE1, true );
+				this.SelectAndDrawIconItem( pos, 1, !can_share, (int)AtlasIndex0.ICON_SHARE1, true );
 				if ( can_share && ( this.game.share_flash > 0f || this.game.share_flashing ) )
 				{
 					c = Color.Lerp( this.game.C_hi4, this.game.C_hi5, UnityEngine.Random.value );
 					// Cubic ease-out of share_flash: 1 - (1 - f)³. At f = 0.5 that gives 0.875,
 					// plus pulse_out2 while flashing continuously.
 					float a = 1f - ( 1f - this.game.share_flash ) * ( 1f - this.game.share_flash ) * ( 1f - this.game.share_flash ) + ( ( this.game.share_flashing ) ? this.game.pulse_out2 : 0f );
-					this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, c, a * this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
+					this.DrawWideBox( pos + Vector2.right * 30f, 30f, 38f, c, a * this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 					if ( this.game.share_flashing && !this.game.tut_shown[ (int)TutType.REPLAY ] )
 					{
-						vector.y += 45f;
-						this.DrawStringSmall( "REPLAY!", vector, 0.4f, StringOffset.CENTER, c, this.game.pulse_out2 + 0.5f );
+						pos.y += 45f;
+						this.DrawStringSmall( "REPLAY!", pos, 0.4f, StringOffset.CENTER, c, this.game.pulse_out2 + 0.5f );
 					}
 					// share_flash decays here rather than in the game loop, so it only decays
 					// while this HUD is drawn with sharing enabled.
@@ -536,36 +536,36 @@ namespace Ralvelia
 			float ad_button_slide = 200f * ( 1f - this.anim_state4 ) * ( 1f - this.anim_state4 ) * ( 1f - this.anim_state4 );
 			if ( UnityCamera.TALL )
 			{
-				vector.y = RGame.UI_BOTTOM - 94f;
-				vector.x = RGame.UI_RIGHT - this.IPX_OFFSET + this.AppearRev() * 200f + ad_button_slide;
+				pos.y = RGame.UI_BOTTOM - 94f;
+				pos.x = RGame.UI_RIGHT - this.IPX_OFFSET + this.AppearRev() * 200f + ad_button_slide;
 			}
 			else
 			{
-				vector.y = 0f;
-				vector.x = RGame.UI_RIGHT - 40f + this.AppearRev() * 200f + ad_button_slide;
+				pos.y = 0f;
+				pos.x = RGame.UI_RIGHT - 40f + this.AppearRev() * 200f + ad_button_slide;
 			}
-			this.SelectAndDrawIconItem( vector, 2, false, (int)AtlasIndex0.ICON_ADCOUNTDOWN1, true );
+			this.SelectAndDrawIconItem( pos, 2, false, (int)AtlasIndex0.ICON_ADCOUNTDOWN1, true );
 			if ( this.game.game_skips <= 0 )
 			{
 				// Highlight alpha falls by 0.2 for each remaining countdown move, and can go
 				// negative once several moves remain.
 				float a2 = 0.3f + this.game.pulse_out - this.game.ad_countdown_moves * 0.2f;
-				this.DrawWideBox( vector + Vector2.right * 30f, 30f, 38f, this.game.C_hi4, a2 * this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
+				this.DrawWideBox( pos + Vector2.right * 30f, 30f, 38f, this.game.C_hi4, a2 * this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 			}
-			this.game.DrawQuadUI( vector, 50f, 50f, this.game.C_hi5, this.alpha * this.game.ad_flash * this.game.ad_flash, (int)AtlasIndex0.BOX_GLOW1 );
+			this.game.DrawQuadUI( pos, 50f, 50f, this.game.C_hi5, this.alpha * this.game.ad_flash * this.game.ad_flash, (int)AtlasIndex0.BOX_GLOW1 );
 			// "?" shows while the after-ad timer runs; otherwise the number of moves left before
 			// an ad.
 			string s = ( this.game.ad_after_timer > 0f ) ? "?" : this.game.ad_countdown_moves.ToString();
-			this.DrawStringSmall( s, vector - Vector2.right * 2f, 0.6f, StringOffset.CENTER, ( this.game.menu_selection != 2 ) ? this.game.C_hi5 : this.game.C_ui0, 1f );
+			this.DrawStringSmall( s, pos - Vector2.right * 2f, 0.6f, StringOffset.CENTER, ( this.game.menu_selection != 2 ) ? this.game.C_hi5 : this.game.C_ui0, 1f );
 			if ( this.game.game_skips > 0 || this.game.skip_flash > 0f )
 			{
-				vector.y += ( UnityCamera.TALL ) ? 64f : 48f;
+				pos.y += ( UnityCamera.TALL ) ? 64f : 48f;
 				c = Color.Lerp( this.game.C_ui1, this.game.C_hi2, this.game.skip_flash );
-				this.game.DrawQuadUI( vector, 120f, 13f, c, this.alpha * 0.95f, (int)AtlasIndex0.GRADIENT_RIGHT );
+				this.game.DrawQuadUI( pos, 120f, 13f, c, this.alpha * 0.95f, (int)AtlasIndex0.GRADIENT_RIGHT );
 				if ( this.game.game_skips > 0 )
 				{
 					c = Color.Lerp( this.game.C_hi3, this.game.C_hi5, this.game.skip_flash );
-					this.DrawStringSmall( "SKIPS: " + this.game.game_skips, vector, 0.4f, StringOffset.CENTER, c, 1f );
+					this.DrawStringSmall( "SKIPS: " + this.game.game_skips, pos, 0.4f, StringOffset.CENTER, c, 1f );
 				}
 			}
 			// Re-enables hit-testing for the elements drawn after the HUD.
@@ -588,13 +588,13 @@ namespace Ralvelia
 		public void DrawAdMenu()
 		{
 			this.game.ui_bg = true;
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 600f;
-			vector.y = -198f;
-			this.game.DrawQuadUI( vector - Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			this.DrawMinorHeader( vector, "ADVERTISEMENTS SUPPORT RALVELIA" );
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			vector.y += 90f;
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * 600f;
+			pos.y = -198f;
+			this.game.DrawQuadUI( pos - Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.DrawMinorHeader( pos, "ADVERTISEMENTS SUPPORT RALVELIA" );
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y += 90f;
 			// The watch button is disabled when ads are not ready. It is also disabled when the
 			// player already has ultimate mode or at least 20 skips, and ad_bonuses has reached
 			// 99999.
@@ -603,12 +603,12 @@ namespace Ralvelia
 			{
 				watch_disabled = ( ( this.game.ultimate_mode || this.game.game_skips >= RGame.AD_SKIP_LIMIT ) && this.game.ad_bonuses >= RGame.AD_BONUS_LIMIT );
 			}
-			this.SelectAndDrawItem( "WATCH NOW", vector, 1, watch_disabled, (int)AtlasIndex0.ICON_WATCH1, 0.75f );
+			this.SelectAndDrawItem( "WATCH NOW", pos, 1, watch_disabled, (int)AtlasIndex0.ICON_WATCH1, 0.75f );
 			if ( this.game.game_skips > 0 )
 			{
-				this.DrawStringSmall( "SKIPS: " + this.game.game_skips, vector - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
+				this.DrawStringSmall( "SKIPS: " + this.game.game_skips, pos - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 			}
-			vector.y += 50f;
+			pos.y += 50f;
 			int skip_count = this.game.WatchSkipCount();
 			string s = string.Empty;
 			if ( this.game.ultimate_mode )
@@ -632,14 +632,14 @@ namespace Ralvelia
 			{
 				s = "REWARDED ADS INACTIVE";
 			}
-			this.DrawTitleSmall( vector, s, this.game.menu_selection == 1 );
-			vector.y += 120f;
+			this.DrawTitleSmall( pos, s, this.game.menu_selection == 1 );
+			pos.y += 120f;
 			if ( this.game.ultimate_mode )
 			{
-				this.DrawStringSmall( "ACTIVATED!", vector - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_hi3, 1f );
+				this.DrawStringSmall( "ACTIVATED!", pos - Vector2.up * 45f, 0.5f, StringOffset.CENTER, this.game.C_hi3, 1f );
 			}
-			this.SelectAndDrawItem( "ULTIMATE MODE", vector, 2, this.game.ultimate_mode, (int)AtlasIndex0.ICON_COLORS1, 0.75f );
-			vector.y += 50f;
+			this.SelectAndDrawItem( "ULTIMATE MODE", pos, 2, this.game.ultimate_mode, (int)AtlasIndex0.ICON_COLORS1, 0.75f );
+			pos.y += 50f;
 			// If the IAP price lookup throws, the button falls back to a label without a price.
 			try
 			{
@@ -649,19 +649,19 @@ namespace Ralvelia
 			{
 				s = "NO ADS";
 			}
-			this.DrawTitleSmall( vector, s, this.game.menu_selection == 2 );
-			vector.y += 35f;
+			this.DrawTitleSmall( pos, s, this.game.menu_selection == 2 );
+			pos.y += 35f;
 			s = "UNLOCK ALL SONGS + COLORS";
-			this.DrawTitleSmall( vector, s, this.game.menu_selection == 2 );
-			this.game.DrawQuadUI( vector + Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.DrawTitleSmall( pos, s, this.game.menu_selection == 2 );
+			this.game.DrawQuadUI( pos + Vector2.up * 30f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			if ( !this.game.ultimate_mode )
 			{
-				this.DrawStringSmall( "NORMAL ADS SHOW ONCE IN A WHILE", vector + Vector2.up * 60f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
-				this.DrawStringSmall( "WATCH A REWARDED AD TO SKIP A FEW", vector + Vector2.up * 85f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
+				this.DrawStringSmall( "NORMAL ADS SHOW ONCE IN A WHILE", pos + Vector2.up * 60f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
+				this.DrawStringSmall( "WATCH A REWARDED AD TO SKIP A FEW", pos + Vector2.up * 85f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 			}
-			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
+			pos.y = RGame.UI_BOTTOM - 80f;
+			pos.x = -this.AppearRev() * UIElement.DOWNSCREEN;
+			this.SelectAndDrawItem( "BACK", pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 			if ( this.game.menu_state > 5 )
 			{
 				this.ad_transition = Mathf.Min( 1f, this.ad_transition + RGame.FRAMETIME_ACTUAL * 2f );
@@ -751,65 +751,65 @@ namespace Ralvelia
 		public void DrawGameOverMenu()
 		{
 			this.game.ui_bg = true;
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 600f;
-			vector.y = -405f;
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * 600f;
+			pos.y = -405f;
 			if ( this.game.new_best_score )
 			{
-				this.DrawTitleMedium( vector, "NEW BEST SCORE!", string.Empty, 0.8f );
+				this.DrawTitleMedium( pos, "NEW BEST SCORE!", string.Empty, 0.8f );
 			}
 			else
 			{
 				// The best score is taken from the table for the mode that was just played.
 				int best_score = this.game.speed_mode ? this.game.best_score_speed : this.game.best_score_normal;
-				this.DrawTitleMedium( vector, "BEST SCORE: " + RUtility.ConvertToScore( best_score ), string.Empty, 0.8f );
+				this.DrawTitleMedium( pos, "BEST SCORE: " + RUtility.ConvertToScore( best_score ), string.Empty, 0.8f );
 			}
-			vector.x = this.position.x + this.AppearRev() * 300f;
-			vector.y += 40f;
-			this.DrawMinorHeader( vector, this.game.game_rank.ToString() );
-			vector.y = -45f;
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.x = this.position.x + this.AppearRev() * 300f;
+			pos.y += 40f;
+			this.DrawMinorHeader( pos, this.game.game_rank.ToString() );
+			pos.y = -45f;
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			float half_w = UIElement.SMALL_WIDE;
 			if ( this.game.ultimate_mode )
 			{
-				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-				this.game.DrawQuadUI( vector, this.SCREEN_W, 40f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID1 );
-				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos, this.SCREEN_W, 40f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawWideBox( pos, half_w, 23f, this.game.C_ui3, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				Color c = ( this.game.menu_selection != 0 ) ? this.game.C_ui5 : this.game.C_hi4;
-				this.DrawWideBox( vector, half_w, 28f, c, this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
+				this.DrawWideBox( pos, half_w, 28f, c, this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
 				// Gems shown as earned are doubled once gems_doubled is set. Display type 1
 				// prefixes "+".
-				this.DrawGems( vector + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
-				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
-				this.game.DrawQuadUI( vector + Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-				vector.y += 65f;
+				this.DrawGems( pos + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
+				this.DrawStringSmall( "GEMS EARNED", pos - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
+				this.game.DrawQuadUI( pos + Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				pos.y += 65f;
 			}
 			else
 			{
-				this.game.DrawQuadUI( vector - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-				this.game.DrawQuadUI( vector + Vector2.up * 61f, this.SCREEN_W, 97f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID1 );
-				this.DrawWideBox( vector, half_w, 23f, this.game.C_ui3, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos - Vector2.up * 45f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				this.game.DrawQuadUI( pos + Vector2.up * 61f, this.SCREEN_W, 97f, this.game.C_ui0, this.alpha * 0.8f, (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawWideBox( pos, half_w, 23f, this.game.C_ui3, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 				Color c2 = ( this.game.menu_selection != 0 ) ? this.game.C_ui5 : this.game.C_hi4;
-				this.DrawWideBox( vector, half_w, 28f, c2, this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
-				this.DrawGems( vector + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
-				this.DrawStringSmall( "GEMS EARNED", vector - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
-				vector.y += 90f;
-				this.SelectAndDrawLargeItem( (this.game.gems_doubled)?"GEMS DOUBLED!":"DOUBLE GEMS", vector, 0, this.game.gems_doubled, (int)AtlasIndex0.ICON_WATCH1 );
-				this.game.DrawQuadUI( vector + Vector2.up * 75f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-				vector.y += 95f;
+				this.DrawWideBox( pos, half_w, 28f, c2, this.alpha, (int)AtlasIndex0.BOX_OUTLINE2 );
+				this.DrawGems( pos + Vector2.right * half_w, ( ( this.game.gems_doubled ) ? 2 : 1 ) * this.game.game_session_gems, 1.25f, 1 );
+				this.DrawStringSmall( "GEMS EARNED", pos - Vector2.right * ( half_w + 10f ), 0.9f, StringOffset.LEFT, this.game.C_hi3, 1f );
+				pos.y += 90f;
+				this.SelectAndDrawLargeItem( (this.game.gems_doubled)?"GEMS DOUBLED!":"DOUBLE GEMS", pos, 0, this.game.gems_doubled, (int)AtlasIndex0.ICON_WATCH1 );
+				this.game.DrawQuadUI( pos + Vector2.up * 75f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+				pos.y += 95f;
 			}
-			vector.x += RGame.UI_RIGHT - 25f;
-			this.DrawGems( vector, this.game.game_gems, 1f, 0 );
-			vector.x = this.AppearRev() * 500f;
-			vector.y += 180f;
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			this.SelectAndDrawItem( "SHARE", vector, 1, !this.game.game_manager.CanShareGIF(), (int)AtlasIndex0.ICON_SHARE1, 0.75f );
-			vector.y += 90f;
-			this.SelectAndDrawItem( "PLAY AGAIN", vector, 2, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
+			pos.x += RGame.UI_RIGHT - 25f;
+			this.DrawGems( pos, this.game.game_gems, 1f, 0 );
+			pos.x = this.AppearRev() * 500f;
+			pos.y += 180f;
+			this.game.DrawQuadUI( pos - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "SHARE", pos, 1, !this.game.game_manager.CanShareGIF(), (int)AtlasIndex0.ICON_SHARE1, 0.75f );
+			pos.y += 90f;
+			this.SelectAndDrawItem( "PLAY AGAIN", pos, 2, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
 			if ( this.game.show_game_over_rate )
 			{
-				vector.y += 90f;
-				this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 3, false, (int)AtlasIndex0.ICON_TITLE1, 0.75f );
+				pos.y += 90f;
+				this.SelectAndDrawItem( "RATE SLYDRIS 2", pos, 3, false, (int)AtlasIndex0.ICON_TITLE1, 0.75f );
 			}
 			else
 			{
@@ -817,14 +817,14 @@ namespace Ralvelia
 				// and already holds enough gems for colour slot 1.
 				if ( !this.game.has_unlocked_something && this.game.game_gems >= this.game.cp_cost[ 1 ]&& !this.game.ultimate_mode)
 				{
-					this.DrawStringSmall( "USE GEMS TO UNLOCK NEW MUSIC, COLORS, AND RANKS", vector + Vector2.up * 85f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
-					this.DrawStringSmall( "ALL UNLOCKS FOUND IN THE OPTIONS MENU", vector + Vector2.up * 110f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
+					this.DrawStringSmall( "USE GEMS TO UNLOCK NEW MUSIC, COLORS, AND RANKS", pos + Vector2.up * 85f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
+					this.DrawStringSmall( "ALL UNLOCKS FOUND IN THE OPTIONS MENU", pos + Vector2.up * 110f, 0.5f, StringOffset.CENTER, this.game.C_ui3, 1f );
 				}
 			}
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
-			vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-			this.SelectAndDrawIconItem( vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_MENU1, true );
+			this.game.DrawQuadUI( pos + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			pos.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
+			pos.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
+			this.SelectAndDrawIconItem( pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_MENU1, true );
 			// The threshold here is menu_state > 1, unlike the > 5 used by the HUD and ad menu.
 			if ( this.game.menu_state > 1 )
 			{
@@ -1066,15 +1066,15 @@ namespace Ralvelia
 			{
 				this.game.ui_bg = true;
 			}
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			vector.y -= 180f;
-			this.DrawMinorHeader( vector - Vector2.up * 80f, "OPTIONS" );
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			this.SelectAndDrawScaleOptionItem( "SOUND FX", vector, 0, this.game.option_volume_sfx, (int)AtlasIndex0.ICON_SFX1 );
-			vector.y += 90f;
-			this.SelectAndDrawScaleOptionItem( "MUSIC", vector, 1, this.game.option_volume_music, (int)AtlasIndex0.ICON_MUSIC1 );
-			vector.y += 120f;
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y -= 180f;
+			this.DrawMinorHeader( pos - Vector2.up * 80f, "OPTIONS" );
+			this.game.DrawQuadUI( pos - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawScaleOptionItem( "SOUND FX", pos, 0, this.game.option_volume_sfx, (int)AtlasIndex0.ICON_SFX1 );
+			pos.y += 90f;
+			this.SelectAndDrawScaleOptionItem( "MUSIC", pos, 1, this.game.option_volume_music, (int)AtlasIndex0.ICON_MUSIC1 );
+			pos.y += 120f;
 			Vector2 a = Vector2.zero;
 			int unlocked_count = 0;
 			// Five items spaced 110 apart and centred: offsets of −220, −110, 0, 110 and 220.
@@ -1088,23 +1088,23 @@ namespace Ralvelia
 				unlocked_count += ( ( unlocked ) ? 1 : 0 );
 				// Locked items show their gem cost; unlocked ones show READY or ACTIVE. Selections
 				// 10–14 are colours and 20–24 are tracks.
-				this.SelectAndDrawMiniItem( this.game.GetColorName( i ), vector + a, 10 + i, false, ( !unlocked ) ? this.game.cp_cost[ i ] : 0, ( this.game.cp_active != i ) ? "READY" : "ACTIVE" );
+				this.SelectAndDrawMiniItem( this.game.GetColorName( i ), pos + a, 10 + i, false, ( !unlocked ) ? this.game.cp_cost[ i ] : 0, ( this.game.cp_active != i ) ? "READY" : "ACTIVE" );
 				if ( UIElement.item_active )
 				{
-					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
+					this.DrawWideBox( pos + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 				}
 			}
 			// The randomize toggle becomes selectable only after all five are unlocked; before
 			// that a plain label is drawn.
 			if ( unlocked_count == 5 )
 			{
-				this.SelectAndDrawSkinnyItem( "COLOR SCHEME", "SINGLE", "RANDOMIZED", vector - Vector2.up * 55f, 2, false, this.game.randomize_colors );
+				this.SelectAndDrawSkinnyItem( "COLOR SCHEME", "SINGLE", "RANDOMIZED", pos - Vector2.up * 55f, 2, false, this.game.randomize_colors );
 			}
 			else
 			{
-				this.DrawTitleSmallBright( vector - Vector2.up * 55f, "COLOR SCHEME" + ( (this.game.randomize_colors)?" (RANDOMIZED)":string.Empty) );
+				this.DrawTitleSmallBright( pos - Vector2.up * 55f, "COLOR SCHEME" + ( (this.game.randomize_colors)?" (RANDOMIZED)":string.Empty) );
 			}
-			vector.y += 120f;
+			pos.y += 120f;
 			unlocked_count = 0;
 			for ( int j = 0; j < 5; j++ )
 			{
@@ -1112,22 +1112,22 @@ namespace Ralvelia
 				UIElement.item_active = ( this.game.mt_active == j );
 				bool unlocked = this.game.mt_unlocked[ j ] || this.game.ultimate_mode;
 				unlocked_count += ( ( unlocked ) ? 1 : 0 );
-				this.SelectAndDrawMiniItem( this.game.GetTrackName( j ), vector + a, 20 + j, false, ( !unlocked ) ? this.game.mt_cost[ j ] : 0, ( this.game.mt_active != j ) ? "READY" : "ACTIVE" );
+				this.SelectAndDrawMiniItem( this.game.GetTrackName( j ), pos + a, 20 + j, false, ( !unlocked ) ? this.game.mt_cost[ j ] : 0, ( this.game.mt_active != j ) ? "READY" : "ACTIVE" );
 				if ( UIElement.item_active )
 				{
-					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
+					this.DrawWideBox( pos + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 				}
 			}
 			if ( unlocked_count == 5 )
 			{
-				this.SelectAndDrawSkinnyItem( "MUSIC TRACK", "SINGLE", "RANDOMIZED", vector - Vector2.up * 55f, 3, false, this.game.randomize_tracks );
+				this.SelectAndDrawSkinnyItem( "MUSIC TRACK", "SINGLE", "RANDOMIZED", pos - Vector2.up * 55f, 3, false, this.game.randomize_tracks );
 			}
 			else
 			{
-				this.DrawTitleSmallBright( vector - Vector2.up * 55f, "MUSIC TRACK" );
+				this.DrawTitleSmallBright( pos - Vector2.up * 55f, "MUSIC TRACK" );
 			}
-			vector.y += 120f;
-			this.DrawTitleSmallBright( vector - Vector2.up * 55f, "EXPERIENCE: " + this.game.game_rank.ToString() );
+			pos.y += 120f;
+			this.DrawTitleSmallBright( pos - Vector2.up * 55f, "EXPERIENCE: " + this.game.game_rank.ToString() );
 			// Ranks 1–5 are offset by (k − 3) × 110, giving −220 to 220. A rank above current + 1
 			// is dimmed and not selectable. Any rank above the current one shows its cost, and the
 			// current one shows CURRENT.
@@ -1135,37 +1135,37 @@ namespace Ralvelia
 			{
 				a.x = ( -3f + k ) * 110f;
 				UIElement.item_active = ( this.game.game_rank == ( GameRank )k );
-				this.SelectAndDrawMiniItem( ( ( GameRank )k ).ToString(), vector + a, 30 + k, (int)this.game.game_rank<k - 1, ( (int)this.game.game_rank>=k) ? 0 : this.game.rank_cost[ k ], ( this.game.game_rank != ( GameRank )k ) ? string.Empty : "CURRENT" );
+				this.SelectAndDrawMiniItem( ( ( GameRank )k ).ToString(), pos + a, 30 + k, (int)this.game.game_rank<k - 1, ( (int)this.game.game_rank>=k) ? 0 : this.game.rank_cost[ k ], ( this.game.game_rank != ( GameRank )k ) ? string.Empty : "CURRENT" );
 				if ( UIElement.item_active )
 				{
-					this.DrawWideBox( vector + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
+					this.DrawWideBox( pos + a, UIElement.SKINNY_THICK, UIElement.LARGE_STRING, this.game.C_hi3, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 				}
 			}
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			vector.y += 100f;
-			vector.x = this.AppearRev() * 600f;
-			this.SelectAndDrawItem( "MORE OPTIONS", vector, 7, false, (int)AtlasIndex0.ICON_MOREINFO2, 0.75f );
+			this.game.DrawQuadUI( pos + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			pos.y += 100f;
+			pos.x = this.AppearRev() * 600f;
+			this.SelectAndDrawItem( "MORE OPTIONS", pos, 7, false, (int)AtlasIndex0.ICON_MOREINFO2, 0.75f );
 			if ( this.game.paused )
 			{
-				vector.x += RGame.UI_RIGHT - 25f;
-				vector.y -= 20f;
-				this.DrawGems( vector, this.game.game_gems, 1f, 0 );
+				pos.x += RGame.UI_RIGHT - 25f;
+				pos.y -= 20f;
+				this.DrawGems( pos, this.game.game_gems, 1f, 0 );
 			}
-			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y = RGame.UI_BOTTOM - 80f;
+			pos.x = -this.AppearRev() * UIElement.DOWNSCREEN;
 			if ( this.game.paused )
 			{
-				this.SelectAndDrawItem( "RESUME PLAY", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
+				this.SelectAndDrawItem( "RESUME PLAY", pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
 			}
 			else
 			{
-				this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
+				this.SelectAndDrawItem( "BACK", pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 			}
 			if ( this.game.paused )
 			{
-				vector.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
-				vector.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
-				this.SelectAndDrawIconItem( vector, 6, false, (int)AtlasIndex0.ICON_MENU1, true );
+				pos.y = RGame.UI_TOP + ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f );
+				pos.x = RGame.UI_RIGHT - ( ( UnityCamera.TALL ) ? this.IPX_OFFSET : 40f ) + this.AppearRev() * 200f;
+				this.SelectAndDrawIconItem( pos, 6, false, (int)AtlasIndex0.ICON_MENU1, true );
 			}
 		}
 		/// <summary>
@@ -1310,46 +1310,46 @@ namespace Ralvelia
 			{
 				this.game.ui_bg = true;
 			}
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 600f;
-			vector.y = -190f;
-			this.DrawTitleMedium( vector, "RALVELIA", "SLYDRIS 2 CREATED BY", 0.8f );
-			vector.y += 90f;
-			this.DrawTitleMedium( vector, "JORDAN PARKER", "ART/MUSIC/CODE/DESIGN", 0.8f );
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			vector.y += 100f;
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			this.SelectAndDrawItem( "REPLAY TUTORIAL", vector, 0, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
-			vector.y += 50f;
-			this.DrawTitleSmall( vector, "IN-PROGRESS GAME WILL BE LOST", this.game.menu_selection == 0 );
-			vector.y += 70f;
-			this.SelectAndDrawItem( "POWER SAVE: " + ( ( this.game.low_power_mode ) ? "ON" : "OFF" ), vector, 4, false, (int)AtlasIndex0.ICON_TRACK1, 0.75f );
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * 600f;
+			pos.y = -190f;
+			this.DrawTitleMedium( pos, "RALVELIA", "SLYDRIS 2 CREATED BY", 0.8f );
+			pos.y += 90f;
+			this.DrawTitleMedium( pos, "JORDAN PARKER", "ART/MUSIC/CODE/DESIGN", 0.8f );
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y += 100f;
+			this.game.DrawQuadUI( pos - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "REPLAY TUTORIAL", pos, 0, false, (int)AtlasIndex0.ICON_PLAY1, 0.75f );
+			pos.y += 50f;
+			this.DrawTitleSmall( pos, "IN-PROGRESS GAME WILL BE LOST", this.game.menu_selection == 0 );
+			pos.y += 70f;
+			this.SelectAndDrawItem( "POWER SAVE: " + ( ( this.game.low_power_mode ) ? "ON" : "OFF" ), pos, 4, false, (int)AtlasIndex0.ICON_TRACK1, 0.75f );
 			if ( this.game.low_power_mode )
 			{
-				this.DrawWideBox( vector + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.DrawWideBox( pos + Vector2.right * 30f, 95f, 25f, this.game.C_hi2, this.alpha, (int)AtlasIndex0.BOX_OUTLINE1 );
 			}
-			vector.y += 90f;
-			this.SelectAndDrawItem( "RATE SLYDRIS 2", vector, 1, false, (int)AtlasIndex0.ICON_TITLE1, 0.75f );
-			vector.y += 90f;
-			this.SelectAndDrawItem( "MORE GAMES", vector, 2, false, (int)AtlasIndex0.ICON_MOREGAMES1, 0.75f );
-			vector.y += 90f;
-			this.SelectAndDrawItem( "NEWSLETTER", vector, 3, false, (int)AtlasIndex0.ICON_NEWSLETTER1, 0.75f );
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
+			pos.y += 90f;
+			this.SelectAndDrawItem( "RATE SLYDRIS 2", pos, 1, false, (int)AtlasIndex0.ICON_TITLE1, 0.75f );
+			pos.y += 90f;
+			this.SelectAndDrawItem( "MORE GAMES", pos, 2, false, (int)AtlasIndex0.ICON_MOREGAMES1, 0.75f );
+			pos.y += 90f;
+			this.SelectAndDrawItem( "NEWSLETTER", pos, 3, false, (int)AtlasIndex0.ICON_NEWSLETTER1, 0.75f );
+			this.game.DrawQuadUI( pos + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			pos.y = RGame.UI_BOTTOM - 80f;
+			pos.x = -this.AppearRev() * UIElement.DOWNSCREEN;
+			this.SelectAndDrawItem( "BACK", pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 		}
 		public void DrawScoreAdvanceMenu()
 		{
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 600f;
-			vector.y = -315f;
-			this.DrawTitleMedium( vector, "STARTING DIFFICULTY", ( !this.game.speed_mode ) ? "NORMAL MODE" : "SPEED MODE", 0.8f );
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * 600f;
+			pos.y = -315f;
+			this.DrawTitleMedium( pos, "STARTING DIFFICULTY", ( !this.game.speed_mode ) ? "NORMAL MODE" : "SPEED MODE", 0.8f );
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
 			// Normal mode lists four rows starting higher (−180); speed mode lists three starting
 			// at −120.
-			vector.y = -120f * ( ( !this.game.speed_mode ) ? 1.5f : 1f );
-			this.game.DrawQuadUI( vector - Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			pos.y = -120f * ( ( !this.game.speed_mode ) ? 1.5f : 1f );
+			this.game.DrawQuadUI( pos - Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
 			Color color;
 			int row_count = ( !this.game.speed_mode ) ? 4 : 3;
 			for ( int i = 0; i < row_count; i++ )
@@ -1361,25 +1361,25 @@ namespace Ralvelia
 				bool selected = this.game.menu_selection == row;
 				bool unlocked = this.game.game_rank >= ( GameRank )row;
 				color = ( ( !selected ) ? this.game.C_ui3 : this.game.C_hi4 );
-				this.DrawWideBox( vector, 500f, 43f, ( !selected ) ? this.game.C_ui0 : this.game.C_ui2, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), (int)AtlasIndex0.BOX_SOLID1 );
-				this.DrawWideBox( vector, 500f, UIElement.LARGE_STRING, color, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), (int)AtlasIndex0.BOX_OUTLINE1 );
-				this.SelectAndDrawItem( this.game.advance_start_diff[ row ] + " DIFFICULTY", vector - Vector2.right * 120f, row, !unlocked, (int)AtlasIndex0.ICON_PLAY1, 0.6f );
+				this.DrawWideBox( pos, 500f, 43f, ( !selected ) ? this.game.C_ui0 : this.game.C_ui2, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), (int)AtlasIndex0.BOX_SOLID1 );
+				this.DrawWideBox( pos, 500f, UIElement.LARGE_STRING, color, this.alpha * ( ( !unlocked ) ? 0.3f : 1f ), (int)AtlasIndex0.BOX_OUTLINE1 );
+				this.SelectAndDrawItem( this.game.advance_start_diff[ row ] + " DIFFICULTY", pos - Vector2.right * 120f, row, !unlocked, (int)AtlasIndex0.ICON_PLAY1, 0.6f );
 				if ( unlocked )
 				{
-					this.DrawStringSmall( "STARTING SCORE", vector + Vector2.right * 250f - Vector2.up * UIElement.SKINNY_THICK, 0.4f, StringOffset.RIGHT, color, 0.8f );
-					this.DrawStringSmall( RUtility.ConvertToScore( this.game.advance_start_score[ row ] ), vector + Vector2.right * 245f + Vector2.up * 10f, 0.6f, StringOffset.RIGHT, color, 1f );
+					this.DrawStringSmall( "STARTING SCORE", pos + Vector2.right * 250f - Vector2.up * UIElement.SKINNY_THICK, 0.4f, StringOffset.RIGHT, color, 0.8f );
+					this.DrawStringSmall( RUtility.ConvertToScore( this.game.advance_start_score[ row ] ), pos + Vector2.right * 245f + Vector2.up * 10f, 0.6f, StringOffset.RIGHT, color, 1f );
 				}
 				else
 				{
-					this.DrawStringSmall( "UNLOCKED AT " + (GameRank)row, vector + Vector2.right * UIElement.SMALL_WIDE, 0.5f, StringOffset.RIGHT, this.game.C_ui2, 1f );
+					this.DrawStringSmall( "UNLOCKED AT " + (GameRank)row, pos + Vector2.right * UIElement.SMALL_WIDE, 0.5f, StringOffset.RIGHT, this.game.C_ui2, 1f );
 				}
-				vector.y += 120f;
+				pos.y += 120f;
 			}
-			vector.y -= 120f;
-			this.game.DrawQuadUI( vector + Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * 600f;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
+			pos.y -= 120f;
+			this.game.DrawQuadUI( pos + Vector2.up * 60f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			pos.y = RGame.UI_BOTTOM - 80f;
+			pos.x = -this.AppearRev() * 600f;
+			this.SelectAndDrawItem( "BACK", pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 		}
 		/// <summary>
 		/// GIF share screen. It also sets game.gif_fade to alpha², so the preview fades in step
@@ -1389,38 +1389,38 @@ namespace Ralvelia
 		{
 			this.game.ui_bg = true;
 			this.game.gif_fade = this.alpha * this.alpha;
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 600f;
-			vector.y = -485f;
-			this.DrawTitleMedium( vector, "SHARE THE AWESOMENESS", "SLYDRIS 2 GIF SHARING", 0.8f );
-			vector.x = 0f;
-			vector.y = -185f;
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * 600f;
+			pos.y = -485f;
+			this.DrawTitleMedium( pos, "SHARE THE AWESOMENESS", "SLYDRIS 2 GIF SHARING", 0.8f );
+			pos.x = 0f;
+			pos.y = -185f;
 			float gif_w = UnityCamera.ui_ratio * UIElement.GIF_SIZE;
 			Color c = this.game.C_ui4;
 			c.a = this.alpha;
-			this.game.DrawFrameFullCenter( vector, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, gif_w - UIElement.SMALL_STRING, 500f, c, (int)AtlasIndex0.BOX_OUTLINE3 );
-			vector.x = this.AppearRev() * UIElement.DOWNSCREEN;
-			vector.y = 150f;
-			this.game.DrawQuadUI( vector - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			this.SelectAndDrawItem( "EXPORT & UPLOAD", vector, 1, this.game.gif_export_started, (int)AtlasIndex0.ICON_EXPORT1, 0.75f );
-			vector.y += 90f;
-			this.SelectAndDrawItem( "SHARE GIPHY", vector, 2, !this.game.game_manager.gif_upload_complete, (int)AtlasIndex0.ICON_GIPHY1, 0.75f );
+			this.game.DrawFrameFullCenter( pos, UIElement.SKINNY_THICK, UIElement.SKINNY_THICK, gif_w - UIElement.SMALL_STRING, 500f, c, (int)AtlasIndex0.BOX_OUTLINE3 );
+			pos.x = this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y = 150f;
+			this.game.DrawQuadUI( pos - Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			this.SelectAndDrawItem( "EXPORT & UPLOAD", pos, 1, this.game.gif_export_started, (int)AtlasIndex0.ICON_EXPORT1, 0.75f );
+			pos.y += 90f;
+			this.SelectAndDrawItem( "SHARE GIPHY", pos, 2, !this.game.game_manager.gif_upload_complete, (int)AtlasIndex0.ICON_GIPHY1, 0.75f );
 			float icon_size = 28f;
-			this.game.DrawQuadUI( vector - Vector2.right * 125f, icon_size, icon_size, this.game.C_white, this.alpha * ( ( !this.game.game_manager.gif_upload_complete ) ? 0.3f : 1f ), (int)AtlasIndex0.ICON_GIPHY2 );
-			this.game.DrawQuadUI( vector + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-			vector.y += 95f;
+			this.game.DrawQuadUI( pos - Vector2.right * 125f, icon_size, icon_size, this.game.C_white, this.alpha * ( ( !this.game.game_manager.gif_upload_complete ) ? 0.3f : 1f ), (int)AtlasIndex0.ICON_GIPHY2 );
+			this.game.DrawQuadUI( pos + Vector2.up * 50f, this.SCREEN_W, 1f, this.game.C_ui1, this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+			pos.y += 95f;
 			// Highlight alpha reaches full at 20% progress (20 × 0.05 = 1).
 			float t = Mathf.Clamp01( this.game.game_manager.gif_progress * 0.05f );
 			if ( this.game.game_manager.gif_upload_error )
 			{
-				this.DrawTitleSmall( vector, "UPLOAD ERROR", false );
-				this.DrawStringSmall( this.game.game_manager.gif_upload_err_msg, vector + Vector2.up * 30f, 0.4f, StringOffset.CENTER, this.game.C_ui2, 1f );
+				this.DrawTitleSmall( pos, "UPLOAD ERROR", false );
+				this.DrawStringSmall( this.game.game_manager.gif_upload_err_msg, pos + Vector2.up * 30f, 0.4f, StringOffset.CENTER, this.game.C_ui2, 1f );
 			}
 			else
 			{
 				if ( this.game.game_manager.gif_upload_complete )
 				{
-					this.DrawTitleSmall( vector, "UPLOAD COMPLETE", false );
+					this.DrawTitleSmall( pos, "UPLOAD COMPLETE", false );
 				}
 				else
 				{
@@ -1428,20 +1428,20 @@ namespace Ralvelia
 					{
 						// Half-width is 285 × progress / 200, so at 100% the bar is 285 units wide
 						// after DrawWideBox doubles it.
-						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-						this.DrawTitleSmall( vector, "UPLOAD PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
+						this.DrawWideBox( pos, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+						this.DrawTitleSmall( pos, "UPLOAD PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
 					}
 					else
 					{
-						this.DrawWideBox( vector, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
-						this.DrawTitleSmall( vector, "EXPORT PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
+						this.DrawWideBox( pos, 285f * ( this.game.game_manager.gif_progress * 0.005f ), 12f, this.game.C_hi3, t * this.alpha, (int)AtlasIndex0.BOX_SOLID1 );
+						this.DrawTitleSmall( pos, "EXPORT PROGRESS: " + this.game.game_manager.gif_progress + "%", false );
 					}
 				}
 			}
-			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
+			pos.y = RGame.UI_BOTTOM - 80f;
+			pos.x = -this.AppearRev() * UIElement.DOWNSCREEN;
 			// Back is disabled while an export is in progress.
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, this.game.game_manager.gif_export_in_progress, (int)AtlasIndex0.ICON_BACK1, 0.75f );
+			this.SelectAndDrawItem( "BACK", pos, RGame.BACK_INDEX, this.game.game_manager.gif_export_in_progress, (int)AtlasIndex0.ICON_BACK1, 0.75f );
 		}
 		/// <summary>
 		/// Local high-score table with up to 20 rows, 32.5 units apart. It has two columns when
@@ -1453,64 +1453,64 @@ namespace Ralvelia
 			{
 				this.game.ui_bg = true;
 			}
-			Vector2 vector = this.position;
-			vector.x = this.AppearRev() * 600f;
-			vector.y = -307.5f;
-			this.DrawTitleMedium( vector, string.Empty, "HIGH SCORES", 0.8f );
+			Vector2 pos = this.position;
+			pos.x = this.AppearRev() * 600f;
+			pos.y = -307.5f;
+			this.DrawTitleMedium( pos, string.Empty, "HIGH SCORES", 0.8f );
 			if ( this.game.speed_unlocked )
 			{
-				this.DrawStringLarge( "NORMAL MODE", vector - Vector2.right * 200f, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
-				this.DrawStringLarge( "SPEED MODE", vector + Vector2.right * 200f, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
+				this.DrawStringLarge( "NORMAL MODE", pos - Vector2.right * 200f, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
+				this.DrawStringLarge( "SPEED MODE", pos + Vector2.right * 200f, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
 			}
 			else
 			{
-				this.DrawStringLarge( "LOCAL SCOREBOARD", vector, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
+				this.DrawStringLarge( "LOCAL SCOREBOARD", pos, 0.4f, StringOffset.CENTER, this.game.C_hi2, 1f );
 			}
 			// An empty table is detected from the top normal-mode score alone.
 			if ( this.game.scores_nrml[ 0 ] <= 0 )
 			{
-				vector.y = 0f;
-				vector.x = this.Appear() * UIElement.DOWNSCREEN;
-				this.DrawTitleSmallBright( vector, "NO SCORES YET" );
+				pos.y = 0f;
+				pos.x = this.Appear() * UIElement.DOWNSCREEN;
+				this.DrawTitleSmallBright( pos, "NO SCORES YET" );
 			}
 			else
 			{
-				vector.y += 47.5f;
+				pos.y += 47.5f;
 				for ( int i = 0; i < RGame.MAX_SCORES; i++ )
 				{
 					if ( this.game.scores_nrml[ i ] > 0 || this.game.scores_spd[ i ] > 0 )
 					{
 						// A row backing is drawn if either mode has a score; alternating rows use
 						// 0.6 and 0.8 alpha.
-						this.game.DrawQuadUI( vector, UIElement.DOWNSCREEN, UIElement.SKINNY_THICK, this.game.C_bg, ( ( i % 2 != 1 ) ? 0.6f : 0.8f ) * this.alpha, (int)AtlasIndex0.GRADIENT_LR );
+						this.game.DrawQuadUI( pos, UIElement.DOWNSCREEN, UIElement.SKINNY_THICK, this.game.C_bg, ( ( i % 2 != 1 ) ? 0.6f : 0.8f ) * this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 					}
 					if ( this.game.speed_unlocked )
 					{
 						if ( this.game.scores_nrml[ i ] > 0 )
 						{
-							this.DrawStringLarge( RUtility.ConvertToScore( this.game.scores_nrml[ i ] ), vector - Vector2.right * 200f, 0.3f, StringOffset.CENTER, this.game.C_ui5, 1f );
+							this.DrawStringLarge( RUtility.ConvertToScore( this.game.scores_nrml[ i ] ), pos - Vector2.right * 200f, 0.3f, StringOffset.CENTER, this.game.C_ui5, 1f );
 						}
 						if ( this.game.scores_spd[ i ] > 0 )
 						{
-							this.DrawStringLarge( RUtility.ConvertToScore( this.game.scores_spd[ i ] ), vector + Vector2.right * 200f, 0.3f, StringOffset.CENTER, this.game.C_ui5, 1f );
+							this.DrawStringLarge( RUtility.ConvertToScore( this.game.scores_spd[ i ] ), pos + Vector2.right * 200f, 0.3f, StringOffset.CENTER, this.game.C_ui5, 1f );
 						}
 					}
 					else
 					{
 						if ( this.game.scores_nrml[ i ] > 0 )
 						{
-							this.DrawStringLarge( RUtility.ConvertToScore( this.game.scores_nrml[ i ] ), vector, 0.3f, StringOffset.CENTER, this.game.C_ui5, 1f );
+							this.DrawStringLarge( RUtility.ConvertToScore( this.game.scores_nrml[ i ] ), pos, 0.3f, StringOffset.CENTER, this.game.C_ui5, 1f );
 						}
 					}
-					vector.y += 32.5f;
+					pos.y += 32.5f;
 				}
 			}
-			vector.y = RGame.UI_BOTTOM - 80f;
-			vector.x = -this.AppearRev() * UIElement.DOWNSCREEN;
-			this.SelectAndDrawItem( "BACK", vector, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
-			vector.y -= 90f;
-			vector.x = -this.AppearRev() * 500f;
-			this.SelectAndDrawItem("GOOGLE PLAY", vector, 1, !this.game.GameServicesActive(), (int)AtlasIndex0.ICON_LEADERBOARDS2, 0.75f);
+			pos.y = RGame.UI_BOTTOM - 80f;
+			pos.x = -this.AppearRev() * UIElement.DOWNSCREEN;
+			this.SelectAndDrawItem( "BACK", pos, RGame.BACK_INDEX, false, (int)AtlasIndex0.ICON_BACK1, 0.75f );
+			pos.y -= 90f;
+			pos.x = -this.AppearRev() * 500f;
+			this.SelectAndDrawItem("GOOGLE PLAY", pos, 1, !this.game.GameServicesActive(), (int)AtlasIndex0.ICON_LEADERBOARDS2, 0.75f);
 		}
 		/// <summary>
 		/// Shared by every element, so it must be set just before each DrawMiniItem that reads it.

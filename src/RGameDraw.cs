@@ -91,7 +91,7 @@ public void DrawGrid(float fade) {
 
 		// Offset that keeps the filled part pinned to one end of the bar; at prev_td = 1 it is 0
 		// and the fill covers the full length.
-		float bda = (max_sz+16f)*(1f-prev_td)*0.5f;
+		float fill_offset = (max_sz+16f)*(1f-prev_td)*0.5f;
 
 
 	
@@ -114,14 +114,14 @@ public void DrawGrid(float fade) {
 			DrawQuadBarVertical (vtop, 25f, 25f, max_sz, cdf, 6);
 		}
 		DrawQuadBarVertical (vtop, 15f, 15f, max_sz, cb, 14);
-		DrawQuadPartialY (vtop + Vector2.up*bda, sz2, cp, 0.1f, 18, false);
+		DrawQuadPartialY (vtop + Vector2.up*fill_offset, sz2, cp, 0.1f, 18, false);
 
 		vtop.x = -282.75f;
 		if (move_timer < 5) {
 			DrawQuadBarVertical (vtop, 25f, 25f, max_sz, cdf, 6);
 		}
 		DrawQuadBarVertical (vtop, 15f, 15f, max_sz, cb, 14);
-		DrawQuadPartialY (vtop + Vector2.up*bda, sz2, cp, 0.1f, 18, false);
+		DrawQuadPartialY (vtop + Vector2.up*fill_offset, sz2, cp, 0.1f, 18, false);
 
 		
 		// Everything queued since qc belongs to the speed-mode timer bars; scaling their alpha by
@@ -418,7 +418,7 @@ public void DrawSoloBlockHighlight(Block b) {
 
 	DrawBlockOutlineCustom(vtop, -1.2f, 0.2f, b.shape_type, cdb, 57);
 	
-	float bz = 0.4f;
+	float edge_alpha = 0.4f;
 	switch (b.shape_type) {
 	case ShapeType._1x1:
 	case ShapeType._1x2:
@@ -427,8 +427,8 @@ public void DrawSoloBlockHighlight(Block b) {
 
 		DrawQuadUI(vtop, 65f*0.48f, 65f*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*0.48f), 2f, 715f, cfa, bz, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*0.48f), 2f, 715f, cfa, bz, 56);
+		DrawQuadUI(vtop + Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
 	
 
 		// The inner band is centred on the board vertically, not on the block.
@@ -439,8 +439,8 @@ public void DrawSoloBlockHighlight(Block b) {
 	
 		DrawQuadUI(vtop, 65*1.48f, 65f*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*1.48f), 2f, 715f, cfa, bz, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*1.48f), 2f, 715f, cfa, bz, 56);
+		DrawQuadUI(vtop + Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
 
 		vtop.y = 0;
 		DrawQuadUIInner(vtop, 65f*1.46f, 65f*8f, cdb, 0.3f, 17, 0.5f);
@@ -454,8 +454,8 @@ public void DrawSoloBlockHighlight(Block b) {
 		// cases below shift left instead.
 		DrawQuadUI(vtop + Vector2.right*(65f*0.5f), 65f*0.98f, 65f*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*1.48f), 2f, 715f, cfa, bz, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*0.48f), 2f, 715f, cfa, bz, 56);
+		DrawQuadUI(vtop + Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
 
 		vtop.y = 0;
 		DrawQuadUIInner(vtop + Vector2.right*(65f*0.5f), 65f*0.96f, 65f*8f, cdb, 0.3f, 17, 0.5f);
@@ -464,8 +464,8 @@ public void DrawSoloBlockHighlight(Block b) {
 	case ShapeType._L3_TL:
 		DrawQuadUI(vtop - Vector2.right*(65f*0.5f), 65f*0.98f, 65f*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*0.48f), 2f, 715f, cfa, bz, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*1.48f), 2f, 715f, cfa, bz, 56);
+		DrawQuadUI(vtop + Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
 
 		vtop.y = 0;
 		DrawQuadUIInner(vtop - Vector2.right*(65f*0.5f), 65f*0.96f, 65f*8f, cdb, 0.3f, 17, 0.5f);
@@ -595,8 +595,8 @@ public void DrawSoloBlockAdd(Block b) {
 
 					// The sine phase mixes cell and sub-square indices so neighbouring squares
 					// pulse out of step.
-					float bda = 0.25f + Mathf.Sin (((float)cx*4.2f + (float)cy*0.9f + (float)i*0.4f + (float)j*1.5f + pulse2))*0.2f;
-					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, bda + Random.Range (0f, 0.15f), 19);
+					float pulse_alpha = 0.25f + Mathf.Sin (((float)cx*4.2f + (float)cy*0.9f + (float)i*0.4f + (float)j*1.5f + pulse2))*0.2f;
+					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), 19);
 				}
 				}
 				DrawQuadUI(vtop, p_sz*1.01f, p_sz*1.01f, cfx*(0.7f + audsum), 1f, 12);
@@ -627,8 +627,8 @@ public void DrawSoloBlockAdd(Block b) {
 					gta.x = ((0.5f - cx)*p_szb*2.1f);
 					gta.y = (0.5f - cy)*p_szb*2.1f;
 
-					float bda = 0.6f + Mathf.Sin (((float)cx*4f + (float)cy*0.8f + pulse2))*0.4f;
-					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, bda + Random.Range (0f, 0.15f), 19);
+					float pulse_alpha = 0.6f + Mathf.Sin (((float)cx*4f + (float)cy*0.8f + pulse2))*0.4f;
+					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), 19);
 				}
 				}
 				// Blades
@@ -725,12 +725,12 @@ public void DrawSoloBlock(Block b) {
 
 
 		if (b.shape_type == ShapeType._2x2) {
-			Vector2 d90;
+			Vector2 center_offset;
 			// A 2x2 anchor is its top-left cell; half a cell right and down reaches the centre of
 			// the four cells.
-			d90.x = 65f*0.5f;
-			d90.y = -d90.x;
-			DrawQuadUI(vtop + d90, 65f*0.89f, 65f*0.89f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
+			center_offset.x = 65f*0.5f;
+			center_offset.y = -center_offset.x;
+			DrawQuadUI(vtop + center_offset, 65f*0.89f, 65f*0.89f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
 		
 		} else if (b.color != BlockColor.NONE) {
 
@@ -744,11 +744,11 @@ public void DrawSoloBlock(Block b) {
 
 		if (b.shape_type == ShapeType._2x2) {
 
-			Vector2 d90;
-			d90.x = 65f*0.5f;
-			d90.y = -d90.x;
-			DrawQuadUI(vtop + d90, 65f*0.935f, 65f*0.935f, co, 0.6f, 18);
-			DrawQuadUI(vtop + d90, 65f*0.85f, 65f*0.85f, cb, 0.4f, 11);
+			Vector2 center_offset;
+			center_offset.x = 65f*0.5f;
+			center_offset.y = -center_offset.x;
+			DrawQuadUI(vtop + center_offset, 65f*0.935f, 65f*0.935f, co, 0.6f, 18);
+			DrawQuadUI(vtop + center_offset, 65f*0.85f, 65f*0.85f, cb, 0.4f, 11);
 		} else if (b.color != BlockColor.NONE) {
 			DrawBlockOutlineCustom(ctop, 0.4f, 2.6f, b.shape_type, cdb*(1f + b.landing_glow)*b.create_fade, 19);
 			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, b.type == BlockType.LOCKED ? C_danger1 : cfx, 19);
@@ -764,9 +764,9 @@ public void DrawSoloBlock(Block b) {
 	if (b.dropping) {
 
 		int w = b.width;
-		Vector2 BBVEL;
-		BBVEL.y = 65f;
-		BBVEL.x = 65f*((float)b.width*0.5f);
+		Vector2 trail_size;
+		trail_size.y = 65f;
+		trail_size.x = 65f*((float)b.width*0.5f);
 
 		Vector2 ppa = vtop;
 		
@@ -778,7 +778,7 @@ public void DrawSoloBlock(Block b) {
 		// The trail grows brighter with fall speed: 0.2 at speed 0, 0.4 at speed 1.
 		float mpp = 0.2f + (grid.fall_speed)*0.2f;
 				
-				pm_back.Single(56, ppa, Vector2.up, 0f, 0f, 0f, 0f, BBVEL, Vector2.zero, cdb, mpp, 1.2f);
+				pm_back.Single(56, ppa, Vector2.up, 0f, 0f, 0f, 0f, trail_size, Vector2.zero, cdb, mpp, 1.2f);
 		
 			}
 	

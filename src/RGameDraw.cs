@@ -103,7 +103,7 @@ public void DrawGrid(float fade) {
 		cdf = Color.Lerp (C_ui3, C_ui4, Random.value*bc);
 		// Alpha of the warning bar rises as move_timer nears zero, e.g. 1 - 2/5 = 0.6 at
 		// move_timer 2; the bar is drawn only while move_timer < 5.
-		cdf.a = 1f - (float)move_timer / 5f;
+		cdf.a = 1f - move_timer / 5f;
 
 
 
@@ -370,35 +370,22 @@ public void DrawBlocksAdd() {
 /// band; it must run before DrawSoloBlock so the bodies cover it.
 /// </summary>
 public void DrawSoloBlockHighlight(Block b) {
-	int qc = quadIndex;
 	
-	Color co;
 	Color cdb;
-	Color cb;
 	Color cfa;
-	Color cfx;
 	switch (b.color) {
 	case BlockColor.BLUE:
-		co = C_ui0;
 		cdb = C_ui1;
-		cb = C_ui3;
 		cfa = C_ui5;
-		cfx = C_ui7;
 		break;
 	case BlockColor.RED:
-		co = C_alt0;
 		cdb = C_alt1;
-		cb = C_alt3;
 		cfa = C_alt5;
-		cfx = C_alt7;
 		break;
 	default:
 	case BlockColor.NONE:
-		co = C_hi1;
 		cdb = C_hi1;
-		cb = C_hi2;
 		cfa = C_hi3;
-		cfx = C_hi4;
 		break;
 	}
 
@@ -595,7 +582,7 @@ public void DrawSoloBlockAdd(Block b) {
 
 					// The sine phase mixes cell and sub-square indices so neighbouring squares
 					// pulse out of step.
-					float pulse_alpha = 0.25f + Mathf.Sin (((float)cx*4.2f + (float)cy*0.9f + (float)i*0.4f + (float)j*1.5f + pulse2))*0.2f;
+					float pulse_alpha = 0.25f + Mathf.Sin ((cx*4.2f + cy*0.9f + i*0.4f + j*1.5f + pulse2))*0.2f;
 					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), 19);
 				}
 				}
@@ -627,7 +614,7 @@ public void DrawSoloBlockAdd(Block b) {
 					gta.x = ((0.5f - cx)*p_szb*2.1f);
 					gta.y = (0.5f - cy)*p_szb*2.1f;
 
-					float pulse_alpha = 0.6f + Mathf.Sin (((float)cx*4f + (float)cy*0.8f + pulse2))*0.4f;
+					float pulse_alpha = 0.6f + Mathf.Sin ((cx*4f + cy*0.8f + pulse2))*0.4f;
 					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), 19);
 				}
 				}
@@ -717,7 +704,6 @@ public void DrawSoloBlock(Block b) {
 	
 	vtop.x = (b.col-3.5f)*GRID_SZ;
 	vtop.y = (7.5f - b.row)*GRID_SZ + doffset;
-	Vector2 ctop = vtop;
 	
 	
 	// OUTLINE ======================================================
@@ -734,7 +720,7 @@ public void DrawSoloBlock(Block b) {
 		
 		} else if (b.color != BlockColor.NONE) {
 
-			DrawBlockOutlineCustom(ctop, 1f, 2.6f, b.shape_type, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 19);
+			DrawBlockOutlineCustom(vtop, 1f, 2.6f, b.shape_type, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 19);
 			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, cfa, 19);
 		} else {
 			DrawQuadUI(vtop, 65f*0.44f, 65f*0.44f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
@@ -750,7 +736,7 @@ public void DrawSoloBlock(Block b) {
 			DrawQuadUI(vtop + center_offset, 65f*0.935f, 65f*0.935f, co, 0.6f, 18);
 			DrawQuadUI(vtop + center_offset, 65f*0.85f, 65f*0.85f, cb, 0.4f, 11);
 		} else if (b.color != BlockColor.NONE) {
-			DrawBlockOutlineCustom(ctop, 0.4f, 2.6f, b.shape_type, cdb*(1f + b.landing_glow)*b.create_fade, 19);
+			DrawBlockOutlineCustom(vtop, 0.4f, 2.6f, b.shape_type, cdb*(1f + b.landing_glow)*b.create_fade, 19);
 			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, b.type == BlockType.LOCKED ? C_danger1 : cfx, 19);
 		} else {
 			DrawQuadUI(vtop, 65f*0.47f, 65f*0.47f, co*(1f + b.landing_glow), 0.6f, 18);
@@ -763,10 +749,9 @@ public void DrawSoloBlock(Block b) {
 
 	if (b.dropping) {
 
-		int w = b.width;
 		Vector2 trail_size;
 		trail_size.y = 65f;
-		trail_size.x = 65f*((float)b.width*0.5f);
+		trail_size.x = 65f*(b.width*0.5f);
 
 		Vector2 ppa = vtop;
 		

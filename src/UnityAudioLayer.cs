@@ -90,20 +90,20 @@ public class UnityAudioLayer : MonoBehaviour
     {
         for (int i = 0; i < (int)SoundEffect.num; i++)
         {
-            sound_effect_names[(int)i] = ((SoundEffect)i).ToString().ToLower();
+            sound_effect_names[i] = ((SoundEffect)i).ToString().ToLower();
             // Clip path is the lower-cased enum name under Resources/SoundFX.
-            sound_effects[(int)i] = (AudioClip)Resources.Load("SoundFX/" + sound_effect_names[(int)i]);
-            sound_effects_volume[(int)i] = 1.0f;
-            sound_effects_pitch_amt[(int)i] = 0f;
-            sound_effects_cooldown[(int)i] = 0f;
-            sound_effects_variants[(int)i] = 0;
+            sound_effects[i] = (AudioClip)Resources.Load("SoundFX/" + sound_effect_names[i]);
+            sound_effects_volume[i] = 1.0f;
+            sound_effects_pitch_amt[i] = 0f;
+            sound_effects_cooldown[i] = 0f;
+            sound_effects_variants[i] = 0;
         }
         // Overrides come after the defaults and before the modifier, so an override of 0.9 ends at
         // 0.9 * 0.8 = 0.72.
         InitSoundFX();
         for (int j = 0; j < (int)SoundEffect.num; j++)
         {
-            sound_effects_volume[(int)j] *= SOUND_VOLUME_MODIFIER;
+            sound_effects_volume[j] *= SOUND_VOLUME_MODIFIER;
         }
 
     }
@@ -328,7 +328,7 @@ public class UnityAudioLayer : MonoBehaviour
     {
         music_source.GetSpectrumData(spect_samples, 0, FFTWindow.Hamming);
 
-        int count = 1;
+        int count;
         int idx = 0;
         float mult = 1f;
 

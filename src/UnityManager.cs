@@ -71,9 +71,6 @@ public class UnityManager : MonoBehaviour
 
 		Application.targetFrameRate = 60;
 
-		int mem = SystemInfo.systemMemorySize;
-
-		float dpi = Mathf.Max(128, Screen.dpi); // iPad (2, 3, 4) is 128, everything else is at least 132
 		float pixelWidth = Screen.width;  // either the width
 		float pixelHeight = Screen.height;  // or the height of the screen, whichever is longer
 		// Swap so width is always the shorter side, which keeps ratio at or below 1 in either
@@ -83,9 +80,6 @@ public class UnityManager : MonoBehaviour
 			pixelHeight = pixelWidth;
 			pixelWidth = t;
 		}
-
-		float inchWidth = pixelWidth / dpi;
-		float inchHeight = pixelHeight / dpi;
 
         tablet = true;
 

@@ -72,7 +72,7 @@ public void DrawGrid(float fade) {
 		int qc = quadIndex;
 
 		
-		var bc = move_timer / BOSZ;
+		var bc = move_timer / 10f;
 		bc = Mathf.Clamp01 (bc);
 		if (bc > prev_td) {
 			// The bar grows back smoothly (10% per frame toward bc) but drops instantly, so a
@@ -307,11 +307,11 @@ public void DrawBlocks() {
 
 						// The wider quad drawn first sits one unit further out and acts as a
 						// shadow behind the smaller arrow.
-						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*(float)BOSZ+1f), 24, 30, DEGREES_180, cyb, tutorial_arrow_fade*cybh*cybh, 109, 0.9f);
-						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*(float)BOSZ), 20, 25, DEGREES_180, aarrow, tutorial_arrow_fade*cybh, 109, 0.9f);
+						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*10f+1f), 24, 30, DEGREES_180, cyb, tutorial_arrow_fade*cybh*cybh, 109, 0.9f);
+						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*10f), 20, 25, DEGREES_180, aarrow, tutorial_arrow_fade*cybh, 109, 0.9f);
 						vtop.x += 195f;
-						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*(float)BOSZ+1f), 24, 30, 0, cyb, tutorial_arrow_fade*cybh*cybh, 109, 0.9f);
-						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*(float)BOSZ), 20, 25, 0, aarrow, tutorial_arrow_fade*cybh, 109, 0.9f);
+						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*10f+1f), 24, 30, 0, cyb, tutorial_arrow_fade*cybh*cybh, 109, 0.9f);
+						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*10f), 20, 25, 0, aarrow, tutorial_arrow_fade*cybh, 109, 0.9f);
 					}
 				}
 			}

@@ -111,18 +111,18 @@ public class Block {
     Vector2 rv;
     // Cells are 65 units. Column 3.5 and row 7.5 map to the origin, and rows increase downward, so
     // row 0 is at the top. For example, col 0, row 0 gives (-227.5, 487.5).
-    rv.x = (col - 3.5f) * 65f;
-    rv.y = (7.5f - row) * 65f;
+    rv.x = (col - 3.5f) * RGame.GRID_SZ;
+    rv.y = (7.5f - row) * RGame.GRID_SZ;
     return rv;
   }
   public Vector2 GetShapePos (int c, int r) {
     Vector2 rv;
-    rv.x = (col - 3.5f) * 65f;
-    rv.y = (7.5f - row) * 65f;
+    rv.x = (col - 3.5f) * RGame.GRID_SZ;
+    rv.y = (7.5f - row) * RGame.GRID_SZ;
     // Shape index 1 is the block's own cell. Index 0 is one cell left or up and index 2 is one
     // cell right or down.
-    rv.x += (c - 1) * 65f;
-    rv.y -= (r - 1) * 65f;
+    rv.x += (c - 1) * RGame.GRID_SZ;
+    rv.y -= (r - 1) * RGame.GRID_SZ;
     return rv;
   }
   public int GetWidth () {
@@ -284,8 +284,8 @@ public class Block {
   public void PlayDestroyEffect (int c, int r, bool deluxe = false) {
     Vector2 loc_pos;
     loc_pos = GetCenterPos();
-    loc_pos.x += (c - 1) * 65f;
-    loc_pos.y -= (r - 1) * 65f;
+    loc_pos.x += (c - 1) * RGame.GRID_SZ;
+    loc_pos.y -= (r - 1) * RGame.GRID_SZ;
     Vector2 sn;
     sn = Vector2.one * 32.5f;
     Color c0 = GetColor(2);
@@ -332,7 +332,7 @@ public class Block {
     Color c1 = GetColor(4);
     for (int j = 0 ; j < 4 ; ++j) {
       // There are four streak bursts at 45°, 135°, 225° and 315°, along the diagonals.
-      grid.game.pm_add.DirectionalStreaks2(69, loc_pos, 10, 15f, 15f, j*1.5707964f + .7853982f, vel, Vector2.up*-.1f, 
+      grid.game.pm_add.DirectionalStreaks2(69, loc_pos, 10, 15f, 15f, j*RGame.DEGREES_90 + RGame.DEGREES_45, vel, Vector2.up*-.1f, 
               25f, 40f, 0.0011f,
               c0,
               c1,
@@ -345,7 +345,7 @@ public class Block {
     Vector2 loc_pos = GetCenterPos();
     if (offset) {
       // The offset shifts the effect one cell right, for a 2x2's second column.
-      loc_pos.x += 65f;
+      loc_pos.x += RGame.GRID_SZ;
     }
     Vector2 vel;
     vel.x = 35f;
@@ -370,9 +370,9 @@ public class Block {
     if (offset) {
       // The two calls place effects 1.5 cells above and below the centre, the outer cells of a
       // 1x3.
-      loc_pos.y += 65f * 1.5f;
+      loc_pos.y += RGame.GRID_SZ * 1.5f;
     } else {
-      loc_pos.y -= 65f * 1.5f;
+      loc_pos.y -= RGame.GRID_SZ * 1.5f;
     }
 
     Vector2 vel;
@@ -445,7 +445,7 @@ public class Block {
       if (shape_type == ShapeType._2x2) {
         grid.shatter_cols[col + 1]  = true;
         grid.game.CreateMSP(MSPType.GRAY, 
-                        GetCenterPos() + Vector2.right*65f, 
+                        GetCenterPos() + Vector2.right*RGame.GRID_SZ, 
                         GetColor(2), 
                         GetColor(4),
                         -1);
@@ -569,8 +569,8 @@ public class Block {
       m = 12;
       // For 2x2 the effect is moved half a cell right and down to the middle of the four cells,
       // and doubled in size.
-      cpos.x += 65f / 2f;
-      cpos.y -= 65f / 2f;
+      cpos.x += RGame.GRID_SZ / 2f;
+      cpos.y -= RGame.GRID_SZ / 2f;
       sn *= 2f;
     }
     Color rc = GetColor(0);
@@ -630,8 +630,8 @@ public class Block {
   }
   public void PlayCreateEffect (int c, int r) {
     Vector2 loc_pos = GetCenterPos();
-    loc_pos.x += (c - 1) * 65f;
-    loc_pos.y -= (r - 1) * 65f;
+    loc_pos.x += (c - 1) * RGame.GRID_SZ;
+    loc_pos.y -= (r - 1) * RGame.GRID_SZ;
     Vector2 sn;
     sn = Vector2.one * 39f;
     Color c0 = GetColor(2);

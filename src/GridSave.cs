@@ -7,7 +7,7 @@ public class GridSave
     /// <summary>
     /// First index is the column and second the row, matching COLS and ROWS.
     /// </summary>
-    public Block[,] blocks = new Block[8, 16];
+    public Block[,] blocks = new Block[COLS, ROWS];
     public const int COLS = 8;
     public const int ROWS = 16;
     public int breaker_count;

@@ -5,7 +5,7 @@ using UnityEngine;
 public class RCamera {
   /// <summary>
   /// Each row follows CameraShakeType order and is indexed by casting the enum. Adding a shake type
-  /// needs a row here, and the 13 used for type_frame_count must grow with it.
+  /// needs a row here.
   /// </summary>
   public float[,] camera_shake = new float[,] {
     { 0f, 1f,  0.3f, 0.4f, 0.8f, 0f, -1f, 0f, -1f }, // QUICK_EXPLOSION,
@@ -41,8 +41,8 @@ public class RCamera {
     shake_strength = new float[MAX_ACTIVE_SHAKES];
     shake_time     = new float[MAX_ACTIVE_SHAKES];
     shake_active   = new bool[MAX_ACTIVE_SHAKES];
-    // 13 matches the number of rows in camera_shake.
-    type_frame_count = new int[13];
+    // NUM (13) matches the number of rows in camera_shake.
+    type_frame_count = new int[(int)CameraShakeType.NUM];
     next_shake     = 0;
   }
   public void Update () {
@@ -56,7 +56,7 @@ public class RCamera {
   }
   public void UpdateCamera () {
     game.game_manager.camera_script.UpdateCamera(shake);
-    for (int i = 0 ; i < 13 ; ++i) {
+    for (int i = 0 ; i < (int)CameraShakeType.NUM ; ++i) {
       type_frame_count[i] = 0;
     }
   }

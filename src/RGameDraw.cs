@@ -138,7 +138,7 @@ public void DrawGrid(float fade) {
 
 	cfx = C_ui1;
 
-	for (int i=0; i<8; i++) {
+	for (int i=0; i<COLS; i++) {
 	for (int j=0; j<ROWS; j++) {
 		vtop.x = (i-3.5f)*sz;
 		vtop.y = (7.5f-j)*sz;
@@ -171,7 +171,7 @@ public void DrawGrid(float fade) {
 		cbb.a = danger_fade*Random.Range (0.35f,0.4f);
 
 		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*1f, 7f*sz, cbb, 56);
-		vtop.y += 65f*4f;
+		vtop.y += GRID_SZ*4f;
 		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*4.5f, 7f*sz, cbb, 57);
 	}
 
@@ -222,7 +222,7 @@ public void DrawBlocks() {
 	}
 
 	// 1st Pass: Draw block highlights
-	for (int i=0; i<8; i++) {
+	for (int i=0; i<COLS; i++) {
 	for (int j=0; j<ROWS; j++) {
 		if (grid.blocks[i,j].alive && grid.blocks[i,j].highlight) {
 			DrawSoloBlockHighlight(grid.blocks[i,j]);
@@ -231,7 +231,7 @@ public void DrawBlocks() {
 	}
 	
 	// 2st Pass: Draw color block outlines
-	for (int i=0; i<8; i++) {
+	for (int i=0; i<COLS; i++) {
 	for (int j=0; j<ROWS; j++) {
 		if (grid.blocks[i,j].alive) {
 			DrawSoloBlock(grid.blocks[i,j]);
@@ -251,7 +251,7 @@ public void DrawBlocks() {
 		Vector2 vtop;
 		float create_fade = 0f;
 
-		for (int i=0; i<8; i++) {
+		for (int i=0; i<COLS; i++) {
 		for (int j=0; j<ROWS; j++) {
 			if (grid.blocks[i,j].alive) {
 				if (grid.blocks[i,j].can_move) {
@@ -347,7 +347,7 @@ public void DrawBlocksAdd() {
 
 	// 3rd Pass: Draw the block stuff
 
-	for (int i=0; i<8; i++) {
+	for (int i=0; i<COLS; i++) {
 	for (int j=0; j<ROWS; j++) {
 		if (grid.blocks[i,j].alive) {
 			DrawSoloBlockAdd(grid.blocks[i,j]);
@@ -412,25 +412,25 @@ public void DrawSoloBlockHighlight(Block b) {
 	case ShapeType._1x3:
 	
 
-		DrawQuadUI(vtop, 65f*0.48f, 65f*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop, GRID_SZ*0.48f, GRID_SZ*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
 	
 
 		// The inner band is centred on the board vertically, not on the block.
 		vtop.y = 0;
-		DrawQuadUIInner(vtop, 65f*0.46f, 65f*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop, GRID_SZ*0.46f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
 		break;
 	case ShapeType._3x1:
 	
-		DrawQuadUI(vtop, 65*1.48f, 65f*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop, GRID_SZ*1.48f, GRID_SZ*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
 
 		vtop.y = 0;
-		DrawQuadUIInner(vtop, 65f*1.46f, 65f*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop, GRID_SZ*1.46f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
 		break;
 	case ShapeType._2x1:
 	case ShapeType._2x2:
@@ -439,23 +439,23 @@ public void DrawSoloBlockHighlight(Block b) {
 		
 		// Shapes two cells wide are drawn half a cell to the right of the anchor cell; the L1/L3
 		// cases below shift left instead.
-		DrawQuadUI(vtop + Vector2.right*(65f*0.5f), 65f*0.98f, 65f*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.98f, GRID_SZ*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
 
 		vtop.y = 0;
-		DrawQuadUIInner(vtop + Vector2.right*(65f*0.5f), 65f*0.96f, 65f*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop + Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.96f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
 		break;
 	case ShapeType._L1_BL:
 	case ShapeType._L3_TL:
-		DrawQuadUI(vtop - Vector2.right*(65f*0.5f), 65f*0.98f, 65f*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.98f, GRID_SZ*10f, cdb, 0.6f, 56);
 	
-		DrawQuadUI(vtop + Vector2.right*(65f*0.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(65f*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
 
 		vtop.y = 0;
-		DrawQuadUIInner(vtop - Vector2.right*(65f*0.5f), 65f*0.96f, 65f*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop - Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.96f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
 		break;
 	}
 
@@ -514,7 +514,7 @@ public void DrawSoloBlockAdd(Block b) {
 		// fade in with it.
 		int qc = quadIndex;
 
-		float p_sz = 65f*0.4f;
+		float p_sz = GRID_SZ*0.4f;
 		float p_sza = p_sz*0.32f;
 		float p_szb = p_sz*((b.type == BlockType.BREAKER) ? 0.33f : 0.225f);
 		Vector2 gta;
@@ -714,16 +714,16 @@ public void DrawSoloBlock(Block b) {
 			Vector2 center_offset;
 			// A 2x2 anchor is its top-left cell; half a cell right and down reaches the centre of
 			// the four cells.
-			center_offset.x = 65f*0.5f;
+			center_offset.x = GRID_SZ*0.5f;
 			center_offset.y = -center_offset.x;
-			DrawQuadUI(vtop + center_offset, 65f*0.89f, 65f*0.89f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
+			DrawQuadUI(vtop + center_offset, GRID_SZ*0.89f, GRID_SZ*0.89f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
 		
 		} else if (b.color != BlockColor.NONE) {
 
 			DrawBlockOutlineCustom(vtop, 1f, 2.6f, b.shape_type, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 19);
 			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, cfa, 19);
 		} else {
-			DrawQuadUI(vtop, 65f*0.44f, 65f*0.44f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
+			DrawQuadUI(vtop, GRID_SZ*0.44f, GRID_SZ*0.44f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
 		}
 		DrawBlockOutlineCustom(vtop, 0.15f, 0.3f, b.shape_type, cfx, 19);
 	} else {
@@ -731,15 +731,15 @@ public void DrawSoloBlock(Block b) {
 		if (b.shape_type == ShapeType._2x2) {
 
 			Vector2 center_offset;
-			center_offset.x = 65f*0.5f;
+			center_offset.x = GRID_SZ*0.5f;
 			center_offset.y = -center_offset.x;
-			DrawQuadUI(vtop + center_offset, 65f*0.935f, 65f*0.935f, co, 0.6f, 18);
-			DrawQuadUI(vtop + center_offset, 65f*0.85f, 65f*0.85f, cb, 0.4f, 11);
+			DrawQuadUI(vtop + center_offset, GRID_SZ*0.935f, GRID_SZ*0.935f, co, 0.6f, 18);
+			DrawQuadUI(vtop + center_offset, GRID_SZ*0.85f, GRID_SZ*0.85f, cb, 0.4f, 11);
 		} else if (b.color != BlockColor.NONE) {
 			DrawBlockOutlineCustom(vtop, 0.4f, 2.6f, b.shape_type, cdb*(1f + b.landing_glow)*b.create_fade, 19);
 			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, b.type == BlockType.LOCKED ? C_danger1 : cfx, 19);
 		} else {
-			DrawQuadUI(vtop, 65f*0.47f, 65f*0.47f, co*(1f + b.landing_glow), 0.6f, 18);
+			DrawQuadUI(vtop, GRID_SZ*0.47f, GRID_SZ*0.47f, co*(1f + b.landing_glow), 0.6f, 18);
 		}
 		// Movable blocks get an inner outline brightened by wfx_str.
 		DrawBlockOutlineCustom(vtop, 0.15f, 0.3f, b.shape_type, b.can_move ? cb*(wfx_str*0.6f + 1f) : cb, 19);
@@ -750,8 +750,8 @@ public void DrawSoloBlock(Block b) {
 	if (b.dropping) {
 
 		Vector2 trail_size;
-		trail_size.y = 65f;
-		trail_size.x = 65f*(b.width*0.5f);
+		trail_size.y = GRID_SZ;
+		trail_size.x = GRID_SZ*(b.width*0.5f);
 
 		Vector2 ppa = vtop;
 		

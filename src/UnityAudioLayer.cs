@@ -233,14 +233,14 @@ public class UnityAudioLayer : MonoBehaviour
 
     public bool music_enabled = true;
 
-    public AudioClip[] music_clips = new AudioClip[6];
+    public AudioClip[] music_clips = new AudioClip[(int)Music._NULL];
     public AudioSource music_source;
     public AudioLowPassFilter music_filter;
 
     public int prev_track;
     public int current_track;
 
-    private float[] music_clips_volume = new float[6];
+    private float[] music_clips_volume = new float[(int)Music._NULL];
 
     public float current_filter;
 

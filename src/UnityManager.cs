@@ -134,10 +134,10 @@ public class UnityManager : MonoBehaviour
 		num_render_layers = render_layer.Length;
 		for (int i = 0; i < num_render_layers; i++) {
 			render_layer_script[i] = render_layer[i].GetComponent<UnityRenderLayer> ();
-			render_layer_script[i].InitRenderLayer(i, (iparticles>1&&i==0) ? 2 : 1);
+			render_layer_script[i].InitRenderLayer(i, (iparticles>1&&i==(int)RenderLayers.BASE) ? 2 : 1);
 		}
 
-		render_layer_script[2].SetLayerDepth(4);
+		render_layer_script[(int)RenderLayers.BASE2].SetLayerDepth(4);
 
         // Textures are set only after every render layer has been initialized.
         LoadDefaultTextures();
@@ -158,12 +158,12 @@ public class UnityManager : MonoBehaviour
         switch (itexture)
         {
             case 0:
-                SetTextureURL(render_layer_script[0], 0);
-                SetTextureURL(render_layer_script[1], 0);
+                SetTextureURL(render_layer_script[(int)RenderLayers.BASE], 0);
+                SetTextureURL(render_layer_script[(int)RenderLayers.ADD], 0);
                 break;
             case 1:
-                SetTextureURL(render_layer_script[0], 1);
-                SetTextureURL(render_layer_script[1], 1);
+                SetTextureURL(render_layer_script[(int)RenderLayers.BASE], 1);
+                SetTextureURL(render_layer_script[(int)RenderLayers.ADD], 1);
                 break;
         }
     }
@@ -173,12 +173,12 @@ public class UnityManager : MonoBehaviour
         switch (itexture_ui)
         {
             case 0:
-                SetTextureURL(render_layer_script[2], 0);
-                SetTextureURL(render_layer_script[3], 0);
+                SetTextureURL(render_layer_script[(int)RenderLayers.BASE2], 0);
+                SetTextureURL(render_layer_script[(int)RenderLayers.OVERLAY], 0);
                 break;
             case 1:
-                SetTextureURL(render_layer_script[2], 1);
-                SetTextureURL(render_layer_script[3], 1);
+                SetTextureURL(render_layer_script[(int)RenderLayers.BASE2], 1);
+                SetTextureURL(render_layer_script[(int)RenderLayers.OVERLAY], 1);
                 break;
         }
     }

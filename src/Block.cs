@@ -290,32 +290,32 @@ public class Block {
     sn = Vector2.one * 32.5f;
     Color c0 = GetColor(2);
     Color c1 = GetColor(4);
-    grid.game.pm_front.Single2(17, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -0.3f,
+    grid.game.pm_front.Single2((int)AtlasIndex0.BOX_SOLID0, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -0.3f,
                                             c0,
                                             c1,
                                             UnityEngine.Random.Range(1.2f, 1.7f),
                                             UnityEngine.Random.Range(2.5f, 3f), false);
     if (deluxe) {
       sn *= .9f;
-      grid.game.pm_add.Single2(13, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -0.02f,
+      grid.game.pm_add.Single2((int)AtlasIndex0.BOX_OUTLINE2, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -0.02f,
                                               c0,
                                               c1,
                                               UnityEngine.Random.Range(1.2f, 1.5f),
                                               UnityEngine.Random.Range(1.2f, 2f), false);
       sn *= 1.1f;
-      grid.game.pm_back.Single2(12, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * .01f,
+      grid.game.pm_back.Single2((int)AtlasIndex0.BOX_OUTLINE1, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * .01f,
                                               c0 * 0.8f,
                                               c0,
                                               UnityEngine.Random.Range(2f, 2.5f),
                                               UnityEngine.Random.Range(1.2f, 1.5f), false);
     } else {
       sn *= 1.2f;
-      grid.game.pm_add.Single(11, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -0.1f,
+      grid.game.pm_add.Single((int)AtlasIndex0.BOX_GRAD_OUT2, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -0.1f,
                                               c1,
                                               UnityEngine.Random.Range(1.1f, 1.3f),
                                               UnityEngine.Random.Range(3f, 4f));
       sn *= .75f;
-      grid.game.pm_add.Single2(12, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * .01f,
+      grid.game.pm_add.Single2((int)AtlasIndex0.BOX_OUTLINE1, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * .01f,
                                               c0,
                                                c1,
                                               UnityEngine.Random.Range(1.2f, 1.5f),
@@ -332,7 +332,7 @@ public class Block {
     Color c1 = GetColor(4);
     for (int j = 0 ; j < 4 ; ++j) {
       // There are four streak bursts at 45°, 135°, 225° and 315°, along the diagonals.
-      grid.game.pm_add.DirectionalStreaks2(69, loc_pos, 10, 15f, 15f, j*RGame.DEGREES_90 + RGame.DEGREES_45, vel, Vector2.up*-.1f, 
+      grid.game.pm_add.DirectionalStreaks2((int)AtlasIndex0.STREAK1, loc_pos, 10, 15f, 15f, j*RGame.DEGREES_90 + RGame.DEGREES_45, vel, Vector2.up*-.1f, 
               25f, 40f, 0.0011f,
               c0,
               c1,
@@ -352,14 +352,14 @@ public class Block {
     vel.y = 400f;
     Color c0 = GetColor(0);
     Color c1 = GetColor(2);
-    grid.game.pm_back.Single2(56, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.up*20f,
+    grid.game.pm_back.Single2((int)AtlasIndex0.GRADIENT_UD, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.up*20f,
                                             c0*.6f,
                                             c0,
                                             UnityEngine.Random.Range(1f, 1.2f),
                                             UnityEngine.Random.Range(2.5f, 3f), false);
     vel.x *= .9f;
     vel.y *= 1.2f;
-    grid.game.pm_add.Single2(56, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.up*10f,
+    grid.game.pm_add.Single2((int)AtlasIndex0.GRADIENT_UD, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.up*10f,
                                             c0,
                                             c1,
                                             UnityEngine.Random.Range(.8f, 1f),
@@ -380,14 +380,14 @@ public class Block {
     vel.y = 3f;
     Color c0 = GetColor(0);
     Color c1 = GetColor(2);
-    grid.game.pm_back.Single2(54, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.right*2f,
+    grid.game.pm_back.Single2((int)AtlasIndex0.GRADIENT_LR, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.right*2f,
                                             c0*.6f,
                                             c0,
                                             UnityEngine.Random.Range(1f, 1.2f),
                                             UnityEngine.Random.Range(2.5f, 3f), false);
     vel.x *= 1.2f;
     vel.y *= .8f;
-    grid.game.pm_add.Single2(54, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.right*1f,
+    grid.game.pm_add.Single2((int)AtlasIndex0.GRADIENT_LR, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.right*1f,
                                             c0,
                                             c1,
                                             UnityEngine.Random.Range(.8f, 1f),
@@ -494,21 +494,21 @@ public class Block {
     Color rc;
     rc = GetColor(3);
     Color lc = GetColor(4);
-    grid.game.pm_add.RandomBoxRange4Way(10, cpos, 1, 0.05f, 
+    grid.game.pm_add.RandomBoxRange4Way((int)AtlasIndex0.BOX_GRAD_OUT1, cpos, 1, 0.05f, 
       28f, 28f, 25f, 1f, 0.1f,
       rc,
       1.2f,
       0.9f,
       false);
 
-    grid.game.pm_add.Single(8, cpos, Vector2.up, 0f, 0f, 0f, 0f, 
+    grid.game.pm_add.Single((int)AtlasIndex0.BOX_GRAD_IN1, cpos, Vector2.up, 0f, 0f, 0f, 0f, 
       sn, Vector2.one * .02f,
       rc,
       1f,
       UnityEngine.Random.Range(1.8f, 3f));
 
     sn *= .95f;
-    grid.game.pm_front.Single(13, cpos, Vector2.up, 0f, 0f, 0f, 0f, 
+    grid.game.pm_front.Single((int)AtlasIndex0.BOX_OUTLINE2, cpos, Vector2.up, 0f, 0f, 0f, 0f, 
       sn, Vector2.one * .01f,
       lc,
       1f,
@@ -524,12 +524,12 @@ public class Block {
     sn = Vector2.one * 32.5f;
     Color rc = GetColor(3);
     Color lc = GetColor(4);
-    grid.game.pm_back.Single(12, cpos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one *.02f,
+    grid.game.pm_back.Single((int)AtlasIndex0.BOX_OUTLINE1, cpos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one *.02f,
                                             rc,
                                             UnityEngine.Random.Range(0.7f, 1.1f), 
       1.5f - col*0.04f);
     sn *= .9f;
-    grid.game.pm_front.Single2(18, cpos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one *-.02f,
+    grid.game.pm_front.Single2((int)AtlasIndex0.BOX_SOLID1, cpos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one *-.02f,
                                             rc * .8f,
                                             lc * 1.2f,
                                             UnityEngine.Random.Range(1f + col*0.05f, 1.5f + col*0.07f),
@@ -544,7 +544,7 @@ public class Block {
       // a 4x4 lattice around the centre.
       off.x = (1.5f - r1) * fsxy * 2.1f;
       off.y = (1.5f - r2) * fsxy * 2.1f;
-      grid.game.pm_add.Single2(6, cpos + off, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.zero, 
+      grid.game.pm_add.Single2((int)AtlasIndex0.BOX_GLOW1, cpos + off, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.zero, 
               rc*.5f,
               rc*UnityEngine.Random.Range(.5f, 1f),
               UnityEngine.Random.Range(.7f, 1f),
@@ -556,7 +556,7 @@ public class Block {
     cpos = GetCenterPos();
     Vector2 sn;
     sn = Vector2.one * 32.5f * 1.04f;
-    grid.game.pm_back.Single(13, cpos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.up*.1f,
+    grid.game.pm_back.Single((int)AtlasIndex0.BOX_OUTLINE2, cpos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.up*.1f,
                                             grid.game.C_danger1,
                                             1f, 
             1.5f);
@@ -564,9 +564,9 @@ public class Block {
   public void CreateShatterEffectDown () {
     Vector2 cpos = GetCenterPos();
     Vector2 sn = Vector2.one * 32.5f;
-    int m = 13;
+    int m = (int)AtlasIndex0.BOX_OUTLINE2;
     if (shape_type == ShapeType._2x2) {
-      m = 12;
+      m = (int)AtlasIndex0.BOX_OUTLINE1;
       // For 2x2 the effect is moved half a cell right and down to the middle of the four cells,
       // and doubled in size.
       cpos.x += RGame.GRID_SZ / 2f;
@@ -636,13 +636,13 @@ public class Block {
     sn = Vector2.one * 39f;
     Color c0 = GetColor(2);
     Color c1 = GetColor(4);
-    grid.game.pm_back.Single2(18, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -.7f,
+    grid.game.pm_back.Single2((int)AtlasIndex0.BOX_SOLID1, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * -.7f,
                                             c0,
                                             c1,
                                             0f,
                                             UnityEngine.Random.Range(-2f, -1.5f), false);
     sn *= .85f;
-    grid.game.pm_add.Single2(12, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * .02f,
+    grid.game.pm_add.Single2((int)AtlasIndex0.BOX_OUTLINE1, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, sn, Vector2.one * .02f,
                                             c0,
                                             c1,
                                             UnityEngine.Random.Range(.7f, .8f),

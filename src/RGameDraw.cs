@@ -19,9 +19,9 @@ public void DrawGrid(float fade) {
 
 		vtop.y = (7.5f - r)*sz;
 		vtop.x = flash_offset;
-		DrawQuadUI (vtop, sz, sz*0.45f, C_ui1, row_flash[r]*Random.Range(0.7f,0.9f), 53);
+		DrawQuadUI (vtop, sz, sz*0.45f, C_ui1, row_flash[r]*Random.Range(0.7f,0.9f), (int)AtlasIndex0.GRADIENT_LEFT);
 		vtop.x = -flash_offset;
-		DrawQuadUI (vtop, sz, sz*0.45f, C_ui1, row_flash[r]*Random.Range(0.7f,0.9f), 55);
+		DrawQuadUI (vtop, sz, sz*0.45f, C_ui1, row_flash[r]*Random.Range(0.7f,0.9f), (int)AtlasIndex0.GRADIENT_RIGHT);
 	
 	}
 
@@ -44,7 +44,7 @@ public void DrawGrid(float fade) {
 				cfx = Color.Lerp (C_ui2, C_ui4, Random.value);
 				cfx = Color.Lerp (cfx, C_hi5, combo_flash*combo_flash*0.25f);
 				cfx.a = fade*combo_flash;
-				DrawFrameEmptyCenter(Vector2.zero, sz*0.66f, sz*0.66f, 7*sz, 15*sz, cfx, 12);
+				DrawFrameEmptyCenter(Vector2.zero, sz*0.66f, sz*0.66f, 7*sz, 15*sz, cfx, (int)AtlasIndex0.BOX_OUTLINE1);
 			}
 
 		}
@@ -62,7 +62,7 @@ public void DrawGrid(float fade) {
 	cfx = Color.Lerp (C_ui0, C_ui2, outline_fade);
 	cfx = Color.Lerp (cfx, C_hi2, bg_flash);
 	cfx.a = fade;
-	DrawFrameEmptyCenter(Vector2.zero, sz*0.6f, sz*0.6f, 7*sz, 15*sz, cfx, 12);
+	DrawFrameEmptyCenter(Vector2.zero, sz*0.6f, sz*0.6f, 7*sz, 15*sz, cfx, (int)AtlasIndex0.BOX_OUTLINE1);
 
 
 
@@ -111,17 +111,17 @@ public void DrawGrid(float fade) {
 
 
 		if (move_timer < 5) {
-			DrawQuadBarVertical (vtop, 25f, 25f, max_sz, cdf, 6);
+			DrawQuadBarVertical (vtop, 25f, 25f, max_sz, cdf, (int)AtlasIndex0.BOX_GLOW1);
 		}
-		DrawQuadBarVertical (vtop, 15f, 15f, max_sz, cb, 14);
-		DrawQuadPartialY (vtop + Vector2.up*fill_offset, sz2, cp, 0.1f, 18, false);
+		DrawQuadBarVertical (vtop, 15f, 15f, max_sz, cb, (int)AtlasIndex0.BOX_OUTLINE3);
+		DrawQuadPartialY (vtop + Vector2.up*fill_offset, sz2, cp, 0.1f, (int)AtlasIndex0.BOX_SOLID1, false);
 
 		vtop.x = -282.75f;
 		if (move_timer < 5) {
-			DrawQuadBarVertical (vtop, 25f, 25f, max_sz, cdf, 6);
+			DrawQuadBarVertical (vtop, 25f, 25f, max_sz, cdf, (int)AtlasIndex0.BOX_GLOW1);
 		}
-		DrawQuadBarVertical (vtop, 15f, 15f, max_sz, cb, 14);
-		DrawQuadPartialY (vtop + Vector2.up*fill_offset, sz2, cp, 0.1f, 18, false);
+		DrawQuadBarVertical (vtop, 15f, 15f, max_sz, cb, (int)AtlasIndex0.BOX_OUTLINE3);
+		DrawQuadPartialY (vtop + Vector2.up*fill_offset, sz2, cp, 0.1f, (int)AtlasIndex0.BOX_SOLID1, false);
 
 		
 		// Everything queued since qc belongs to the speed-mode timer bars; scaling their alpha by
@@ -148,10 +148,10 @@ public void DrawGrid(float fade) {
 
 		// Draw the little dots like glitch
 
-		DrawQuadUI (vtop, sz*0.45f, sz*0.45f, cfx, fade*0.5f, 12);
+		DrawQuadUI (vtop, sz*0.45f, sz*0.45f, cfx, fade*0.5f, (int)AtlasIndex0.BOX_OUTLINE1);
 
 		if (grid_vol[i*ROWS + j] > 0.005f) {
-			DrawQuadUI (vtop, sz*0.35f, sz*0.35f, C_ui0, fade*((grid_vol[i*ROWS + j]>1 ? 1f : grid_vol[i*ROWS + j]))*Random.Range(0.6f,0.7f), 18);
+			DrawQuadUI (vtop, sz*0.35f, sz*0.35f, C_ui0, fade*((grid_vol[i*ROWS + j]>1 ? 1f : grid_vol[i*ROWS + j]))*Random.Range(0.6f,0.7f), (int)AtlasIndex0.BOX_SOLID1);
 		}
 	}
 	}
@@ -163,16 +163,16 @@ public void DrawGrid(float fade) {
 	
 	Color cbb = C_ui2;
 	cbb.a = fade*Random.Range (0.25f, 0.3f);
-	DrawQuadBarHorizontal (vtop, sz*0.5f, sz*0.5f, 7f*sz, cbb, 18);
+	DrawQuadBarHorizontal (vtop, sz*0.5f, sz*0.5f, 7f*sz, cbb, (int)AtlasIndex0.BOX_SOLID1);
 
 	// Danger
 	if (danger_fade > 0) {
 		cbb = C_danger1*0.7f;
 		cbb.a = danger_fade*Random.Range (0.35f,0.4f);
 
-		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*1f, 7f*sz, cbb, 56);
+		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*1f, 7f*sz, cbb, (int)AtlasIndex0.GRADIENT_UD);
 		vtop.y += GRID_SZ*4f;
-		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*4.5f, 7f*sz, cbb, 57);
+		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*4.5f, 7f*sz, cbb, (int)AtlasIndex0.GRADIENT_UP);
 	}
 
 }
@@ -282,7 +282,7 @@ public void DrawBlocks() {
 						cyb = Color.Lerp (C_ui5, C_ui7, Random.value);
 					}
 					cyb.a = cyba*tutorial_arrow_fade;
-					DrawBlockOutlineCustom(vtop, -0.6f, -0.3f, b.shape_type, cyb, 19);
+					DrawBlockOutlineCustom(vtop, -0.6f, -0.3f, b.shape_type, cyb, (int)AtlasIndex0.BOX_SOLID2);
 
 					//// Arrows
 					// Left+right
@@ -307,11 +307,11 @@ public void DrawBlocks() {
 
 						// The wider quad drawn first sits one unit further out and acts as a
 						// shadow behind the smaller arrow.
-						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*10f+1f), 24, 30, DEGREES_180, cyb, tutorial_arrow_fade*cybh*cybh, 109, 0.9f);
-						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*10f), 20, 25, DEGREES_180, aarrow, tutorial_arrow_fade*cybh, 109, 0.9f);
+						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*10f+1f), 24, 30, DEGREES_180, cyb, tutorial_arrow_fade*cybh*cybh, (int)AtlasIndex0.ICON_PLAY1, 0.9f);
+						DrawQuadUIRotatedInner(vtop - Vector2.right*(tutorial_cycle*10f), 20, 25, DEGREES_180, aarrow, tutorial_arrow_fade*cybh, (int)AtlasIndex0.ICON_PLAY1, 0.9f);
 						vtop.x += 195f;
-						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*10f+1f), 24, 30, 0, cyb, tutorial_arrow_fade*cybh*cybh, 109, 0.9f);
-						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*10f), 20, 25, 0, aarrow, tutorial_arrow_fade*cybh, 109, 0.9f);
+						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*10f+1f), 24, 30, 0, cyb, tutorial_arrow_fade*cybh*cybh, (int)AtlasIndex0.ICON_PLAY1, 0.9f);
+						DrawQuadUIRotatedInner(vtop + Vector2.right*(tutorial_cycle*10f), 20, 25, 0, aarrow, tutorial_arrow_fade*cybh, (int)AtlasIndex0.ICON_PLAY1, 0.9f);
 					}
 				}
 			}
@@ -403,7 +403,7 @@ public void DrawSoloBlockHighlight(Block b) {
 	}
 	
 
-	DrawBlockOutlineCustom(vtop, -1.2f, 0.2f, b.shape_type, cdb, 57);
+	DrawBlockOutlineCustom(vtop, -1.2f, 0.2f, b.shape_type, cdb, (int)AtlasIndex0.GRADIENT_UP);
 	
 	float edge_alpha = 0.4f;
 	switch (b.shape_type) {
@@ -412,25 +412,25 @@ public void DrawSoloBlockHighlight(Block b) {
 	case ShapeType._1x3:
 	
 
-		DrawQuadUI(vtop, GRID_SZ*0.48f, GRID_SZ*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop, GRID_SZ*0.48f, GRID_SZ*10f, cdb, 0.6f, (int)AtlasIndex0.GRADIENT_UD);
 	
-		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
 	
 
 		// The inner band is centred on the board vertically, not on the block.
 		vtop.y = 0;
-		DrawQuadUIInner(vtop, GRID_SZ*0.46f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop, GRID_SZ*0.46f, GRID_SZ*8f, cdb, 0.3f, (int)AtlasIndex0.BOX_SOLID0, 0.5f);
 		break;
 	case ShapeType._3x1:
 	
-		DrawQuadUI(vtop, GRID_SZ*1.48f, GRID_SZ*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop, GRID_SZ*1.48f, GRID_SZ*10f, cdb, 0.6f, (int)AtlasIndex0.GRADIENT_UD);
 	
-		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
 
 		vtop.y = 0;
-		DrawQuadUIInner(vtop, GRID_SZ*1.46f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop, GRID_SZ*1.46f, GRID_SZ*8f, cdb, 0.3f, (int)AtlasIndex0.BOX_SOLID0, 0.5f);
 		break;
 	case ShapeType._2x1:
 	case ShapeType._2x2:
@@ -439,23 +439,23 @@ public void DrawSoloBlockHighlight(Block b) {
 		
 		// Shapes two cells wide are drawn half a cell to the right of the anchor cell; the L1/L3
 		// cases below shift left instead.
-		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.98f, GRID_SZ*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.98f, GRID_SZ*10f, cdb, 0.6f, (int)AtlasIndex0.GRADIENT_UD);
 	
-		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
 
 		vtop.y = 0;
-		DrawQuadUIInner(vtop + Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.96f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop + Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.96f, GRID_SZ*8f, cdb, 0.3f, (int)AtlasIndex0.BOX_SOLID0, 0.5f);
 		break;
 	case ShapeType._L1_BL:
 	case ShapeType._L3_TL:
-		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.98f, GRID_SZ*10f, cdb, 0.6f, 56);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.98f, GRID_SZ*10f, cdb, 0.6f, (int)AtlasIndex0.GRADIENT_UD);
 	
-		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, 56);
-		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, 56);
+		DrawQuadUI(vtop + Vector2.right*(GRID_SZ*0.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
+		DrawQuadUI(vtop - Vector2.right*(GRID_SZ*1.48f), 2f, 715f, cfa, edge_alpha, (int)AtlasIndex0.GRADIENT_UD);
 
 		vtop.y = 0;
-		DrawQuadUIInner(vtop - Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.96f, GRID_SZ*8f, cdb, 0.3f, 17, 0.5f);
+		DrawQuadUIInner(vtop - Vector2.right*(GRID_SZ*0.5f), GRID_SZ*0.96f, GRID_SZ*8f, cdb, 0.3f, (int)AtlasIndex0.BOX_SOLID0, 0.5f);
 		break;
 	}
 
@@ -504,7 +504,7 @@ public void DrawSoloBlockAdd(Block b) {
 
 	audsum += b.outline_boost*(b.can_move ? 1.5f : 1f)* pause_speed_fade;
 	cfa.a = Random.Range(0.4f,0.6f) + audsum*0.5f;
-	DrawBlockOutlineCustom(vtop, 0.05f - audsum*0.1f, 0.4f + audsum*0.1f, b.shape_type, cfa*((b.highlight ? 1f : 0.25f) + audsum*1f), 39);
+	DrawBlockOutlineCustom(vtop, 0.05f - audsum*0.1f, 0.4f + audsum*0.1f, b.shape_type, cfa*((b.highlight ? 1f : 0.25f) + audsum*1f), (int)AtlasIndex0.DOT_GLOW1);
 
 	
 
@@ -558,15 +558,15 @@ public void DrawSoloBlockAdd(Block b) {
 				// The lock is drawn on the right edge for the rightmost shape column, and on the
 				// left for 2x1 blocks or the leftmost column of a 3x1.
 				if (i == 2) {
-				DrawQuadUI(vtop + gta, p_sz*0.35f, p_sz*0.8f, cgx, 1f, 7);
-				DrawQuadUI(vtop + gta, p_sz*0.17f, p_sz*2f, cgxd, Random.Range (0.5f,0.7f), 56);
-				DrawQuadBarVertical(vtop + gta, p_sza*0.9f, p_sza*0.9f, p_sza*1.8f, cgx, 14);
+				DrawQuadUI(vtop + gta, p_sz*0.35f, p_sz*0.8f, cgx, 1f, (int)AtlasIndex0.BOX_GLOW2);
+				DrawQuadUI(vtop + gta, p_sz*0.17f, p_sz*2f, cgxd, Random.Range (0.5f,0.7f), (int)AtlasIndex0.GRADIENT_UD);
+				DrawQuadBarVertical(vtop + gta, p_sza*0.9f, p_sza*0.9f, p_sza*1.8f, cgx, (int)AtlasIndex0.BOX_OUTLINE3);
 				} else if (b.shape_type == ShapeType._2x1 || (b.shape_type == ShapeType._3x1 && i == 0)) {
 			
-				DrawQuadUI(vtop - gta, p_sz*0.35f, p_sz*0.8f, cgx, 1f, 7);
+				DrawQuadUI(vtop - gta, p_sz*0.35f, p_sz*0.8f, cgx, 1f, (int)AtlasIndex0.BOX_GLOW2);
 
-				DrawQuadUI(vtop - gta, p_sz*0.17f, p_sz*2f, cgxd, Random.Range (0.5f,0.7f), 56);
-				DrawQuadBarVertical(vtop - gta, p_sza*0.9f, p_sza*0.9f, p_sza*1.8f, cgx, 14);
+				DrawQuadUI(vtop - gta, p_sz*0.17f, p_sz*2f, cgxd, Random.Range (0.5f,0.7f), (int)AtlasIndex0.GRADIENT_UD);
+				DrawQuadBarVertical(vtop - gta, p_sza*0.9f, p_sza*0.9f, p_sza*1.8f, cgx, (int)AtlasIndex0.BOX_OUTLINE3);
 				}
 
 				break;
@@ -583,27 +583,27 @@ public void DrawSoloBlockAdd(Block b) {
 					// The sine phase mixes cell and sub-square indices so neighbouring squares
 					// pulse out of step.
 					float pulse_alpha = 0.25f + Mathf.Sin ((cx*4.2f + cy*0.9f + i*0.4f + j*1.5f + pulse2))*0.2f;
-					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), 19);
+					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), (int)AtlasIndex0.BOX_SOLID2);
 				}
 				}
-				DrawQuadUI(vtop, p_sz*1.01f, p_sz*1.01f, cfx*(0.7f + audsum), 1f, 12);
-				DrawQuadUI(vtop, p_sz*0.99f, p_sz*0.99f, cfa, 0.3f+audsum*0.4f, 52);
+				DrawQuadUI(vtop, p_sz*1.01f, p_sz*1.01f, cfx*(0.7f + audsum), 1f, (int)AtlasIndex0.BOX_OUTLINE1);
+				DrawQuadUI(vtop, p_sz*0.99f, p_sz*0.99f, cfa, 0.3f+audsum*0.4f, (int)AtlasIndex0.GRADIENT_DOWN);
 				
 				break;
 			case BlockType.BUSTER:
 				
 				Vector2 goffa = Vector2.right*9f;
-				DrawQuadUI(vtop - goffa, p_sz*0.4f, p_sz*0.9f, cfa, 1f, 7);
-				DrawQuadUI(vtop + goffa, p_sz*0.4f, p_sz*0.9f, cfa, 1f, 7);
-				DrawQuadUI(vtop - goffa, p_sz*0.2f, p_sz*2.5f, cfx, Random.Range (0.5f,0.7f), 56);
-				DrawQuadUI(vtop + goffa, p_sz*0.2f, p_sz*2.5f, cfx, Random.Range (0.5f,0.7f), 56);
+				DrawQuadUI(vtop - goffa, p_sz*0.4f, p_sz*0.9f, cfa, 1f, (int)AtlasIndex0.BOX_GLOW2);
+				DrawQuadUI(vtop + goffa, p_sz*0.4f, p_sz*0.9f, cfa, 1f, (int)AtlasIndex0.BOX_GLOW2);
+				DrawQuadUI(vtop - goffa, p_sz*0.2f, p_sz*2.5f, cfx, Random.Range (0.5f,0.7f), (int)AtlasIndex0.GRADIENT_UD);
+				DrawQuadUI(vtop + goffa, p_sz*0.2f, p_sz*2.5f, cfx, Random.Range (0.5f,0.7f), (int)AtlasIndex0.GRADIENT_UD);
 
 				audsum = grid_vol[(b.col+(i-1))*ROWS + (b.row+(j-1))];
 				audsum = (audsum > 0 ? audsum : 0) + b.landing_glow;
 				cfa.a = 0.6f + audsum;
 				// Sides always
-				DrawQuadBarVertical(vtop - goffa, p_sza, p_sza, p_sza*2f, cfa, 14);
-				DrawQuadBarVertical(vtop + goffa, p_sza, p_sza, p_sza*2f, cfa, 14);
+				DrawQuadBarVertical(vtop - goffa, p_sza, p_sza, p_sza*2f, cfa, (int)AtlasIndex0.BOX_OUTLINE3);
+				DrawQuadBarVertical(vtop + goffa, p_sza, p_sza, p_sza*2f, cfa, (int)AtlasIndex0.BOX_OUTLINE3);
 				
 				break;
 			
@@ -615,20 +615,20 @@ public void DrawSoloBlockAdd(Block b) {
 					gta.y = (0.5f - cy)*p_szb*2.1f;
 
 					float pulse_alpha = 0.6f + Mathf.Sin ((cx*4f + cy*0.8f + pulse2))*0.4f;
-					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), 19);
+					DrawQuadUI(vtop + gta, p_szb, p_szb, cfa, pulse_alpha + Random.Range (0f, 0.15f), (int)AtlasIndex0.BOX_SOLID2);
 				}
 				}
 				// Blades
 				float cmm = Random.Range (0.8f, 0.9f) + (b.highlight ? 0.2f : 0f);
-				DrawQuadUIRotated(vtop, p_sz*Random.Range (3.5f, 3.8f), p_sz*0.12f, DEGREES_45, cfx, cmm, 38);
-				DrawQuadUIRotated(vtop, p_sz*Random.Range (3.5f, 3.8f), p_sz*0.12f, DEGREES_135, cfx, cmm, 38);
+				DrawQuadUIRotated(vtop, p_sz*Random.Range (3.5f, 3.8f), p_sz*0.12f, DEGREES_45, cfx, cmm, (int)AtlasIndex0.DOT_GLOW0);
+				DrawQuadUIRotated(vtop, p_sz*Random.Range (3.5f, 3.8f), p_sz*0.12f, DEGREES_135, cfx, cmm, (int)AtlasIndex0.DOT_GLOW0);
 				
 				// p_sz is grown in place, so each later shape cell of the same block sees a
 				// slightly larger size.
 				p_sz *= b.highlight ? 1.05f : 1.05f;
 				audsum = grid_vol[(b.col+(i-1))*ROWS + (b.row+(j-1))];
 				audsum = (audsum > 0 ? audsum : 0) + b.landing_glow;
-				DrawQuadUI(vtop, p_sz, p_sz, cfa*(1f + audsum), Random.Range (0.8f, 0.9f), 13);
+				DrawQuadUI(vtop, p_sz, p_sz, cfa*(1f + audsum), Random.Range (0.8f, 0.9f), (int)AtlasIndex0.BOX_OUTLINE2);
 
 				
 				break;
@@ -699,7 +699,7 @@ public void DrawSoloBlock(Block b) {
 		vtop.x = (b.col-3.5f - total_movex)*GRID_SZ;
 		vtop.y = (7.5f - b.row)*GRID_SZ;
 		cb.a = 0.8f;
-		DrawBlockOutlineCustom(vtop, 0.6f, 0.9f, b.shape_type, cb, 39);
+		DrawBlockOutlineCustom(vtop, 0.6f, 0.9f, b.shape_type, cb, (int)AtlasIndex0.DOT_GLOW1);
 	}
 	
 	vtop.x = (b.col-3.5f)*GRID_SZ;
@@ -716,16 +716,16 @@ public void DrawSoloBlock(Block b) {
 			// the four cells.
 			center_offset.x = GRID_SZ*0.5f;
 			center_offset.y = -center_offset.x;
-			DrawQuadUI(vtop + center_offset, GRID_SZ*0.89f, GRID_SZ*0.89f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
+			DrawQuadUI(vtop + center_offset, GRID_SZ*0.89f, GRID_SZ*0.89f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, (int)AtlasIndex0.BOX_SOLID1);
 		
 		} else if (b.color != BlockColor.NONE) {
 
-			DrawBlockOutlineCustom(vtop, 1f, 2.6f, b.shape_type, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 19);
-			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, cfa, 19);
+			DrawBlockOutlineCustom(vtop, 1f, 2.6f, b.shape_type, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), (int)AtlasIndex0.BOX_SOLID2);
+			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, cfa, (int)AtlasIndex0.BOX_SOLID2);
 		} else {
-			DrawQuadUI(vtop, GRID_SZ*0.44f, GRID_SZ*0.44f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, 18);
+			DrawQuadUI(vtop, GRID_SZ*0.44f, GRID_SZ*0.44f, cfx*(1f + audio.low_vol_avg + audio.high_vol_avg), 1f, (int)AtlasIndex0.BOX_SOLID1);
 		}
-		DrawBlockOutlineCustom(vtop, 0.15f, 0.3f, b.shape_type, cfx, 19);
+		DrawBlockOutlineCustom(vtop, 0.15f, 0.3f, b.shape_type, cfx, (int)AtlasIndex0.BOX_SOLID2);
 	} else {
 
 		if (b.shape_type == ShapeType._2x2) {
@@ -733,16 +733,16 @@ public void DrawSoloBlock(Block b) {
 			Vector2 center_offset;
 			center_offset.x = GRID_SZ*0.5f;
 			center_offset.y = -center_offset.x;
-			DrawQuadUI(vtop + center_offset, GRID_SZ*0.935f, GRID_SZ*0.935f, co, 0.6f, 18);
-			DrawQuadUI(vtop + center_offset, GRID_SZ*0.85f, GRID_SZ*0.85f, cb, 0.4f, 11);
+			DrawQuadUI(vtop + center_offset, GRID_SZ*0.935f, GRID_SZ*0.935f, co, 0.6f, (int)AtlasIndex0.BOX_SOLID1);
+			DrawQuadUI(vtop + center_offset, GRID_SZ*0.85f, GRID_SZ*0.85f, cb, 0.4f, (int)AtlasIndex0.BOX_GRAD_OUT2);
 		} else if (b.color != BlockColor.NONE) {
-			DrawBlockOutlineCustom(vtop, 0.4f, 2.6f, b.shape_type, cdb*(1f + b.landing_glow)*b.create_fade, 19);
-			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, b.type == BlockType.LOCKED ? C_danger1 : cfx, 19);
+			DrawBlockOutlineCustom(vtop, 0.4f, 2.6f, b.shape_type, cdb*(1f + b.landing_glow)*b.create_fade, (int)AtlasIndex0.BOX_SOLID2);
+			DrawBlockOutlineCustom(vtop, 0.75f, 0.9f, b.shape_type, b.type == BlockType.LOCKED ? C_danger1 : cfx, (int)AtlasIndex0.BOX_SOLID2);
 		} else {
-			DrawQuadUI(vtop, GRID_SZ*0.47f, GRID_SZ*0.47f, co*(1f + b.landing_glow), 0.6f, 18);
+			DrawQuadUI(vtop, GRID_SZ*0.47f, GRID_SZ*0.47f, co*(1f + b.landing_glow), 0.6f, (int)AtlasIndex0.BOX_SOLID1);
 		}
 		// Movable blocks get an inner outline brightened by wfx_str.
-		DrawBlockOutlineCustom(vtop, 0.15f, 0.3f, b.shape_type, b.can_move ? cb*(wfx_str*0.6f + 1f) : cb, 19);
+		DrawBlockOutlineCustom(vtop, 0.15f, 0.3f, b.shape_type, b.can_move ? cb*(wfx_str*0.6f + 1f) : cb, (int)AtlasIndex0.BOX_SOLID2);
 	}
 
 
@@ -763,7 +763,7 @@ public void DrawSoloBlock(Block b) {
 		// The trail grows brighter with fall speed: 0.2 at speed 0, 0.4 at speed 1.
 		float mpp = 0.2f + (grid.fall_speed)*0.2f;
 				
-				pm_back.Single(56, ppa, Vector2.up, 0f, 0f, 0f, 0f, trail_size, Vector2.zero, cdb, mpp, 1.2f);
+				pm_back.Single((int)AtlasIndex0.GRADIENT_UD, ppa, Vector2.up, 0f, 0f, 0f, 0f, trail_size, Vector2.zero, cdb, mpp, 1.2f);
 		
 			}
 	
@@ -792,7 +792,7 @@ public void DrawSoloBlock(Block b) {
 		
 	
 		if (b.type != BlockType.GRAY) {
-			DrawQuadUI (vtop, p_sz, p_sz, cb, 0.2f + grid_audeffect*0.3f, 13);
+			DrawQuadUI (vtop, p_sz, p_sz, cb, 0.2f + grid_audeffect*0.3f, (int)AtlasIndex0.BOX_OUTLINE2);
 		}
 
 		switch (b.type) {
@@ -800,7 +800,7 @@ public void DrawSoloBlock(Block b) {
 		default:
 			break;
 		case BlockType.LOCKED:
-			DrawQuadUI(vtop, p_sz*1.02f, p_sz*1.02f, co, 1f - grid_audeffect*0.3f, 18);
+			DrawQuadUI(vtop, p_sz*1.02f, p_sz*1.02f, co, 1f - grid_audeffect*0.3f, (int)AtlasIndex0.BOX_SOLID1);
 				break;
 		case BlockType.GRAY:
 			
@@ -812,19 +812,19 @@ public void DrawSoloBlock(Block b) {
 				// A highlighted buster uses the darker cdb instead of cfx for its markings.
 				cfx = cdb;
 			}
-			DrawQuadUI(vtop, p_sz*0.7f, p_sz*Random.Range (3f, 3.2f), cfx, Random.Range (0.7f,0.8f), 56);
+			DrawQuadUI(vtop, p_sz*0.7f, p_sz*Random.Range (3f, 3.2f), cfx, Random.Range (0.7f,0.8f), (int)AtlasIndex0.GRADIENT_UD);
 			
-			DrawQuadUI(vtop - gta, p_sz*0.25f, p_sz*0.65f, cfx, 1f, 18);
-			DrawQuadUI(vtop + gta, p_sz*0.25f, p_sz*0.65f, cfx, 1f, 18);
+			DrawQuadUI(vtop - gta, p_sz*0.25f, p_sz*0.65f, cfx, 1f, (int)AtlasIndex0.BOX_SOLID1);
+			DrawQuadUI(vtop + gta, p_sz*0.25f, p_sz*0.65f, cfx, 1f, (int)AtlasIndex0.BOX_SOLID1);
 			break;
 
 
 		case BlockType.BREAKER:
 				// Blades
-			DrawQuadUIRotated(vtop, p_sz*Random.Range (2.5f, 2.8f), p_sz*0.25f, DEGREES_45, cfx, Random.Range (0.7f,0.9f), 54);
-			DrawQuadUIRotated(vtop, p_sz*Random.Range (2.5f, 2.8f), p_sz*0.25f, DEGREES_135, cfx, Random.Range (0.7f,0.9f), 54);
+			DrawQuadUIRotated(vtop, p_sz*Random.Range (2.5f, 2.8f), p_sz*0.25f, DEGREES_45, cfx, Random.Range (0.7f,0.9f), (int)AtlasIndex0.GRADIENT_LR);
+			DrawQuadUIRotated(vtop, p_sz*Random.Range (2.5f, 2.8f), p_sz*0.25f, DEGREES_135, cfx, Random.Range (0.7f,0.9f), (int)AtlasIndex0.GRADIENT_LR);
 			
-			DrawQuadUI(vtop, p_sz*1.5f, p_sz*1.5f, cfx*Random.Range (1.1f,1.2f), Random.Range (0.3f,0.4f), 19);
+			DrawQuadUI(vtop, p_sz*1.5f, p_sz*1.5f, cfx*Random.Range (1.1f,1.2f), Random.Range (0.3f,0.4f), (int)AtlasIndex0.BOX_SOLID2);
 				break;
 		}
 		
@@ -834,7 +834,7 @@ public void DrawSoloBlock(Block b) {
 	if (b.debug_state == 1) {
 		vtop.x = (b.col-3.5f)*GRID_SZ;
 		vtop.y = (7.5f - b.row)*GRID_SZ + doffset;
-		DrawQuadUI(vtop, p_sz*0.5f, p_sz*0.5f, C_hi5, 1f, 17);
+		DrawQuadUI(vtop, p_sz*0.5f, p_sz*0.5f, C_hi5, 1f, (int)AtlasIndex0.BOX_SOLID0);
 	}
 
 	if (b.create_fade < 1f) {
@@ -848,7 +848,7 @@ public void DrawSoloBlock(Block b) {
 /// Picks the vertex and corner tables that match the shape. Only L shapes have their own corner
 /// tables; straight and square shapes share the 1x1 corners.
 /// </summary>
-public void DrawBlockOutline(Vector2 offset, Block b, Color c, int tex = 6) {
+public void DrawBlockOutline(Vector2 offset, Block b, Color c, int tex = (int)AtlasIndex0.BOX_GLOW1) {
 	switch (b.shape_type) {
 	case ShapeType._1x1:
 		DrawLineStripInner(block_verts1x1.Length-1, offset, block_verts1x1, block_corner1x1, c, tex);
@@ -890,7 +890,7 @@ public void DrawBlockOutline(Vector2 offset, Block b, Color c, int tex = 6) {
 /// <summary>
 /// Same table choice as DrawBlockOutline, with two scale factors passed on to the line strip.
 /// </summary>
-public void DrawBlockOutlineCustom(Vector2 offset, float scl1, float scl2, ShapeType st, Color c, int tex = 6) {
+public void DrawBlockOutlineCustom(Vector2 offset, float scl1, float scl2, ShapeType st, Color c, int tex = (int)AtlasIndex0.BOX_GLOW1) {
 	switch (st) {
 	case ShapeType._1x1:
 		DrawLineStripInnerCustom(block_verts1x1.Length-1, offset, block_verts1x1, block_corner1x1, scl1, scl2, c, tex);

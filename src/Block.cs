@@ -387,7 +387,7 @@ public class Block {
                                             UnityEngine.Random.Range(2.5f, 3f), false);
     vel.x *= 1.2f;
     vel.y *= .8f;
-    grid.game.pm_add.Single2((int)AtlasIndex0.GRADIENT_LR, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.right*1f,
+    grid.game.pm_add.Single2((int)AtlasIndex0.GRADIENT_LR, loc_pos, Vector2.up, 0f, 0f, 0f, 0f, vel, Vector2.right,
                                             c0,
                                             c1,
                                             UnityEngine.Random.Range(.8f, 1f),

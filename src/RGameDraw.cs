@@ -170,7 +170,7 @@ public void DrawGrid(float fade) {
 		cbb = C_danger1*0.7f;
 		cbb.a = danger_fade*Random.Range (0.35f,0.4f);
 
-		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*1f, 7f*sz, cbb, (int)AtlasIndex0.GRADIENT_UD);
+		DrawQuadBarHorizontal (vtop, sz*0.5f, sz, 7f*sz, cbb, (int)AtlasIndex0.GRADIENT_UD);
 		vtop.y += GRID_SZ*4f;
 		DrawQuadBarHorizontal (vtop, sz*0.5f, sz*4.5f, 7f*sz, cbb, (int)AtlasIndex0.GRADIENT_UP);
 	}
@@ -504,7 +504,7 @@ public void DrawSoloBlockAdd(Block b) {
 
 	audsum += b.outline_boost*(b.can_move ? 1.5f : 1f)* pause_speed_fade;
 	cfa.a = Random.Range(0.4f,0.6f) + audsum*0.5f;
-	DrawBlockOutlineCustom(vtop, 0.05f - audsum*0.1f, 0.4f + audsum*0.1f, b.shape_type, cfa*((b.highlight ? 1f : 0.25f) + audsum*1f), (int)AtlasIndex0.DOT_GLOW1);
+	DrawBlockOutlineCustom(vtop, 0.05f - audsum*0.1f, 0.4f + audsum*0.1f, b.shape_type, cfa*((b.highlight ? 1f : 0.25f) + audsum), (int)AtlasIndex0.DOT_GLOW1);
 
 	
 
@@ -625,7 +625,7 @@ public void DrawSoloBlockAdd(Block b) {
 				
 				// p_sz is grown in place, so each later shape cell of the same block sees a
 				// slightly larger size.
-				p_sz *= b.highlight ? 1.05f : 1.05f;
+				p_sz *= 1.05f;
 				audsum = grid_vol[(b.col+(i-1))*ROWS + (b.row+(j-1))];
 				audsum = (audsum > 0 ? audsum : 0) + b.landing_glow;
 				DrawQuadUI(vtop, p_sz, p_sz, cfa*(1f + audsum), Random.Range (0.8f, 0.9f), (int)AtlasIndex0.BOX_OUTLINE2);

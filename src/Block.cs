@@ -109,8 +109,8 @@ public class Block {
   }
   public Vector2 GetCenterPos () {
     Vector2 rv;
-    // Cells are 65 units. Column 3.5 and row 7.5 map to the origin, and rows increase downward, so
-    // row 0 is at the top. For example, col 0, row 0 gives (-227.5, 487.5).
+    // Cells are 65 units. Column 3.5 and row 7.5 map to the origin, and rows increase upward, so
+    // row 0 is at the bottom. For example, col 0, row 0 gives (-227.5, 487.5).
     rv.x = (col - 3.5f) * RGame.GRID_SZ;
     rv.y = (7.5f - row) * RGame.GRID_SZ;
     return rv;
@@ -119,8 +119,8 @@ public class Block {
     Vector2 rv;
     rv.x = (col - 3.5f) * RGame.GRID_SZ;
     rv.y = (7.5f - row) * RGame.GRID_SZ;
-    // Shape index 1 is the block's own cell. Index 0 is one cell left or up and index 2 is one
-    // cell right or down.
+    // Shape index 1 is the block's own cell. Index 0 is one cell left or down and index 2 is one
+    // cell right or up.
     rv.x += (c - 1) * RGame.GRID_SZ;
     rv.y -= (r - 1) * RGame.GRID_SZ;
     return rv;
@@ -368,7 +368,7 @@ public class Block {
   public void PlayDestroyEffectBuster (bool offset = false) {
     Vector2 loc_pos = GetCenterPos();
     if (offset) {
-      // The two calls place effects 1.5 cells above and below the centre, the outer cells of a
+      // The two calls place effects 1.5 cells above and below the centre, the outer ends of a
       // 1x3.
       loc_pos.y += RGame.GRID_SZ * 1.5f;
     } else {
@@ -567,7 +567,7 @@ public class Block {
     int m = (int)AtlasIndex0.BOX_OUTLINE2;
     if (shape_type == ShapeType._2x2) {
       m = (int)AtlasIndex0.BOX_OUTLINE1;
-      // For 2x2 the effect is moved half a cell right and down to the middle of the four cells,
+      // For 2x2 the effect is moved half a cell right and up to the middle of the four cells,
       // and doubled in size.
       cpos.x += RGame.GRID_SZ / 2f;
       cpos.y -= RGame.GRID_SZ / 2f;
@@ -652,7 +652,7 @@ public class Block {
     // this should only be called on 1x2 blocks
     if (shape_type == ShapeType._1x2) {
       grid.game.audio.PlayCue((int)SoundEffect.triple_appear1);
-      // Cells are cleared while the old 1x2 shape is still set. The new 1x3 adds the cell above
+      // Cells are cleared while the old 1x2 shape is still set. The new 1x3 adds the cell below
       // (row-1) before being written back, so grid occupancy always matches the shape.
       RemoveShapeFromGrid();
       CreateShape(ShapeType._1x3);

@@ -89,7 +89,7 @@ public class RCamera {
         st  = (int)shake_type[i];
         t   = shake_time[i];
         // The curve value is scaled by the strength passed to PlayShake. 1.5 on BLOCK_DIE starts
-        // at 1.5 and falls to 0.3 at t = 0.5.
+        // at 1.5 and falls to 0.45 at t = 0.2.
         strength = GetCameraShakeStrength(st, t);
         strength *= shake_strength[i];
         shake += ProcessShake(shake_type[i], t, strength);
@@ -110,13 +110,13 @@ public class RCamera {
         return camera_shake[st, j+1];
       } else if (t < camera_shake[st, j+0]) {
         // Between two points the strength is linearly interpolated. For BLOCK_DIE (0,1) then
-        // (0.5,0.2), t = 0.25 gives 0.6. The first time in every row is 0 and time starts at 0, so
+        // (0.2,0.3), t = 0.1 gives 0.65. The first time in every row is 0 and time starts at 0, so
         // j is at least 2 by the time this branch is reached.
         return game.MapRange(camera_shake[st, j-2], camera_shake[st, j+0], 
           t, camera_shake[st, j-1], camera_shake[st, j+1]);
       } else {
         // Past the last real point the next time is -1, so the strength is 0. An expired shake
-        // keeps its slot but adds nothing. For BLOCK_DIE that is any t beyond 1.2.
+        // keeps its slot but adds nothing. For BLOCK_DIE that is any t beyond 0.6.
         if (camera_shake[st, j+0] < 0) { // early out
           return 0;
         } else {

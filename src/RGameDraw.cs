@@ -262,15 +262,15 @@ public void DrawBlocks() {
 						// later columns are still checked.
 						break;
 					}
-					// The arrow fade is capped by the newest movable block's create_fade, so
-					// arrows cannot appear before that block has faded in.
+					// The arrow fade is capped by the highest create_fade of the movable blocks, so
+					// arrows cannot appear before one of them has faded in.
 					create_fade = Mathf.Max (create_fade, b.create_fade);
 
 					// A dropping block is shifted by its fall progress: fall_amt of 1 gives no
 					// offset, 0 gives one GRID_SZ higher.
 					var doffset = b.dropping ? ((grid.fall_amt-1f)*GRID_SZ) : 0;
 					// Cell centre: column 0 maps to -3.5*GRID_SZ and row 0 to +7.5*GRID_SZ,
-					// centring an 8-column grid with row 0 at the top.
+					// centring an 8-column grid with row 0 at the bottom.
 					vtop.x = (b.col-3.5f)*GRID_SZ;
 					vtop.y = (7.5f - b.row)*GRID_SZ + doffset;
 					
@@ -294,7 +294,7 @@ public void DrawBlocks() {
 							aarrow = C_ui3;
 						}
 
-						// Shapes other than 2x1 get their arrows half a cell lower.
+						// Shapes other than 2x1 get their arrows half a cell higher.
 						if (b.shape_type != ShapeType._2x1) {
 							vtop.y -= GRID_SZ*0.5f;
 						}
@@ -498,7 +498,7 @@ public void DrawSoloBlockAdd(Block b) {
 	vtop.x = (b.col-3.5f)*GRID_SZ;
 	vtop.y = (7.5f - b.row)*GRID_SZ + doffset;
 	float audsum = (b.highlight)? (audio.low_vol_avg+audio.high_vol_avg) : 0;
-	// Below row 14 the landing pulse follows create_fade; from row 14 down it is doubled instead.
+	// Below row 14 the landing pulse follows create_fade; from row 14 up it is doubled instead.
 	float landing_pulse = b.landing_glow*(b.row < 14 ? b.create_fade : 2f);
 	audsum += landing_pulse;
 
@@ -712,7 +712,7 @@ public void DrawSoloBlock(Block b) {
 
 		if (b.shape_type == ShapeType._2x2) {
 			Vector2 center_offset;
-			// A 2x2 anchor is its top-left cell; half a cell right and down reaches the centre of
+			// A 2x2 anchor is its bottom-left cell; half a cell right and up reaches the centre of
 			// the four cells.
 			center_offset.x = GRID_SZ*0.5f;
 			center_offset.y = -center_offset.x;

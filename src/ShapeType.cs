@@ -19,13 +19,13 @@ namespace Ralvelia
         /// <summary>
         /// Each L shape fills three cells of a 2x2 box.
         /// </summary>
-        _L1_BL,     // X
-                    // XX
-        _L2_BR,     //  X
-                    // XX
-        _L3_TL,     // XX
-                    // X
-        _L4_TR      // XX
+        _L1_BL,     // XX
                     //  X
+        _L2_BR,     // XX
+                    // X
+        _L3_TL,     //  X
+                    // XX
+        _L4_TR      // X
+                    // XX
     }
 }

@@ -303,29 +303,29 @@ namespace Ralvelia {
 		public void UpdateGridVol() {
 			float norm = 0.22f;
 			float v;
-			for(int i = 0; i < 8; i++) {
-				v = audio.vol_bands[i];
+			for(int col = 0; col < 8; col++) {
+				v = audio.vol_bands[col];
 				// Each band takes in a quarter of each neighbour's volume. At the edges the single
 				// neighbour is counted twice, so every band gets the same total weight of 1.5.
-				if(i > 0) v += audio.vol_bands[i - 1] * 0.25f;
-				else v += audio.vol_bands[i + 1] * 0.25f;
-				if(i < 7) v += audio.vol_bands[i + 1] * 0.25f;
-				else v += audio.vol_bands[i - 1] * 0.25f;				
+				if(col > 0) v += audio.vol_bands[col - 1] * 0.25f;
+				else v += audio.vol_bands[col + 1] * 0.25f;
+				if(col < 7) v += audio.vol_bands[col + 1] * 0.25f;
+				else v += audio.vol_bands[col - 1] * 0.25f;				
 				// Divides by 0.22 so typical volumes cover the row thresholds.
 				v /= norm;
-				for(int f = 0; f < ROWS; f++) {
-					// The threshold for row f is (f+1)/16. For example, a normalised v of 0.5
+				for(int row = 0; row < ROWS; row++) {
+					// The threshold for a row is (row+1)/16. For example, a normalised v of 0.5
 					// lights rows 0 through 6.
-					float rth = (f + 1) / 16f;
+					float rth = (row + 1) / 16f;
 					if(v > rth) {
 						// A lit cell is reset each frame to a random peak and a random fade speed.
 						// Cells that are not lit then decay at that speed per frame ratio.
-						grid_vol[(i * ROWS) + f] = Random.Range(1.5f, 2.5f);
-						grid_fade[(i * ROWS) + f] = Random.Range(0.06f, 0.12f);
+						grid_vol[(col * ROWS) + row] = Random.Range(1.5f, 2.5f);
+						grid_fade[(col * ROWS) + row] = Random.Range(0.06f, 0.12f);
 					} else {
 						// This value is never clamped, so it keeps falling below zero until the
 						// cell is lit again.
-						grid_vol[(i * ROWS) + f] -= grid_fade[(i * ROWS) + f] * FRAMETIME_RATIO;
+						grid_vol[(col * ROWS) + row] -= grid_fade[(col * ROWS) + row] * FRAMETIME_RATIO;
 					}
 				}
 			}

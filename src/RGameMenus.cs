@@ -510,7 +510,7 @@ namespace Ralvelia
 			{
 				// The caption is generated on every confirmed press, including Back, though only
 				// the two share options use it.
-				string name = GenerateGIFCaption();
+				string caption = GenerateGIFCaption();
 				switch (menu_selection)
 				{
 					case 1:
@@ -522,12 +522,12 @@ namespace Ralvelia
 						break;
 					case 2:
 			    		AnalyticsEvent0(AnalyticsHandler.SHAREMENU_GIPHY);
-            			EasyMobile.Sharing.ShareText(name + share_iOS_string + " - " + game_manager.giphy_url);
+            			EasyMobile.Sharing.ShareText(caption + share_iOS_string + " - " + game_manager.giphy_url);
 			    		AudioPlaySelect();
 						break;
 					case 3:
 			    		AnalyticsEvent0(AnalyticsHandler.SHAREMENU_DIRECT);
-            			EasyMobile.Sharing.ShareText(name + share_iOS_string + " - " + game_manager.giphy_url);
+            			EasyMobile.Sharing.ShareText(caption + share_iOS_string + " - " + game_manager.giphy_url);
 			    		AudioPlaySelect();
 						break;
 					case 9:

@@ -156,10 +156,9 @@ namespace Ralvelia {
 			if(bg_flash > 0f) {
 				// Squaring the flash makes it fade out faster than linearly. For example, bg_flash
 				// 0.5 gives only a 0.25 blend toward C_ui1.
-				Color c = Color.Lerp(C_black, C_ui1, bg_flash * bg_flash);
 				// The background color is only written while bg_flash is above zero, so once it
 				// reaches zero the last written color stays.
-				game_manager.camera_script.the_camera.backgroundColor = c;
+				game_manager.camera_script.the_camera.backgroundColor = Color.Lerp(C_black, C_ui1, bg_flash * bg_flash);
 			}
 
 			StartDrawing(url_base);
@@ -230,7 +229,7 @@ namespace Ralvelia {
 			v.y = UI_BOTTOM - 20;
 			v.x = 0;
 			for(int p = 0; p < DBG_MAX; p++) {
-				DrawQuadUI(v + Vector2.right * (float)(-250 + p), 0.8f, dbg_graph[p] * 50, C_hi2, 1.5f, 17);
+				DrawQuadUI(v + Vector2.right * (-250 + p), 0.8f, dbg_graph[p] * 50, C_hi2, 1.5f, 17);
 			}
 		}
 

@@ -15,7 +15,6 @@ namespace Ralvelia
     {
       MouseSelectUpdate();
 
-      Vector2 a = SCREEN_CENTER;
       menu_timer += FRAMETIME_ACTUAL;
 
       switch (menu_state)
@@ -25,7 +24,7 @@ namespace Ralvelia
           // -0.5 on entry gives a half-second delay before the menu appears.
           if (menu_timer > 0f)
           {
-            ui_front.CreateUIElement(a, 4500, UIElementType.OPTIONS_MENU);
+            ui_front.CreateUIElement(SCREEN_CENTER, 4500, UIElementType.OPTIONS_MENU);
             menu_state = 1;
           }
           break;
@@ -284,7 +283,6 @@ namespace Ralvelia
     {
       MouseSelectUpdate();
 
-      Vector2 a = SCREEN_CENTER;
       menu_timer += FRAMETIME_ACTUAL;
 
       switch (menu_state)
@@ -292,7 +290,7 @@ namespace Ralvelia
         case 0:
           if (menu_timer > 0f)
           {
-            ui_front.CreateUIElement(a, UIDepth.MAIN_MENU_FRONT, UIElementType.MORE_INFO_MENU);
+            ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU_FRONT, UIElementType.MORE_INFO_MENU);
             menu_state = 1;
           }
           break;
@@ -390,8 +388,7 @@ namespace Ralvelia
     	{
     		if (new_best_score)
     		{
-    			int rnd = Random.Range(0,6);
-    			switch (rnd)
+    			switch (Random.Range(0,6))
     			{
     				case 0:
     					return "So close, what a game! ";
@@ -409,8 +406,7 @@ namespace Ralvelia
     		}
     		else
     		{
-    			int rnd = Random.Range(0,3);
-    			switch (rnd)
+    			switch (Random.Range(0,3))
     			{
     				case 0:
     					return "So close, what a game! ";
@@ -428,8 +424,7 @@ namespace Ralvelia
     		// says "best score" only after a new best.
     		if (was_in_danger2 && last_score_increase > ULTIMATE_GEMS)
     		{
-    			int rnd = Random.Range(0,6);
-    			switch (rnd)
+    			switch (Random.Range(0,6))
     			{
     				case 0:
     					return "That was a close one! ";
@@ -448,8 +443,7 @@ namespace Ralvelia
     		}
     		else if (last_score_increase > 70)
     		{
-    			int rnd = Random.Range(0,6);
-    			switch (rnd)
+    			switch (Random.Range(0,6))
     			{
     				case 0:
     					return "Sweet! ";
@@ -467,8 +461,7 @@ namespace Ralvelia
     		}
 			else
 			{
-    			int rnd = Random.Range(0,3);
-    			switch (rnd)
+    			switch (Random.Range(0,3))
     			{
     				case 0:
     					return "Check it out! ";
@@ -490,7 +483,6 @@ namespace Ralvelia
 		MouseSelectUpdate();
 
 		
-		Vector2 a = SCREEN_CENTER;
 		menu_timer += FRAMETIME_ACTUAL;
 		switch (menu_state)
 		{
@@ -500,7 +492,7 @@ namespace Ralvelia
 				// Resets the upload progress each time the share menu opens, so an earlier
 				// export's progress is not shown.
 				game_manager.gif_progress = 0;
-				ui_front.CreateUIElement(a, UIDepth.MAIN_MENU_FRONT, UIElementType.SHARE_MENU);
+				ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU_FRONT, UIElementType.SHARE_MENU);
 				menu_state = 1;
 				popup_shadow = true;
 			}
@@ -570,7 +562,6 @@ namespace Ralvelia
     {
       MouseSelectUpdate();
 
-      Vector2 a = SCREEN_CENTER;
       menu_timer += FRAMETIME_ACTUAL;
 
       switch (menu_state)
@@ -578,7 +569,7 @@ namespace Ralvelia
         case 0:
           if (menu_timer > 0f)
           {
-			ui_front.CreateUIElement(a, UIDepth.MAIN_MENU_FRONT, UIElementType.SCORE_ADVANCE_MENU);
+			ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU_FRONT, UIElementType.SCORE_ADVANCE_MENU);
             menu_state = 1;
           }
           break;
@@ -627,7 +618,6 @@ namespace Ralvelia
     {
       MouseSelectUpdate();
 
-      Vector2 a = SCREEN_CENTER;
       menu_timer += FRAMETIME_ACTUAL;
 
       switch (menu_state)
@@ -635,7 +625,7 @@ namespace Ralvelia
         case 0:
           if (menu_timer > 0f)
           {
-          	ui_front.CreateUIElement(a, UIDepth.MAIN_MENU_FRONT, UIElementType.HIGH_SCORE_MENU);
+          	ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU_FRONT, UIElementType.HIGH_SCORE_MENU);
             menu_state = 1;
           }
           break;
@@ -710,8 +700,6 @@ namespace Ralvelia
     {
 		MouseSelectUpdate();
 
-      Vector2 a = SCREEN_CENTER;
-
       menu_timer += FRAMETIME_ACTUAL;
 
       switch (menu_state)
@@ -723,9 +711,9 @@ namespace Ralvelia
           	// missing.
           	if (!ui_front.TypeExists(UIElementType.GAME_TITLE))
           	{
-            	ui_front.CreateUIElement(a, UIDepth.MAIN_MENU_FRONT, UIElementType.GAME_TITLE);
+            	ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU_FRONT, UIElementType.GAME_TITLE);
           	}
-            menu_ui = ui_front.CreateUIElement(a, UIDepth.MAIN_MENU, UIElementType.MAIN_MENU);
+            menu_ui = ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU, UIElementType.MAIN_MENU);
             menu_state = 1;
 	          paused = false;
 	          menu_timer = 0f;

@@ -194,8 +194,7 @@ public partial class RGame
 #if RADIAN_GS
         if (GameServicesActive() && !Application.isEditor)
         {
-            string platform_id = google_ach[id];
-            UnityEngine.Social.ReportProgress(platform_id, 100.0f, null);
+            UnityEngine.Social.ReportProgress(google_ach[id], 100.0f, null);
         }
 #endif
     }

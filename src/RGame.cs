@@ -452,7 +452,7 @@ namespace Ralvelia
 		public bool watching_complete;
 		public bool watching_skipped;
 
-		public bool[] tut_shown = new bool[9];
+		public bool[] tut_shown = new bool[(int)TutType.NUM];
 
 
 
@@ -491,8 +491,8 @@ namespace Ralvelia
 
 
 
-		public int ad_timer_moves = 10;
-		public int ad_countdown_moves = 5;
+		public int ad_timer_moves = AD_MOVE_TIMER_MIN;
+		public int ad_countdown_moves = AD_MOVE_COUNT;
 		public float ad_timer;
 		public float ad_flash;
 		public bool countdown_showing;

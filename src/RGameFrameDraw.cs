@@ -214,7 +214,7 @@ namespace Ralvelia {
 			ui_bg = false;
 			if(ui_bg_fade > 0f) {
 				// The backdrop never gets fully opaque, because its alpha is capped at 0.9.
-				DrawQuadUI(Vector2.zero, 800f, 800f, C_bg, ui_bg_fade * 0.9f, 17);
+				DrawQuadUI(Vector2.zero, 800f, 800f, C_bg, ui_bg_fade * 0.9f, (int)AtlasIndex0.BOX_SOLID0);
 			}
 			// ui_front is drawn last so it sits above the backdrop on the same layer.
 			if(!hide_ui) ui_front.Draw();
@@ -229,7 +229,7 @@ namespace Ralvelia {
 			v.y = UI_BOTTOM - 20;
 			v.x = 0;
 			for(int p = 0; p < DBG_MAX; p++) {
-				DrawQuadUI(v + Vector2.right * (-250 + p), 0.8f, dbg_graph[p] * 50, C_hi2, 1.5f, 17);
+				DrawQuadUI(v + Vector2.right * (-250 + p), 0.8f, dbg_graph[p] * 50, C_hi2, 1.5f, (int)AtlasIndex0.BOX_SOLID0);
 			}
 		}
 
@@ -248,8 +248,7 @@ namespace Ralvelia {
 			if(amt > 0f) {
 				if(r > 0) AddRowFlash(r - 1, amt * Random.Range(0.8f, 1.1f));
 				else row_flash[r] += amt * Random.Range(0.3f, 0.5f);
-				// Row 15 is treated as the last row, so this assumes row_flash has 16 entries.
-				if(r < 15) AddRowFlash(r + 1, amt * Random.Range(0.8f, 1.1f));
+				if(r < ROWS - 1) AddRowFlash(r + 1, amt * Random.Range(0.8f, 1.1f));
 				else row_flash[r] += amt * Random.Range(0.3f, 0.5f);
 			}
 		}
@@ -282,8 +281,8 @@ namespace Ralvelia {
 						}
 					}
 					if(Random.value < (0.025f * FRAMETIME_RATIO)) {
-						if(r < 15) {
-							if(r < 14 && Random.value < 0.5f) row_flash[r + 2] += 0.15f;
+						if(r < ROWS - 1) {
+							if(r < ROWS - 2 && Random.value < 0.5f) row_flash[r + 2] += 0.15f;
 							else row_flash[r + 1] += 0.1f;
 						} else {
 							// The last row mirrors row 0 and may spark three rows above.
@@ -302,20 +301,20 @@ namespace Ralvelia {
 		public void UpdateGridVol() {
 			float norm = 0.22f;
 			float v;
-			for(int col = 0; col < 8; col++) {
+			for(int col = 0; col < COLS; col++) {
 				v = audio.vol_bands[col];
 				// Each band takes in a quarter of each neighbour's volume. At the edges the single
 				// neighbour is counted twice, so every band gets the same total weight of 1.5.
 				if(col > 0) v += audio.vol_bands[col - 1] * 0.25f;
 				else v += audio.vol_bands[col + 1] * 0.25f;
-				if(col < 7) v += audio.vol_bands[col + 1] * 0.25f;
+				if(col < COLS - 1) v += audio.vol_bands[col + 1] * 0.25f;
 				else v += audio.vol_bands[col - 1] * 0.25f;				
 				// Divides by 0.22 so typical volumes cover the row thresholds.
 				v /= norm;
 				for(int row = 0; row < ROWS; row++) {
-					// The threshold for a row is (row+1)/16. For example, a normalised v of 0.5
+					// The threshold for a row is (row+1)/ROWS. For example, a normalised v of 0.5
 					// lights rows 0 through 6.
-					float rth = (row + 1) / 16f;
+					float rth = (row + 1) / (float)ROWS;
 					if(v > rth) {
 						// A lit cell is reset each frame to a random peak and a random fade speed.
 						// Cells that are not lit then decay at that speed per frame ratio.

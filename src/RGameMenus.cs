@@ -24,7 +24,7 @@ namespace Ralvelia
           // -0.5 on entry gives a half-second delay before the menu appears.
           if (menu_timer > 0f)
           {
-            ui_front.CreateUIElement(SCREEN_CENTER, 4500, UIElementType.OPTIONS_MENU);
+            ui_front.CreateUIElement(SCREEN_CENTER, UIDepth.MAIN_MENU, UIElementType.OPTIONS_MENU);
             menu_state = 1;
           }
           break;
@@ -95,7 +95,7 @@ namespace Ralvelia
 					AudioPlaySelect();
 					break;
 
-				case 9:
+				case BACK_INDEX:
 					menu_state = 2;
 					menu_timer = 0f;
 					AudioPlaySelect();
@@ -311,7 +311,7 @@ namespace Ralvelia
 	                tutorial_state = TutorialState.START;
 	                // Resets all 9 tutorial flags so a game started from the info page replays the
 	                // full tutorial from the start.
-	                for (int i = 0; i < 9; i++)
+	                for (int i = 0; i < (int)TutType.NUM; i++)
 	                {
 	                    tut_shown[i] = false;
 	                }
@@ -367,7 +367,7 @@ namespace Ralvelia
 				break;
 
 				//BACK
-				case 9:
+				case BACK_INDEX:
 					menu_state = 0;
 					menu_timer = -0.5f;
 					next_game_state = GameState.GS_OPTIONS;
@@ -522,7 +522,7 @@ namespace Ralvelia
             			EasyMobile.Sharing.ShareText(caption + share_iOS_string + " - " + game_manager.giphy_url);
 			    		AudioPlaySelect();
 						break;
-					case 9:
+					case BACK_INDEX:
 						popup_shadow = false;
 						menu_state = 2;
 						menu_timer = 0f;
@@ -599,7 +599,7 @@ namespace Ralvelia
 				break;
 
 				//BACK
-				case 9:
+				case BACK_INDEX:
 					menu_state = 0;
 					menu_timer = 0f;
 					next_game_state = GameState.GS_MAIN_MENU;
@@ -642,7 +642,7 @@ namespace Ralvelia
 				break;
 
 				//BACK
-				case 9:
+				case BACK_INDEX:
 					menu_state = 0;
 					menu_timer = 0f;
 					next_game_state = GameState.GS_MAIN_MENU;
@@ -721,11 +721,11 @@ namespace Ralvelia
 	          PlayMusicTrack(0);
 
             DelayedGoogleSignIn();
-            // One free skip is added on the first visit each day, capped at 20, and not in
-            // ultimate_mode.
+            // One free skip is added on the first visit each day, capped at AD_SKIP_LIMIT, and
+            // not in ultimate_mode.
             if (!HasPlayedToday() && !ultimate_mode)
             {
-              game_skips = Mathf.Min(20, game_skips+1);
+              game_skips = Mathf.Min(AD_SKIP_LIMIT, game_skips+1);
               CreatePopup("1 FREE AD SKIP ADDED! (" + game_skips + " TOTAL)", "WELCOME BACK!", 5f, POPUP_OFFSET, true);
             }
           }
@@ -820,7 +820,7 @@ namespace Ralvelia
 					AudioPlaySelect();
 				break;
 
-				case 9:
+				case BACK_INDEX:
 					menu_state = 10;
 					menu_timer = 0f;
 					FlashMenu();
@@ -847,7 +847,7 @@ namespace Ralvelia
               }
               else
               {
-              AddGems(10);
+              AddGems(NORMAL_GEMS);
               AddSkips();
               CreatePopup("GEMS ADDED, AD SKIPS UPDATED (" + game_skips + " TOTAL)", "WATCHING COMPLETE", 3f, POPUP_OFFSET, true);
               }
@@ -1056,8 +1056,8 @@ namespace Ralvelia
 	              game_skips--;
 	              skip_flash = 1f;
 	              ad_timer = 0f;
-	              ad_timer_moves = 10;
-	              ad_countdown_moves = 5;
+	              ad_timer_moves = AD_MOVE_TIMER_MIN;
+	              ad_countdown_moves = AD_MOVE_COUNT;
 	              countdown_showing = false;
 				  audio.PlayCue(AudioHandler.MENU_SKIP, 0.7f, 0.25f);
 				  audio.PlayCue(AudioHandler.MENU_SKIP2, 0.6f, 0.25f);

@@ -162,7 +162,7 @@ public partial class RGame
     {
         if (GameServicesActive() && !Application.isEditor)
         {
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < (int)AchieveType.NUM_ACHIEVEMENTS; i++)
             {
                 if (achievements.achieve_complete[i])
                 {

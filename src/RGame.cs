@@ -704,7 +704,7 @@ namespace Ralvelia
 			audio = game_manager.audio_layer_script;
 
 			// particle managers
-			pm_back = new ParticleManager(this,DBG_MAX);
+			pm_back = new ParticleManager(this,500);
 			pm_front = new ParticleManager(this,3000);
 			pm_add = new ParticleManager(this,3000);
 

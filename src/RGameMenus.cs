@@ -422,7 +422,7 @@ namespace Ralvelia
     		// While paused, the caption depends on how big the last score gain was. A near-death
     		// save beats a large gain, and any other gain gets a plain line. A game-over caption
     		// says "best score" only after a new best.
-    		if (was_in_danger2 && last_score_increase > ULTIMATE_GEMS)
+    		if (was_in_danger2 && last_score_increase > 50)
     		{
     			switch (Random.Range(0,6))
     			{

@@ -30,8 +30,7 @@ namespace Ralvelia
 		public const int COLS = 8;
 		public const float GRID_SZ = 65.0f;
 		/// <summary>
-		/// Per-cell arrays are flat, sized COLS*ROWS = 8*16 = 128; the code shown here does not fix
-		/// whether a cell is indexed row-major or column-major.
+		/// Per-cell arrays are flat, sized COLS*ROWS = 8*16 = 128; the cell index is col*ROWS + row.
 		/// </summary>
 		public float[] grid_vol = new float[COLS*ROWS];
 		public float[] grid_fade = new float[COLS*ROWS];

@@ -510,10 +510,10 @@ namespace Ralvelia
 		/// cp_unlocked/cp_cost and mt_unlocked/mt_cost are parallel pairs of length 5; entry 0
 		/// starts unlocked with cost 0.
 		/// </summary>
-		public bool[] cp_unlocked = {true,false,false,false,false};  // challenge
+		public bool[] cp_unlocked = {true,false,false,false,false};  // color schemes
 		public int[] cp_cost = {0, 200, 200, 200, 200};
 		public int cp_active;
-		public bool[] mt_unlocked = {true,false,false,false,false};  // mystery tiles
+		public bool[] mt_unlocked = {true,false,false,false,false};  // music tracks
 		public int[] mt_cost = {0, 200, 200, 200, 200};
 		public int mt_active;
 

@@ -275,7 +275,7 @@ namespace Ralvelia {
 							if(r > 1 && Random.value < 0.5f) row_flash[r - 2] += 0.15f;
 							else row_flash[r - 1] += 0.1f;
 						} else {
-							// Row 0 has no row above it, so it may spark three rows below instead.
+							// Row 0 has no row below it, so it may spark three rows above instead.
 							if(Random.value < 0.5f) row_flash[r + 3] += 0.1f;
 							else row_flash[r] += 0.05f;
 						}
@@ -285,7 +285,7 @@ namespace Ralvelia {
 							if(r < ROWS - 2 && Random.value < 0.5f) row_flash[r + 2] += 0.15f;
 							else row_flash[r + 1] += 0.1f;
 						} else {
-							// The last row mirrors row 0 and may spark three rows above.
+							// The last row mirrors row 0 and may spark three rows below.
 							if(Random.value < 0.5f) row_flash[r - 3] += 0.1f;
 							else row_flash[r] += 0.05f;
 						}

@@ -1023,8 +1023,8 @@ namespace Ralvelia
 
     /// <summary>
     /// Counts the ad countdown once per move. Nothing happens when ultimate_mode is set.
-    /// ad_timer_moves has to reach zero after ad_timer passes AD_TIMER before any countdown step
-    /// happens. Each later move then lowers ad_countdown_moves by one until it hits zero.
+    /// A countdown step needs both ad_timer above AD_TIMER and ad_timer_moves at or below zero.
+    /// Each such move lowers ad_countdown_moves by one until it hits zero.
     /// </summary>
     public void MakeMove()
 	{

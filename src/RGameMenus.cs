@@ -109,18 +109,14 @@ namespace Ralvelia
 						// 30. Buying is only possible upward. Picking the current or a lower rank
 						// does nothing, and no gems are spent.
 						int rank = menu_selection - 30;
-						if ((int)game_rank >= rank)
+						if ((int)game_rank < rank)
 						{
-							
-						}
-						else
-						{
-							if (game_gems >= rank_cost[menu_selection - 30])
+							if (game_gems >= rank_cost[rank])
 							{
 								// The rank is set before UseGems and the popup, so the popup text
 								// and the LEGEND check both see the new rank.
-								game_rank = (GameRank)(menu_selection - 30);
-		                        UseGems(rank_cost[menu_selection - 30]);
+								game_rank = (GameRank)rank;
+		                        UseGems(rank_cost[rank]);
 		                        CreatePopup("YOU HAVE BECOME A SLYDRIS " + game_rank + "!", "EXPERIENCE UPGRADE", 4f, POPUP_OFFSET, true);
 		                        if (game_rank == GameRank.LEGEND)
 		                        {
@@ -675,11 +671,7 @@ namespace Ralvelia
 			{
 				// Items 100 and up during unpaused gameplay change selection silently, without the
 				// move sound.
-				if (game_state == GameState.GS_GAMEPLAY && !paused && menu_selection >= 100)
-				{
-
-				}
-				else  
+				if (game_state != GameState.GS_GAMEPLAY || paused || menu_selection < 100)
 				{
 					audio.PlayCue(AudioHandler.MENU_MOVE, 0.9f, 0f);
 				}

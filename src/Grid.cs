@@ -324,7 +324,7 @@ namespace Ralvelia
 
                             int uie = game.ui_front.CreateUIElement(Vector2.up*100, UIManager.SORT_HIGH3, UIElementType.AWESOME_POPUP, "GOOD JOB!", "", 2);
                             if(uie > -1) {
-                                game.ui_front.ui_element[uie].rotation = 1f;
+                                game.ui_front.ui_element[uie].size_scale = 1f;
                             }
                         }
                         // color match, if you suck at it, then switch over anyway. if you're good at it, finished after row break
@@ -338,7 +338,7 @@ namespace Ralvelia
                                 if(total_blocks_destroyed > 0) {
                                     int uie = game.ui_front.CreateUIElement(Vector2.up*100, UIManager.SORT_HIGH3, UIElementType.AWESOME_POPUP, "GOOD JOB!", "", 2);
                                     if(uie > -1) {
-                                        game.ui_front.ui_element[uie].rotation = 1f;
+                                        game.ui_front.ui_element[uie].size_scale = 1f;
                                     }
                                 }
                             }
@@ -491,7 +491,7 @@ namespace Ralvelia
                         // Marked dead here so the spawn step's cell rebuild doesn't count it
                         // again.
                         blocks[col, row].alive = false; // because its added back on state spawn setup
-                        blocks[col, row].DestoryGameOver();
+                        blocks[col, row].DestroyGameOver();
                     }
                 }
             }
@@ -946,7 +946,7 @@ namespace Ralvelia
 
                         for(int col=0; col < COLS; col++) {
                             if(blocks[col, row].alive) {
-                                blocks[col, row].DestoryGameOver();
+                                blocks[col, row].DestroyGameOver();
                             }
                         }
                     }

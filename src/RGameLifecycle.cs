@@ -187,7 +187,7 @@ namespace Ralvelia
 		{
 			int ui = ui_front.CreateUIElement(new Vector2(SCREEN_CENTER.x, y), UIManager.SORT_HIGH1, UIElementType.COMBO_POPUP, combo + "X COMBO!", string.Empty, 1.5f);
 			if (ui > -1) {
-				ui_front.ui_element[ui].rotation = Mathf.Min(1f, combo * 0.1f);
+				ui_front.ui_element[ui].size_scale = Mathf.Min(1f, combo * 0.1f);
 				ui_front.ui_element[ui].PostInitialize();
 			}
 		}
@@ -201,7 +201,7 @@ namespace Ralvelia
 			string s = (score >= 300) ? "INCREDIBLE!" : (score >= 150) ? "AWESOME!" : (score >= 80) ? "GREAT!" : "NICE!";
 			int ui = ui_front.CreateUIElement(Vector2.up * 100f, UIManager.SORT_HIGH3, UIElementType.AWESOME_POPUP, s, string.Empty, 2f);
 			if (ui > -1) {
-				ui_front.ui_element[ui].rotation = Mathf.Min(1.5f, 0.9f + score * 0.002f);
+				ui_front.ui_element[ui].size_scale = Mathf.Min(1.5f, 0.9f + score * 0.002f);
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace Ralvelia
 		public bool alive;
 		public bool menu;
 		public Vector2 position;
-		public float rotation;
+		public float size_scale;
 		public float alpha;
 		public bool fade_in;
 		public bool fade_die;
@@ -144,7 +144,7 @@ namespace Ralvelia
 			this.anim_state2 = 0f;
 			this.anim_state3 = 0f;
 			this.anim_state4 = 0f;
-			this.rotation = 0f;
+			this.size_scale = 0f;
 			// A negative timer disables auto-death; only a positive value counts down.
 			this.death_timer = -1f;
 		}
@@ -673,7 +673,7 @@ namespace Ralvelia
 			this.DrawAdTransition();
 		}
 		/// <summary>
-		/// Large celebration pop-up. rotation sets both its size scale and the volume and choice of
+		/// Large celebration pop-up. size_scale sets both its size and the volume and choice of
 		/// the sounds played on the frame it becomes fully visible.
 		/// </summary>
 		public void DrawAwesomePopup()
@@ -683,26 +683,26 @@ namespace Ralvelia
 			if ( this.AppearDoneFrame() )
 			{
 				this.anim_state4 = 1f;
-				this.game.audio.PlayCue( (int)SoundEffect.row_destroy1, 0.6f * this.rotation, 0f );
-				// Below a rotation of 1.195, combo_rock_low plays in place of combo_rocks. The second
-				// argument is derived from rotation each time.
-				if ( this.rotation < 1.195f )
+				this.game.audio.PlayCue( (int)SoundEffect.row_destroy1, 0.6f * this.size_scale, 0f );
+				// Below a size_scale of 1.195, combo_rock_low plays in place of combo_rocks. The second
+				// argument is derived from size_scale each time.
+				if ( this.size_scale < 1.195f )
 				{
-					this.game.audio.PlayCue( (int)SoundEffect.combo_rock_low, 1.1f * this.rotation - 1f, 0f );
+					this.game.audio.PlayCue( (int)SoundEffect.combo_rock_low, 1.1f * this.size_scale - 1f, 0f );
 				}
 				else
 				{
-					this.game.audio.PlayCue( (int)SoundEffect.combo_rocks, 1.1f * this.rotation - 1f, 0f );
+					this.game.audio.PlayCue( (int)SoundEffect.combo_rocks, 1.1f * this.size_scale - 1f, 0f );
 				}
-				this.game.audio.PlayCue( (int)SoundEffect.combo_rocks, 1.5f * this.rotation - 1.5f, -0.5f );
+				this.game.audio.PlayCue( (int)SoundEffect.combo_rocks, 1.5f * this.size_scale - 1.5f, -0.5f );
 			}
 			else
 			{
 				this.anim_state4 = Mathf.Max( 0f, this.anim_state4 - RGame.FRAMETIME_ACTUAL * 2f );
 			}
-			// Size factor during fade-in is (2 - alpha²) × rotation: twice the size at alpha 0,
-			// shrinking to rotation at full alpha. At alpha 0.5 with rotation 1 it is 1.75.
-			float size = ( ( this.fade_in ) ? ( 2f - this.alpha * this.alpha ) : 1f ) * this.rotation;
+			// Size factor during fade-in is (2 - alpha²) × size_scale: twice the size at alpha 0,
+			// shrinking to size_scale at full alpha. At alpha 0.5 with size_scale 1 it is 1.75.
+			float size = ( ( this.fade_in ) ? ( 2f - this.alpha * this.alpha ) : 1f ) * this.size_scale;
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 0.5f ) );
 			c = Color.Lerp( c, this.game.C_hi5, this.anim_state4 );
 			if ( this.anim_state4 > 0f )
@@ -994,8 +994,8 @@ namespace Ralvelia
 			this.DrawStringSmall( this.display_string, position, 0.5f + this.anim_state4 * 0.05f, StringOffset.CENTER, c, 1f );
 		}
 		/// <summary>
-		/// Combo pop-up. rotation scales its height, stripe width and text size; for example,
-		/// rotation 1 gives a band of 25 units and a text scale of 1.5.
+		/// Combo pop-up. size_scale scales its height, stripe width and text size; for example,
+		/// size_scale 1 gives a band of 25 units and a text scale of 1.5.
 		/// </summary>
 		public void DrawPopupCombo()
 		{
@@ -1009,17 +1009,17 @@ namespace Ralvelia
 				this.anim_state4 = Mathf.Max( 0f, this.anim_state4 - RGame.FRAMETIME_ACTUAL * 2.5f );
 			}
 			Color c = Color.Lerp( this.game.C_ui2, this.game.C_hi2, this.anim_state4 );
-			float rule_offset = 16f + this.rotation * 12f;
+			float rule_offset = 16f + this.size_scale * 12f;
 			this.game.DrawQuadUI( position + Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), (int)AtlasIndex0.GRADIENT_LR );
 			this.game.DrawQuadUI( position - Vector2.up * rule_offset, this.SCREEN_W, 1.5f + this.anim_state4, this.game.C_hi3, this.alpha * ( 0.7f + this.anim_state4 * 0.3f ), (int)AtlasIndex0.GRADIENT_LR );
-			this.game.DrawQuadUI( position, this.SCREEN_W, 13f + this.rotation * 12f, c, this.alpha * 0.4f, (int)AtlasIndex0.GRADIENT_LR );
+			this.game.DrawQuadUI( position, this.SCREEN_W, 13f + this.size_scale * 12f, c, this.alpha * 0.4f, (int)AtlasIndex0.GRADIENT_LR );
 			if ( this.anim_state4 > 0f )
 			{
-				this.game.DrawQuadUI( position - Vector2.right * ( 800f - this.anim_state4 * 1600f ), UIElement.DOWNSCREEN + this.rotation * 2000f, 13f + this.rotation * 12f, this.game.C_hi5, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
+				this.game.DrawQuadUI( position - Vector2.right * ( 800f - this.anim_state4 * 1600f ), UIElement.DOWNSCREEN + this.size_scale * 2000f, 13f + this.size_scale * 12f, this.game.C_hi5, this.alpha, (int)AtlasIndex0.GRADIENT_LR );
 			}
 			Vector2 a = Vector2.right * ( this.Appear() * 800f );
 			c = Color.Lerp( this.game.C_hi3, this.game.C_hi4, UnityEngine.Random.Range( 0f, 1f ) + this.anim_state4 );
-			this.DrawStringSmall( this.display_string, position + a, 0.5f + this.rotation + this.anim_state4 * 0.05f, StringOffset.CENTER, c, 1f );
+			this.DrawStringSmall( this.display_string, position + a, 0.5f + this.size_scale + this.anim_state4 * 0.05f, StringOffset.CENTER, c, 1f );
 		}
 		/// <summary>
 		/// Title band with centred text. Passing a non-empty s2 adds a small subtitle 37 units

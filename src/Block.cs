@@ -270,7 +270,7 @@ public class Block {
       MaybeTriggerAbility();
     }
   }
-  public void DestoryGameOver () {
+  public void DestroyGameOver () {
     for (int lx = 0 ; lx < 3 ; ++lx) {
       for (int ly = 0 ; ly < 3 ; ++ly) {
         if (shape[lx, ly]) {

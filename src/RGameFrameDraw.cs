@@ -141,10 +141,10 @@ namespace Ralvelia {
 		public void InitDrawing() {
 			// The layer order in render_layer_script must match the indices used here: base,
 			// additive, second base, then overlay.
-			url_base = game_manager.render_layer_script[0];
-			url_add = game_manager.render_layer_script[1];
-			url_base2 = game_manager.render_layer_script[2];
-			url_overlay = game_manager.render_layer_script[3];
+			url_base = game_manager.render_layer_script[(int)RenderLayers.BASE];
+			url_add = game_manager.render_layer_script[(int)RenderLayers.ADD];
+			url_base2 = game_manager.render_layer_script[(int)RenderLayers.BASE2];
+			url_overlay = game_manager.render_layer_script[(int)RenderLayers.OVERLAY];
 		}
 
 		/// <summary>

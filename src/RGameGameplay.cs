@@ -455,7 +455,7 @@ namespace Ralvelia {
                         AudioPlaySelect();
                         AddBGFlash(0.7f);
                         break;
-                    case 9: //MAIN MENU
+                    case BACK_INDEX: //MAIN MENU
                         // Progress is saved before leaving, so values earned this game over are
                         // kept.
                         SaveToDevice();
@@ -565,8 +565,8 @@ namespace Ralvelia {
             case 1:
                 if (InputPressComplete(BACK_INDEX)) {
                     switch (menu_selection) {
-                    // Case 0 and case 9 behave the same: both pause and open options.
-                    case 0: case 9://MENU BUTTON OR MENU BUTTON "DEBUG BACK" == RESUMEBUTTON
+                    // Case 0 and BACK_INDEX behave the same: both pause and open options.
+                    case 0: case BACK_INDEX://MENU BUTTON OR MENU BUTTON "DEBUG BACK" == RESUMEBUTTON
                         next_game_state = GameState.GS_OPTIONS; //bit silly going to options first, but so be it
                         menu_state = 0;
                         menu_timer = 0.0f;
@@ -627,7 +627,7 @@ namespace Ralvelia {
                 break;
             case 3: //pick ad or iap
                 if (InputPressComplete()) { 
-                    if (menu_selection == 9) { //resume button
+                    if (menu_selection == BACK_INDEX) { //resume button
                         ui_front.DestroyAll();
                         menu_state = 0;
                         menu_timer = -0.5f; //TAKE A WHILE TO FADE OUT
@@ -774,7 +774,7 @@ namespace Ralvelia {
                 break;
             case 1: //do AD MENU
                 if (InputPressComplete(BACK_INDEX)) {
-                    if (menu_selection == 9) { //resume button
+                    if (menu_selection == BACK_INDEX) { //resume button
                         // The title is kept while everything else is removed.
                         ui_front.DestroyAllButType(UIElementType.GAME_TITLE); //get rid of title so gameover gets put there only
                         next_game_state = GameState.GS_OPTIONS;
